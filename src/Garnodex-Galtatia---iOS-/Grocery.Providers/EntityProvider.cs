@@ -1,0 +1,29 @@
+using CCube.Core.ActionVOs;
+using CCube.Core.DataCmdParamVOs;
+
+namespace Galtatia.Common.Providers
+{
+	public abstract class EntityProvider <T> : Provider, IEntityProvider<T>
+	{
+		protected T entity;
+
+		public EntityProvider()
+		{
+		}
+
+		public T Entity()
+		{
+			return entity;
+		}
+
+		public bool IsEntityAvailable ()
+		{
+			if (state != ProviderState.Updating && entity != null)
+			{
+				return true;
+			}
+				
+			return false;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Galtatia.Common.Providers
+{
+	public interface IEntityProvider<T> : IProvider
+	{
+		bool IsEntityAvailable();
+
+		T Entity ();
+	}
+}

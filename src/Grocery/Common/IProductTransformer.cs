@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using NorleVio.Grocery.Entity.Tactical;
+
+namespace Grocery.Common
+{
+    public interface IProductTransformer
+    {
+        void TransformProducts(List<ProductEntity> productsToTransform);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Grocery.Dashboard
+{
+    public interface IFavouritesCarouselSelectionDelegate
+    {
+        void DisplayPdpViewForProductAtIndex(int index);
+        void DisplayCurrentProductDetails();
+        int SelectedIndex();
+        void UpdateSelectedIndex(int index);
+    }
+}

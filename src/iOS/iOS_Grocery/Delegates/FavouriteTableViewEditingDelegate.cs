@@ -1,0 +1,10 @@
+namespace Grocery.iOS
+{
+    public interface FavouriteTableViewEditingDelegate
+    {
+        void Selected();
+        void DeSelected();
+        bool IsInEditMode();
+        int WhyNotTryCount();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Grocery.iOS
+{
+    public interface IBookingSlotContinueDelegate
+    {
+        void SlotBookedContinue();
+        void SlotBookingAborted();
+        void AddressChanged();
+    }
+}

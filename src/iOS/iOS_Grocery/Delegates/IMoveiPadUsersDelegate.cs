@@ -1,0 +1,8 @@
+namespace Grocery.iOS
+{
+    public interface IMoveiPadUsersDelegate
+    {
+        void CrossButtonPressed();
+        void DownloadNowButtonPressed();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Grocery.iOS
+{
+    public interface IOnbaordingDelegate
+    {
+        void OnboardingBackgroundTapped();
+        void OnboardingViewDismissed();
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+using NorleVio.Grocery.Entity.Tactical;
+
+namespace Grocery.iOS
+{
+    public interface IProductListTableViewSource
+    {
+        int GetTableDataCount();
+        List<ProductEntity> ProductList();
+        void ProductSelected(int index);
+        void OfferSelected(string productID);
+        bool IsProductDownloaded();
+        void UpdateTableViewCellWithIndex(int index);
+        void ShowCatchWeightList(nfloat yAxis, string productID);
+        void HideCatchWeightList();
+        float getCatchWeightForProductID(string productID);
+        void UpdateDictionaryWithValue(string productID, float catchWeight);
+    }
+}

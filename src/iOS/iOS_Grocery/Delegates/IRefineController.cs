@@ -1,0 +1,11 @@
+using UIKit;
+
+namespace Grocery.iOS
+{
+    public interface IRefineController
+    {
+        UIViewController ViewController();
+
+        void ShowProgress(bool show);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Grocery.iOS
+{
+    public enum OfferQualificationStatus
+    {
+        Unknown,
+        AllProductsRemoved,
+        OfferQualified,
+        OfferMissed
+    }
+}

@@ -1,0 +1,9 @@
+namespace Grocery.iOS
+{
+    public class ClubcardTitleTableSource
+    {
+        public ClubcardTitleTableSource()
+        {
+        }
+    }
+}
