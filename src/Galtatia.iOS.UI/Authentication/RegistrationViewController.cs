@@ -7,14 +7,14 @@ using MonoTouch.Dialog;
 using MonoTouch.Dialog.Utilities;
 using Foundation;
 using UIKit;
-using CCube.Core.ActionVOs;
-using CCube.Grocery.DataCmdResponseVOs;
-using CCube.Grocery.DataCmdRequestVOs;
-using CCube.Grocery.Entity;
-using CCube.Core.Common.CoreContext;
-using CCube.Core.Logger;
-using CCube.IOS.Core;
-using CCube.IOS.Core.External;
+using NorleVio.Core.ActionVOs;
+using NorleVio.Grocery.DataCmdResponseVOs;
+using NorleVio.Grocery.DataCmdRequestVOs;
+using NorleVio.Grocery.Entity;
+using NorleVio.Core.Common.CoreContext;
+using NorleVio.Core.Logger;
+using NorleVio.IOS.Core;
+using NorleVio.IOS.Core.External;
 using Galtatia.Common;
 using Galtatia.Common.Managers;
 using Galtatia.iOS.Utils;
@@ -174,7 +174,7 @@ namespace Galtatia.iOS.UI
 		
 		private void RegisterUser (object sender, EventArgs e)
 		{
-			if (CCube.IOS.Core.External.Reachability.ReachabilityForInternet(true).IsReachable) 
+			if (NorleVio.IOS.Core.External.Reachability.ReachabilityForInternet(true).IsReachable) 
 			{
 				string clubcardNumberToCheck = string.Empty;
 

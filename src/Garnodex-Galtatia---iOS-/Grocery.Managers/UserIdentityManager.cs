@@ -1,7 +1,7 @@
-using CCube.Core.Common.CoreContext;
-using CCube.Core.Managers;
-using CCube.Core.Logger;
-using CCube.Identity.Interfaces;
+using NorleVio.Core.Common.CoreContext;
+using NorleVio.Core.Managers;
+using NorleVio.Core.Logger;
+using NorleVio.Identity.Interfaces;
 
 namespace Galtatia.Common.Managers
 {

@@ -1,6 +1,6 @@
-using CCube.Core.Providers;
-using CCube.Core.Logger;
-using CCube.Core.Common.CoreContext;
+using NorleVio.Core.Providers;
+using NorleVio.Core.Logger;
+using NorleVio.Core.Common.CoreContext;
 using Galtatia.Common.Providers;
 
 namespace Galtatia.Common.PlatformServices

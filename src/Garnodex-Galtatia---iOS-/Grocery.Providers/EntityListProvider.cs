@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using CCube.Core.ActionVOs;
+using NorleVio.Core.ActionVOs;
 
 namespace Galtatia.Common.Providers
 {

@@ -1,4 +1,4 @@
-using CCube.Core.ActionVOs;
+using NorleVio.Core.ActionVOs;
 
 namespace Galtatia.Common.Providers
 {

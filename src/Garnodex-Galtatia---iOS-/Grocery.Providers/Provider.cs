@@ -1,9 +1,9 @@
 using System;
-using CCube.Core.ActionVOs;
-using CCube.Core.Logger;
-using CCube.Core.Common.CoreContext;
-using CCube.Core.DataCmdParamVOs;
-using CCube.Core.Controller;
+using NorleVio.Core.ActionVOs;
+using NorleVio.Core.Logger;
+using NorleVio.Core.Common.CoreContext;
+using NorleVio.Core.DataCmdParamVOs;
+using NorleVio.Core.Controller;
 
 namespace Galtatia.Common.Providers
 {

@@ -1,5 +1,5 @@
-using CCube.Core.DataCmdParamVOs;
-using CCube.Core.ActionVOs;
+using NorleVio.Core.DataCmdParamVOs;
+using NorleVio.Core.ActionVOs;
 using Galtatia.Common.Providers;
 using Galtatia.Common.Entities;
 

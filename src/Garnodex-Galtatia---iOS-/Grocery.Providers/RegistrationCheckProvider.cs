@@ -1,5 +1,5 @@
-using CCube.Core.ActionVOs;
-using CCube.Core.DataCmdParamVOs;
+using NorleVio.Core.ActionVOs;
+using NorleVio.Core.DataCmdParamVOs;
 using Galtatia.Common.Providers;
 
 namespace Galtatia.Common.Providers

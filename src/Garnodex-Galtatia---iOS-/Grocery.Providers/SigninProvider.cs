@@ -1,6 +1,6 @@
 using System;
-using CCube.Core.ActionVOs;
-using CCube.Core.DataCmdParamVOs;
+using NorleVio.Core.ActionVOs;
+using NorleVio.Core.DataCmdParamVOs;
 using Galtatia.Common.Managers;
 
 namespace Galtatia.Common.Providers

@@ -1,5 +1,6 @@
 // Stand-in for iOS: the root object of Foundation, with the calls that run work on the main loop.
 using System;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace Foundation
@@ -7,12 +8,28 @@ namespace Foundation
 	public class NSObject : IDisposable, IEquatable<NSObject>
 	{
 		static long nextHandle = 1;
+		static readonly Dictionary<IntPtr, WeakReference<NSObject>> live = new Dictionary<IntPtr, WeakReference<NSObject>>();
 
 		IntPtr handle;
 
 		public NSObject()
 		{
 			handle = new IntPtr(Interlocked.Increment(ref nextHandle));
+			lock (live)
+			{
+				live[handle] = new WeakReference<NSObject>(this);
+			}
+		}
+
+		/// <summary>The live object made with this handle, or null (what ObjCRuntime.Runtime.GetNSObject answers).</summary>
+		public static NSObject FromHandle(IntPtr handle)
+		{
+			NSObject obj;
+			lock (live)
+			{
+				WeakReference<NSObject> reference;
+				return live.TryGetValue(handle, out reference) && reference.TryGetTarget(out obj) ? obj : null;
+			}
 		}
 
 		public NSObject(IntPtr handle)

@@ -1,5 +1,5 @@
 using System;
-using CCube.IOS.Core.External;
+using NorleVio.IOS.Core.External;
 using Galtatia.Common.PlatformServices;
 
 namespace Core.Support.iOS

@@ -1,6 +1,6 @@
 using System;
-using CCube.Grocery.DataCmdParamVOs.Tactical;
-using CCube.Core.DataCmdParamVOs;
+using NorleVio.Grocery.DataCmdParamVOs.Tactical;
+using NorleVio.Core.DataCmdParamVOs;
 using Galtatia.Common.Providers;
 
 namespace Galtatia.Common.Providers.IdentityV1

@@ -1,10 +1,10 @@
 using System;
-using CCube.Core.DataCmdParamVOs;
-using CCube.Identity.DataCmdParamVOs.Tactical;
-using CCube.Identity;
-using CCube.IOS.Core.Common.PersistentData;
-using CCube.Core.ActionVOs;
-using CCube.Core.Common.CoreContext;
+using NorleVio.Core.DataCmdParamVOs;
+using NorleVio.Identity.DataCmdParamVOs.Tactical;
+using NorleVio.Identity;
+using NorleVio.IOS.Core.Common.PersistentData;
+using NorleVio.Core.ActionVOs;
+using NorleVio.Core.Common.CoreContext;
 using Galtatia.Common.Providers;
 
 namespace Galtatia.Common.Providers.IdentityV1

@@ -1,8 +1,8 @@
 namespace Grocery.iOS
 {
     using System.Linq;
-    using CCube.Core.ActionVOs;
-    using CCube.Grocery.Entity.Tactical;
+    using NorleVio.Core.ActionVOs;
+    using NorleVio.Grocery.Entity.Tactical;
     using Common;
     using CoreGraphics;
     using Foundation;

@@ -1,13 +1,13 @@
 using System;
 using UIKit;
-using CCube.IOS.Core;
+using NorleVio.IOS.Core;
 using Galtatia.iOS.UI;
 using Galtatia.Common;
 using Galtatia.Common.Entities;
 using Settings;
 using Foundation;
 using Galtatia.Common.Resources;
-using CCube.Core.Logger;
+using NorleVio.Core.Logger;
 using CoreGraphics;
 
 namespace Galtatia.iOS.UI
@@ -48,14 +48,14 @@ namespace Galtatia.iOS.UI
 			}
 		}
 		
-		protected override void Initialise(LogTypes logTypes, LogLevels logLevels, CCube.Core.SystemProfile.SystemProfileInfo profileInfo)
+		protected override void Initialise(LogTypes logTypes, LogLevels logLevels, NorleVio.Core.SystemProfile.SystemProfileInfo profileInfo)
 		{			
 			InitialiseCCube(logTypes, logLevels, profileInfo);
 			InitialiseUI ();
-			CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogTrace("GaltatiaAppDelegate::Initialise", "Initialise");
+			NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogTrace("GaltatiaAppDelegate::Initialise", "Initialise");
 		}
 		
-		protected void InitialiseCCube(LogTypes logTypes, LogLevels logLevels, CCube.Core.SystemProfile.SystemProfileInfo profileInfo)
+		protected void InitialiseCCube(LogTypes logTypes, LogLevels logLevels, NorleVio.Core.SystemProfile.SystemProfileInfo profileInfo)
 		{
 			base.Initialise(logTypes, logLevels, profileInfo);
 			registerUser = new RegisterUser ();

@@ -4,11 +4,11 @@ using Foundation;
 using Galtatia.iOS.UI;
 using UIKit;
 using CoreGraphics;
-using CCube.Grocery.Entity.Tactical;
+using NorleVio.Grocery.Entity.Tactical;
 using Galtatia.iOS.ErrorHandling;
 using Grocery.Resources;
 using Grocery.Common;
-using CCube.Grocery;
+using NorleVio.Grocery;
 
 namespace Grocery.iOS
 {
@@ -80,7 +80,7 @@ namespace Grocery.iOS
 					timeLabel.Text = Galtatia.Common.General.Formatter.FormatTime(chosenSlotDetails.SlotStartTime.Value) + " - "
 						+ Galtatia.Common.General.Formatter.FormatTime(chosenSlotDetails.SlotEndTime.Value);
 
-					if (chosenSlotDetails.SlotType == CCube.Grocery.SlotType.Home_Delivery)
+					if (chosenSlotDetails.SlotType == NorleVio.Grocery.SlotType.Home_Delivery)
 					{
 						chosenSlotTypeLabel.Text = GroceryResources.Avocado_Home_delivery + " ";
 					}

@@ -10,8 +10,8 @@ using Galtatia.Common;
 using Galtatia.Common.PlatformServices;
 using ObjCRuntime;
 using Galtatia.Common.Resources;
-using CCube.Core.ActionVOs;
-using CCube.IOS.Core;
+using NorleVio.Core.ActionVOs;
+using NorleVio.IOS.Core;
 using CoreGraphics;
 
 namespace Galtatia.iOS.UI

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using CCube.Core.Controller;
-using CCube.Core.ActionVOs;
-using CCube.Grocery.Entity.Tactical;
-using CCube.Core.Common;
-using CCube.Core.Common.CoreContext;
-using CCube.Core.DataCmdParamVOs;
-using CCube.Core.Logger;
-using CCube.Grocery.DataCmdParamVOs.Tactical;
-using CCube.Grocery.DataCmdResponseVOs;
+using NorleVio.Core.Controller;
+using NorleVio.Core.ActionVOs;
+using NorleVio.Grocery.Entity.Tactical;
+using NorleVio.Core.Common;
+using NorleVio.Core.Common.CoreContext;
+using NorleVio.Core.DataCmdParamVOs;
+using NorleVio.Core.Logger;
+using NorleVio.Grocery.DataCmdParamVOs.Tactical;
+using NorleVio.Grocery.DataCmdResponseVOs;
 
 // Grocery Manager Namespace
 namespace Grocery.Common {
@@ -27,7 +27,7 @@ namespace Grocery.Common {
 	    protected static object syncRoot = new Object();
 
         protected BasketEntity basketEntity;
-        protected List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity> basketItems = new List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity>();
+        protected List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity> basketItems = new List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity>();
         protected int totalClubcardPoints;
         protected float multiBuySavings;
         protected BasketUpdateStatus basketStatus = BasketUpdateStatus.Idle;
@@ -102,7 +102,7 @@ namespace Grocery.Common {
             {
                 basketItems.Clear();
             }
-            basketItems = new List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity>();
+            basketItems = new List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity>();
 
             basketEntity = null;
             totalClubcardPoints = 0;
@@ -275,7 +275,7 @@ namespace Grocery.Common {
 			return basketEntity;
 		}
 
-		public IEnumerable<CCube.Grocery.Entity.Tactical.BasketLineItemEntity> BasketItems()
+		public IEnumerable<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity> BasketItems()
 		{
 			return basketItems;
 		}
@@ -697,7 +697,7 @@ namespace Grocery.Common {
 				var internalResponse = response.ResponseVO as ListBasketCmdResponse;
                 basketEntity = internalResponse.BasketEntity;
                 surchargeController.UpdateSurchargeManager(basketEntity.BasketSurchargeMsg, basketEntity.BasketSurchargeHelpMsg);
-				basketItems = new List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity>(internalResponse.BasketLineItems);
+				basketItems = new List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity>(internalResponse.BasketLineItems);
 				multiBuySavings = internalResponse.BasketGuideMultiBuySavings;
                 totalClubcardPoints = internalResponse.BasketTotalClubcardPoints;
 
@@ -1061,7 +1061,7 @@ namespace Grocery.Common {
 
 				if (singleUpdateRequests.Count() == 0 || isInitialBasket == true || (basketItems.Count() == 0))
 				{
-					basketItems = new List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity>(responseVo.BasketLineItems);
+					basketItems = new List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity>(responseVo.BasketLineItems);
 				}
 				else
 				{
@@ -1092,7 +1092,7 @@ namespace Grocery.Common {
 			CoreContext.CoreContextManager.Logger.LogTrace("End --- BasketManager::HandleListBasketResponse");
 		}
 
-		protected virtual void TransformBasketItems(List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity> basketItemsToTransform)
+		protected virtual void TransformBasketItems(List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity> basketItemsToTransform)
 		{
 			//Intentionally empty
 		}
@@ -1121,7 +1121,7 @@ namespace Grocery.Common {
 			IEnumerable<string> updatingItemIds = singleUpdateRequests.Select(updatingItem => updatingItem.ProductId);
 
 			//Get all non updating items to process
-			List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity> processBasketItems = listBasketItems.Where(basketItem => 
+			List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity> processBasketItems = listBasketItems.Where(basketItem => 
 				!updatingItemIds.Contains(basketItem.ProductId)).ToList();
 
 			//Process items
@@ -1156,7 +1156,7 @@ namespace Grocery.Common {
 
                 totalClubcardPoints = 0;
                 
-			    basketItems = new List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity>();
+			    basketItems = new List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity>();
 
                 if (errStatusCode == GaltatiaStatus.Success || isInitialBasket)
                 {
@@ -1227,13 +1227,13 @@ namespace Grocery.Common {
 				CoreContext.CoreContextManager.Logger.LogTrace("Begin --- BasketManager::HandleChangeBasketMultipleResponse");
 
 				var errStatusCode = (GaltatiaStatus) actionResponse.ResponseVO.StatusCode;
-				var removeLineItems = new List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity>();
+				var removeLineItems = new List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity>();
 
 				//Get Updates items from response
 				List<SingleBasketUpdateItem> processedItems =
 					singleUpdateRequests.FindAll(i => i.RequestId == actionResponse.RequestId);
 				
-				List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity> response_basketitems = null;
+				List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity> response_basketitems = null;
 
 				if (processedItems == null || processedItems.Count == 0)
 				{
@@ -1251,7 +1251,7 @@ namespace Grocery.Common {
 				if (errStatusCode == GaltatiaStatus.Success || errStatusCode == GaltatiaStatus.ItemsRemoved)
 				{
 					ChangeBasketCmdResponse responseVo = actionResponse.ResponseVO as ChangeBasketCmdResponse;
-					response_basketitems = new List<CCube.Grocery.Entity.Tactical.BasketLineItemEntity>(responseVo.BasketLineItems);
+					response_basketitems = new List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity>(responseVo.BasketLineItems);
 					TransformBasketItems(response_basketitems);
 					basketEntity = responseVo.BasketEntity;
                     GroceryIOC.Resolve<ISurchargeController>().UpdateSurchargeManager(basketEntity.BasketSurchargeMsg, basketEntity.BasketSurchargeHelpMsg);
@@ -1280,7 +1280,7 @@ namespace Grocery.Common {
 								if (currentItemIndex != -1)
 								{
 							
-									CCube.Grocery.Entity.Tactical.BasketLineItemEntity currentBasketItem = basketItems[currentItemIndex];
+									NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity currentBasketItem = basketItems[currentItemIndex];
 									int newQuantity = currentBasketItem.BasketLineQuantity + updateItem.Quantity;
 
 									if (newQuantity > 0)
@@ -1348,7 +1348,7 @@ namespace Grocery.Common {
 								}
 								else
 								{
-									CCube.Grocery.Entity.Tactical.BasketLineItemEntity newItem = responseItem;
+									NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity newItem = responseItem;
 									if (newItem == null)
 									{
 										newItem = CreateBasketItemFromProduct(updateItem.Product);
@@ -1572,7 +1572,7 @@ namespace Grocery.Common {
 				        int index = basketItems.FindIndex(i => i.ProductId.Equals(updateItem.ProductId));
 				        if (index != -1)
 				        {
-				            CCube.Grocery.Entity.Tactical.BasketLineItemEntity item = basketItems[index];
+				            NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity item = basketItems[index];
 				            item.BasketLineQuantity += updateItem.Quantity;
 				            if (updateItem.IsCatchWeight)
 				            {
@@ -1724,7 +1724,7 @@ namespace Grocery.Common {
 		{
 			if (index < basketItems.Count() && index > -1)
 			{
-				CCube.Grocery.Entity.Tactical.BasketLineItemEntity basketItem = basketItems[index];
+				NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity basketItem = basketItems[index];
 				ProductEntity product = CreateProductFromBasketItem(basketItem);
 				ChangeBasket(product, quantity, product.CatchWeight);
 			}
@@ -1877,7 +1877,7 @@ namespace Grocery.Common {
             }
             else
             {
-				CCube.Grocery.Entity.Tactical.BasketLineItemEntity basketItem = CreateBasketItemFromProduct(product);
+				NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity basketItem = CreateBasketItemFromProduct(product);
 				basketItems.Insert(0, basketItem);
 				OnBasketItemAddedWithIndex(0);
             }
@@ -2018,9 +2018,9 @@ namespace Grocery.Common {
             return false;
         }
 
-        protected static CCube.Grocery.Entity.Tactical.BasketLineItemEntity CreateBasketItemFromProduct(ProductEntity product)
+        protected static NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity CreateBasketItemFromProduct(ProductEntity product)
         {
-			CCube.Grocery.Entity.Tactical.BasketLineItemEntity basketItem = new CCube.Grocery.Entity.Tactical.BasketLineItemEntity();
+			NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity basketItem = new NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity();
             basketItem.BaseProductId = product.BaseProductId;
             basketItem.EANBarcode = product.EANBarcode;
             basketItem.ImagePath = product.ImagePath;
@@ -2043,7 +2043,7 @@ namespace Grocery.Common {
             return basketItem;
         }
 
-		public ProductEntity CreateProductFromBasketItem(CCube.Grocery.Entity.Tactical.BasketLineItemEntity basketItem)
+		public ProductEntity CreateProductFromBasketItem(NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity basketItem)
 		{
 			ProductEntity product = new ProductEntity();
             if (basketItem != null)
