@@ -4,7 +4,7 @@ using Foundation;
 using UIKit;
 using NorleVio.Core.ActionVOs;
 using Grocery.Common;
-using NorleVio.IOS.Core.Extensions;
+
 using Galtatia.iOS.UI;
 using Galtatia.Common.Providers;
 using Galtatia.Common.Barcode;

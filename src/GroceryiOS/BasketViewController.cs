@@ -524,7 +524,7 @@ namespace Grocery.iOS
             {
                 if (!showingProgress)
                 {
-                    progressView = (GroceryProgressView)NorleVio.IOS.Core.Extensions.ViewExtensions.LoadViewFromNib("GroceryProgressView", null);
+                    progressView = (GroceryProgressView)UIViewExtensions.LoadViewFromNib("GroceryProgressView", null);
                     CGRect rect = new CGRect(View.Frame.X,
                                          View.Frame.Y,
                                          View.Frame.Width,

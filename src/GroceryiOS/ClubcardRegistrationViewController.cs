@@ -11,7 +11,7 @@ using Grocery.Common;
 using NorleVio.Core;
 using NorleVio.Core.ActionVOs;
 using NorleVio.IOS.Core;
-using NorleVio.IOS.Core.Extensions;
+
 
 namespace Grocery.iOS
 {
@@ -65,7 +65,7 @@ namespace Grocery.iOS
             } else {
                 Title = Grocery.Resources.GroceryResources.LHN_Add_your_Clubcard;
 
-                cardAppView = (ClubcardAppView)ViewExtensions.LoadViewFromNib ("ClubcardAppView", this.View);
+                cardAppView = (ClubcardAppView)UIViewExtensions.LoadViewFromNib ("ClubcardAppView", this.View);
                cardAppView.Frame = new CGRect (15, 18, cardAppView.Frame.Width, 60);
                 this.scrollPanel.AddSubview (cardAppView);
                 cardAppView.Initialise ();

@@ -7,7 +7,7 @@ using Foundation;
 using CoreGraphics;
 using Galtatia.Common.Resources;
 using NorleVio.IOS.Core.External;
-using NorleVio.IOS.Core.Extensions;
+
 using NorleVio.Grocery.Entity;
 using Galtatia.iOS.Utils;
 
@@ -90,7 +90,7 @@ namespace Galtatia.iOS.UI
             acceptTCButton.TouchUpInside += CheckOrUnCheck;
             termsHeaderView.AddSubview(acceptTCButton);
             
-			registerButton = NorleVio.IOS.Core.Extensions.GaltatiaButtonExtensions.GaltatiaBlueButton(CommonResources.Registration_Title, 
+			registerButton = GaltatiaButtonExtensions.GaltatiaBlueButton(CommonResources.Registration_Title, 
 			                                                                                 new CGSize(fieldWidth, 46));
             registerButton.Font = UIFontExtensions.HelveticaNeueMediumFont(19.0f);
             registerButton.Frame = new CGRect(15, 47, fieldWidth, 40);
@@ -373,7 +373,7 @@ namespace Galtatia.iOS.UI
                     TitleShowCell cell = tableView.DequeueReusableCell("TitleShowCell") as TitleShowCell;
                     if (cell == null)
                     {
-                        cell = (TitleShowCell)ViewExtensions.LoadViewFromNib("TitleShowCell", tableView);
+                        cell = (TitleShowCell)UIViewExtensions.LoadViewFromNib("TitleShowCell", tableView);
                         cell.SelectionStyle = UITableViewCellSelectionStyle.None;
                         cell.InitialiseCellWithDelegate(this);
                     }
@@ -532,7 +532,7 @@ namespace Galtatia.iOS.UI
                     TermsAndConditionCell cell = tableView.DequeueReusableCell("TermsAndConditionCell") as TermsAndConditionCell;
                     if (cell == null)
                     {
-                        cell = (TermsAndConditionCell)ViewExtensions.LoadViewFromNib("TermsAndConditionCell", tableView);
+                        cell = (TermsAndConditionCell)UIViewExtensions.LoadViewFromNib("TermsAndConditionCell", tableView);
                         cell.InitialiseCellWithDelegate(this);
                     }
                     return cell;

@@ -27,7 +27,7 @@ namespace Grocery.iOS
 	FavouriteTableViewEditingDelegate
 	{
 		public FavouritesViewController (FavouritesProvider favouritesProvider) : base(favouritesProvider, favouritesProvider, 
-            "FavouritesViewController", null, new GroceryNavBar(), pagedProviderSupportsPaging:true, isChildViewController:true)
+            "FavouritesViewController", null, new GroceryNavBar(), true, true)
 		{
 		}
 

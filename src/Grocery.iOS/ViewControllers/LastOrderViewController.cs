@@ -22,7 +22,7 @@ namespace Grocery.iOS
     [Register("LastOrderViewController")]
     public class LastOrderViewController : BasePagedProductViewController
 	{
-		public LastOrderViewController (ListLastOrderProvider lastOrderProvider) : base(lastOrderProvider, null, null, new GroceryNavBar(), pagedProviderSupportsPaging:true, isChildViewController:true)
+		public LastOrderViewController (ListLastOrderProvider lastOrderProvider) : base(lastOrderProvider, null, null, new GroceryNavBar(), true, true)
 		{
 		}
  

@@ -3,7 +3,7 @@ using CoreGraphics;
 
 using Foundation;
 using UIKit;
-using NorleVio.IOS.Core.Extensions;
+
 using Common.Resources;
 using Galtatia.iOS.UI;
 

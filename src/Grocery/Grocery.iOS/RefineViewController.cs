@@ -1,6 +1,6 @@
 using System;
 using CoreGraphics;
-using NorleVio.IOS.Core.Extensions;
+
 using Common.Resources;
 using Foundation;
 using UIKit;
@@ -395,7 +395,7 @@ namespace Grocery.iOS
             {
                 if (!showingProgress)
                 {
-                    progressView = (GroceryProgressView)ViewExtensions.LoadViewFromNib("GroceryProgressView", null);
+                    progressView = (GroceryProgressView)UIViewExtensions.LoadViewFromNib("GroceryProgressView", null);
 
                     CGRect newFrame = new CGRect(View.Frame.Left, 0, View.Frame.Width, View.Frame.Height + NavigationController.NavigationBar.Frame.Height);
                     progressView.Frame = newFrame;

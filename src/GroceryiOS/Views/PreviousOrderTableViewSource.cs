@@ -7,7 +7,7 @@ using ObjCRuntime;
 
 using Grocery.Resources;
 using Galtatia.iOS.UI;
-using NorleVio.IOS.Core.Extensions;
+
 
 namespace Grocery.iOS
 {
@@ -88,13 +88,13 @@ namespace Grocery.iOS
 
 		public override UITableViewCell GetCell (UITableView tableView, NSIndexPath indexPath)
 		{
-			FavouriteHubTopViewCell favouriteHubTopViewCell = (FavouriteHubTopViewCell)ViewExtensions.LoadViewFromNib("FavouriteHubTopViewCell", tableView);
+			FavouriteHubTopViewCell favouriteHubTopViewCell = (FavouriteHubTopViewCell)UIViewExtensions.LoadViewFromNib("FavouriteHubTopViewCell", tableView);
 			favouriteHubTopViewCell.InitialiseCellWithDelegate(statusChangeDelegate);
 
 			PreviousOrderTableViewCell orderCell = tableView.DequeueReusableCell(PreviousOrderTableViewCell.Key) as PreviousOrderTableViewCell;
 			if(orderCell == null)
 			{
-				orderCell = (PreviousOrderTableViewCell)ViewExtensions.LoadViewFromNib("PreviousOrderTableViewCell", tableView);
+				orderCell = (PreviousOrderTableViewCell)UIViewExtensions.LoadViewFromNib("PreviousOrderTableViewCell", tableView);
 			}
 
 			switch (indexPath.Section)
@@ -269,7 +269,7 @@ namespace Grocery.iOS
 
 		UITableViewCell GetPreviousOrderErrorCell(UITableView tableView, bool noPreviousOrders)
 		{
-			PreviousOrderErrorCell previousOrderCell = (PreviousOrderErrorCell)ViewExtensions.LoadViewFromNib("PreviousOrderErrorCell", tableView);
+			PreviousOrderErrorCell previousOrderCell = (PreviousOrderErrorCell)UIViewExtensions.LoadViewFromNib("PreviousOrderErrorCell", tableView);
 			previousOrderCell.UserInteractionEnabled = false;
 			previousOrderCell.Initialize ();
 			previousOrderCell.ShowActivityIndicator (previousOrderTableViewDelegate.PendingOrderProviderState (), noPreviousOrders);

@@ -3,7 +3,7 @@ using System.Linq;
 using CoreGraphics;
 using Foundation;
 using UIKit;
-using NorleVio.IOS.Core.Extensions;
+
 using NorleVio.Core.ActionVOs;
 using Grocery.Common;
 using Galtatia.Common.Providers;

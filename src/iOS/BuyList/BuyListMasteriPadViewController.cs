@@ -4,7 +4,7 @@ using System.Linq;
 using Foundation;
 using UIKit;
 
-using NorleVio.IOS.Core.Extensions;
+
 using Galtatia.iOS.Utils;
 using Galtatia.iOS.UI;
 

@@ -1,7 +1,7 @@
 using System;
 using UIKit;
 using Foundation;
-using NorleVio.IOS.Core.Extensions;
+
 using Galtatia.iOS.Utils;
 using Galtatia.iOS.UI;
 
@@ -44,7 +44,7 @@ namespace Grocery.iOS
 
             if (cell == null)
             {
-                cell = ViewExtensions.LoadViewFromNib((string)BuyListiPadCell.Key, tableView) as BuyListiPadCell;
+                cell = UIViewExtensions.LoadViewFromNib((string)BuyListiPadCell.Key, tableView) as BuyListiPadCell;
                 cell.InitialiseCell();
             }
 

@@ -66,7 +66,7 @@ namespace Grocery.iOS
                 }
                 else
                 {
-                    this.productProvider.Update();
+                    this.productProvider.Update(true);
                 }
             }
         }

@@ -1,7 +1,7 @@
 using System;
 using Foundation;
 using UIKit;
-using NorleVio.IOS.Core.Extensions;
+
 using Galtatia.iOS.UI;
 
 namespace Grocery.iOS

@@ -37,6 +37,8 @@ namespace CoreGraphics
 
 		public bool IsEmpty { get { return Width == 0 && Height == 0; } }
 
+		public static explicit operator CGSize(System.Drawing.SizeF size) { return new CGSize(size.Width, size.Height); }
+
 		public static bool operator ==(CGSize a, CGSize b) { return a.Width == b.Width && a.Height == b.Height; }
 		public static bool operator !=(CGSize a, CGSize b) { return !(a == b); }
 		public bool Equals(CGSize other) { return this == other; }
@@ -95,10 +97,25 @@ namespace CoreGraphics
 			return other.Left < Right && Left < other.Right && other.Top < Bottom && Top < other.Bottom;
 		}
 
+		public void Inflate(nfloat width, nfloat height)
+		{
+			X -= width;
+			Y -= height;
+			Width += 2 * width;
+			Height += 2 * height;
+		}
+
+		public void Inflate(CGSize size)
+		{
+			Inflate(size.Width, size.Height);
+		}
+
 		public CGRect Inset(nfloat dx, nfloat dy)
 		{
 			return new CGRect(X + dx, Y + dy, Width - 2 * dx, Height - 2 * dy);
 		}
+
+		public static implicit operator CGRect(System.Drawing.RectangleF rect) { return new CGRect(rect.X, rect.Y, rect.Width, rect.Height); }
 
 		public static bool operator ==(CGRect a, CGRect b) { return a.X == b.X && a.Y == b.Y && a.Width == b.Width && a.Height == b.Height; }
 		public static bool operator !=(CGRect a, CGRect b) { return !(a == b); }

@@ -32,6 +32,12 @@ namespace Foundation
 			}
 		}
 
+		/// <summary>A new unique handle, for an object made with its (IntPtr) constructor (as nib loading does).</summary>
+		internal static IntPtr AllocHandle()
+		{
+			return new IntPtr(Interlocked.Increment(ref nextHandle));
+		}
+
 		public NSObject(IntPtr handle)
 		{
 			this.handle = handle;

@@ -611,7 +611,7 @@ namespace Grocery.iOS
 
 		public void FavouritesCarouselOfferSelected(NorleVio.Grocery.Entity.Tactical.ProductEntity product)
 		{
-			var offersViewController = GroceryIOC.Resolve<IGroceryViewControllerFactory>().OffersViewControllerFromProduct(product, favouritesMode:true, specialOffersInProductMode:false, navigationModeOnSpecialOffers:false);
+			var offersViewController = GroceryIOC.Resolve<IGroceryViewControllerFactory>().OffersViewControllerFromProduct(product, true, false, false);
 			NavigationController.PushViewController (offersViewController, true);
 		}
 

@@ -4,7 +4,7 @@ using Foundation;
 using NorleVio.Grocery.Entity.Tation;
 using NorleVio.Grocery.Entity.Tactical;
 using NorleVio.Grocery.Entity.Strategic;
-using NorleVio.IOS.Core.Extensions;
+
 using Galtatia.iOS.UI;
 using NorleVio.Core.Common;
 using Galtatia.iOS.Utils;

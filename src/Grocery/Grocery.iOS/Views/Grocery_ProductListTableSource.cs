@@ -6,7 +6,7 @@ using UIKit;
 using Grocery.Resources;
 using NorleVio.Grocery.Entity.Tactical;
 using Grocery.Common;
-using NorleVio.IOS.Core.Extensions;
+
 using Galtatia.iOS.UI;
 using NorleVio.Grocery.Entity.Tactical.PersonalShopper;
 
@@ -57,7 +57,7 @@ namespace Grocery.iOS
                 Grocery_ProductListCell cell = tableView.DequeueReusableCell("Grocery_ProductListCell") as Grocery_ProductListCell;
                 if (cell == null)
                 {
-                    cell = (Grocery_ProductListCell)ViewExtensions.LoadViewFromNib("Grocery_ProductListCell", tableView);
+                    cell = (Grocery_ProductListCell)UIViewExtensions.LoadViewFromNib("Grocery_ProductListCell", tableView);
                     cell.SelectionStyle = UITableViewCellSelectionStyle.None;
                     cell.ClipsToBounds = true;
                 }

@@ -19,17 +19,6 @@ using NorleVio.Grocery.VOFactory.Strategic;
 
 namespace Grocery.iOS
 {
-	public interface IJustCheckingTableViewSourceInterface : IBasketTableViewSourceInterface
-	{
-		int GetPromotionMissedItemCount();
-		int GetUnavailableItemsCount();
-		CGSize GetLabelSizeForUnavailableItemAtIndex(int index);
-		CGSize GetLabelSizeForPromotionMissedItemAtIndex(int index);
-		JustCheckingProductEntity GetPromotionMissedItemForIndex(int index);
-		void ShowRestOfShelfForItem(string productID,string shelfID, string productTitle,NSIndexPath indexPath);
-		void ShowOffersViewController(JustCheckingProductEntity product);
-	}
-
 	public abstract class JustCheckingBaseViewController : GroceryViewController, IJustCheckingTableViewSourceInterface
 	{
 		protected bool isJustCheckingUpdated = false;

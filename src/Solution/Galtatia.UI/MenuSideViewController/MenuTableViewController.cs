@@ -4,7 +4,7 @@ using UIKit;
 using CoreGraphics;
 using NorleVio.Core.Common.CoreContext;
 using NorleVio.Core.Logger;
-using NorleVio.IOS.Core.Extensions;
+
 using Foundation;
 using Galtatia.Common.Resources;
 

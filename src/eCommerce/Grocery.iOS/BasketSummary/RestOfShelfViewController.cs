@@ -46,7 +46,7 @@ namespace Grocery.iOS
 
             AddBasketChangeEventHandlers(true);
 
-            productProvider.Update();
+            productProvider.Update(true);
             SetTitleLabelColor();
         }
         private void SetTitleLabelColor()
@@ -99,7 +99,7 @@ namespace Grocery.iOS
         {
             this.basketSummaryView = this.View.LoadViewFromNib("BasketSummaryView") as BasketSummaryView;
 
-            this.basketSummaryView.Initialise(GroceryIOC.Resolve<IBasketController>().Basket(), GroceryIOC.Resolve<IBasketController>().TotalClubcardPoints(), GroceryIOC.Resolve<IBasketController>().MultiBuySavings());
+            this.basketSummaryView.Initialise(GroceryIOC.Resolve<IBasketController>().Basket(), GroceryIOC.Resolve<IBasketController>().TotalClubcardPoints(), GroceryIOC.Resolve<IBasketController>().MultiBuySavings(), null);
 
             this.View.AddSubview(this.basketSummaryView);
         }
@@ -278,7 +278,7 @@ namespace Grocery.iOS
 		{
 			switch ((long)e.ButtonIndex){
 			case 1:
-                productProvider.Update();
+                productProvider.Update(true);
 				break;
 			default:
 				break;

@@ -5,7 +5,7 @@ using Grocery.Common;
 using Galtatia.iOS.UI;
 using UIKit;
 using CoreGraphics;
-using NorleVio.IOS.Core.Extensions;
+
 using NorleVio.Core.Common;
 using NorleVio.Core.Utils;
 using NorleVio.Core.Logger;
@@ -502,7 +502,7 @@ namespace Grocery.iOS
                 if (!showingProgress)
                 {
                     DestroyProgress();
-                    progressView = (GroceryProgressView)ViewExtensions.LoadViewFromNib("GroceryProgressView", null);
+                    progressView = (GroceryProgressView)UIViewExtensions.LoadViewFromNib("GroceryProgressView", null);
                     progressView.SetAccessibilityId("progress_view");
 
                     progressView.Alpha = 0;
@@ -585,7 +585,7 @@ namespace Grocery.iOS
             {
                 if (errorView == null)
                 {
-                    errorView = (ViewExtensions.LoadViewFromNib("ContextualErrorView", View)
+                    errorView = (UIViewExtensions.LoadViewFromNib("ContextualErrorView", View)
                         as ContextualErrorView);
                     errorView.Initialise(iconSize, HandleErrorRetry, null, null);
                     errorView.Frame = View.Bounds;

@@ -11,7 +11,7 @@ using SDWebImage;
 using System.Collections.Generic;
 using NorleVio.Core.Common.CoreContext;
 using NorleVio.Core.Logger;
-using ProductTableViewSource;
+using static Grocery.iOS.ProductTableViewSource;
 using Galtatia.iOS.UI;
 using AddRemoveReuseableComponent;
 

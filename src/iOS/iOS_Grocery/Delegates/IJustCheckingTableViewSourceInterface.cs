@@ -5,7 +5,7 @@ using CoreGraphics;
 
 namespace Grocery.iOS
 {
-    public interface IJustCheckingTableViewSourceInterface
+    public interface IJustCheckingTableViewSourceInterface : IBasketTableViewSourceInterface
     {
         void AddButtonPressed(string productId);
         void RemoveButtonPressed(string productId);

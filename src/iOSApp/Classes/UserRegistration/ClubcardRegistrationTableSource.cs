@@ -1,6 +1,6 @@
 using NorleVio.Clubcard.Service;
 using NorleVio.Grocery.Entity;
-using NorleVio.IOS.Core.Extensions;
+
 using CoreGraphics;
 using Foundation;
 using System;
@@ -283,7 +283,7 @@ namespace Grocery.iOS
                 var cell = tableView.DequeueReusableCell("TitleShowCell") as TitleShowCell;
                 if (cell == null)
                     {
-                        cell = (TitleShowCell)NorleVio.IOS.Core.Extensions.ViewExtensions.LoadViewFromNib("TitleShowCell", tableView);
+                        cell = (TitleShowCell)UIViewExtensions.LoadViewFromNib("TitleShowCell", tableView);
                         cell.BackgroundView = new UIImageView(
                             UIImage.FromBundle(KCellBackgroundImagePath).CreateResizableImage(new UIEdgeInsets(20, 20, 20, 20)));
                         cell.SelectionStyle = UITableViewCellSelectionStyle.None;

@@ -7,7 +7,7 @@ using NorleVio.Core.Contracts;
 using NorleVio.Grocery.Api.BusinessEntities.ResponseVOs;
 using NorleVio.Grocery.Api.ResponseVOs;
 using NorleVio.Grocery.Contracts;
-using NorleVio.IOS.Core.Extensions;
+
 using CoreGraphics;
 using Foundation;
 using Grocery.Common;

@@ -8,7 +8,7 @@ using NorleVio.Core.ActionVOs;
 using NorleVio.Grocery.DataManager;
 using NorleVio.Grocery.DataContainer;
  
-using NorleVio.IOS.Core.Extensions;
+
 using NorleVio.Grocery.AssociatedProductsVOs;
 using Grocery.Common;
 using NorleVio.Grocery.DataCmdParamVOs.Tactical;
@@ -107,7 +107,7 @@ namespace Grocery.iOS
 			{
 				if (!showingProgress)
 				{
-					progressView = (GroceryProgressView)ViewExtensions.LoadViewFromNib ("GroceryProgressView", null);
+					progressView = (GroceryProgressView)UIViewExtensions.LoadViewFromNib ("GroceryProgressView", null);
 					CGRect newFrame = new CGRect(this.View.Frame.Left,0, this.View.Frame.Width,this.View.Frame.Height+ this.NavigationController.NavigationBar.Frame.Height);
 					progressView.Frame = newFrame;
 					progressView.Initialise(string.Empty, string.Empty, false);

@@ -218,7 +218,7 @@ namespace Grocery.iOS
 		{
 			if (isClickAndCollectResved)
 			{
-				ChooseDeliverySlotViewController slotChooseView = new ChooseDeliverySlotViewController (SlotType.ClickAndCollect, dt.ChosenSlotDetails().VirtualStoreID, dt.ChosenSlotDetails().Postcode);
+				ChooseDeliverySlotViewController slotChooseView = new ChooseDeliverySlotViewController (SlotType.ClickAndCollect, dt.ChosenSlotDetails().VirtualStoreID, dt.ChosenSlotDetails().Postcode, 0);
 				NavigationController.PushViewController(slotChooseView, true);
 			}
 			else

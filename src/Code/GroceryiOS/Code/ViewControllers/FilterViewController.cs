@@ -4,7 +4,7 @@ using Foundation;
 using UIKit;
 
 using NorleVio.Core.Common;
-using NorleVio.IOS.Core.Extensions;
+
 using Galtatia.iOS.UI;
 
 using Grocery.Common;
@@ -158,7 +158,7 @@ namespace Grocery.iOS
                 if (!showingProgress)
                 {
                     // Initialise and add progress view, limited to banner to avoid blocking nav bar for cancel button etc...
-                    this.progressView = (GroceryProgressView)(ViewExtensions.LoadViewFromNib("GroceryProgressView", null));
+                    this.progressView = (GroceryProgressView)(UIViewExtensions.LoadViewFromNib("GroceryProgressView", null));
                     CoreGraphics.CGRect viewFrame = new CoreGraphics.CGRect(this.View.Frame.Left, 0, this.View.Frame.Width,
                                                                             this.View.Frame.Height + this.NavigationController.NavigationBar.Frame.Height);
                     this.progressView.Frame = viewFrame;

@@ -3,7 +3,7 @@ using System;
 using Foundation;
 using UIKit;
 
-using NorleVio.IOS.Core.Extensions;
+
 using Galtatia.iOS.UI;
 
 namespace Grocery.iOS
@@ -40,7 +40,7 @@ namespace Grocery.iOS
             SortOptionCell cell = tableView.DequeueReusableCell(SortCellId) as SortOptionCell;
             if (cell == null)
             {
-                cell = ViewExtensions.LoadViewFromNib(SortCellNibName, tableView) as SortOptionCell;
+                cell = UIViewExtensions.LoadViewFromNib(SortCellNibName, tableView) as SortOptionCell;
                 cell.Initialise(this);
             }
 

@@ -1,7 +1,7 @@
 using System;
 using UIKit;
 using Foundation;
-using NorleVio.IOS.Core.Extensions;
+
 
 using Grocery.Common;
 using Galtatia.iOS.UI;
@@ -75,7 +75,7 @@ namespace Grocery.iOS
                 SortOptionCell sortOptionCell = tableView.DequeueReusableCell(SortCellId) as SortOptionCell;
                 if (sortOptionCell == null)
                 {
-                    sortOptionCell = ViewExtensions.LoadViewFromNib(SortCellNibName, tableView) as SortOptionCell;
+                    sortOptionCell = UIViewExtensions.LoadViewFromNib(SortCellNibName, tableView) as SortOptionCell;
                     sortOptionCell.Initialise(this);
                 }
 
@@ -107,7 +107,7 @@ namespace Grocery.iOS
                 FilterOptionCell filterOptionCell = tableView.DequeueReusableCell(FilterCellId) as FilterOptionCell;
                 if (filterOptionCell == null)
                 {
-                    filterOptionCell = ViewExtensions.LoadViewFromNib("FilterOptionCell", tableView) as FilterOptionCell;
+                    filterOptionCell = UIViewExtensions.LoadViewFromNib("FilterOptionCell", tableView) as FilterOptionCell;
                     filterOptionCell.Initialise(sourceDelegate);
                     filterOptionCell.ClipsToBounds = true;
                 }

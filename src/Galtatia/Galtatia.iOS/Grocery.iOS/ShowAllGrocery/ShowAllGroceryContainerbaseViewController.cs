@@ -192,7 +192,7 @@ namespace Grocery.iOS
             if (groceryController.CatergoriesProvider().State() == ProviderState.Updating)
                 HandleProviderUpdating();
             else
-                groceryController.CatergoriesProvider().Update();
+                groceryController.CatergoriesProvider().Update(true);
         }
 
         /*

@@ -2,7 +2,7 @@ using System;
 using MonoTouch.Dialog;
 using Galtatia.Common.Managers;
 using Galtatia.Common.Providers;
-using Galtatia.iOS.Resources;
+using Grocery.Resources;
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
 using Foundation;
@@ -42,7 +42,7 @@ namespace Grocery.iOS
 		public override void ViewDidLoad()
         {
 			base.ViewDidLoad();
-            productProvider.Update();
+            productProvider.Update(true);
 
             string[] words = deliveryDate.Split(' ');
             string day = words[0];
@@ -85,7 +85,7 @@ namespace Grocery.iOS
 				}
 				else
 				{
-					productProvider.Update();
+					productProvider.Update(true);
 				}
 			}
 		}

@@ -58,7 +58,7 @@ namespace Grocery.iOS
                 }
                 else
                 {
-                    favProvider.Update();
+                    favProvider.Update(true);
                 }
 
                 if (usualProvider.State().Equals(ProviderState.Updating))
@@ -67,7 +67,7 @@ namespace Grocery.iOS
                 }
                 else
                 {
-                    usualProvider.Update();
+                    usualProvider.Update(true);
                 }
             }
         }
@@ -123,8 +123,8 @@ namespace Grocery.iOS
             base.ViewWillAppear(animated);
             if (groceryController.SignedIn())
             {
-                favProvider.Update();
-                usualProvider.Update();
+                favProvider.Update(true);
+                usualProvider.Update(true);
             }
         }
 

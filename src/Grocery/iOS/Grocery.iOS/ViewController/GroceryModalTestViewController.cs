@@ -1,7 +1,7 @@
 using MonoTouch.Dialog;
 using Foundation;
 using UIKit;
-using NorleVio.IOS.Core.Extensions;
+
 using NorleVio.Core.Common.CoreContext;
 using NorleVio.IOS.Core.Presentations;
 using Grocery.Common;

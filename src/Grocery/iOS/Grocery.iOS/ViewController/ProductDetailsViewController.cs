@@ -1,6 +1,6 @@
 using NorleVio.Core.Common.CoreContext;
 using System;
-using NorleVio.IOS.Core.Extensions;
+
 using Grocery.Common;
 using Grocery.Resources;
 using System.Linq;
@@ -64,7 +64,7 @@ namespace Grocery.iOS
 			base.ViewDidLoad ();
             NavigationController.SetNavigationBarHidden (false, true);
 			View.BackgroundColor = UIColor.White;
-			detailView = ViewExtensions.LoadViewFromNib ("ProductDetailView", this.View) as ProductDetailView;
+			detailView = UIViewExtensions.LoadViewFromNib ("ProductDetailView", this.View) as ProductDetailView;
 			detailView.Frame = new CGRect (0, 0, View.Frame.Width, View.Frame.Height);
 			detailView.BackgroundColor = UIColor.White;
 			detailView.selectedProductIndex = this.selectedProductIndex;
@@ -269,7 +269,7 @@ namespace Grocery.iOS
 		{
 			if (e.ButtonIndex == 1) {
 				// "Retry"
-				productDetailProvider.Update ();
+				productDetailProvider.Update (true);
 			} else {
 				detailView.LoadHTMLInWebView (string.Empty);
 			}

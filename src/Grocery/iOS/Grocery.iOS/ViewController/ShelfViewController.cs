@@ -8,7 +8,7 @@ using Grocery.Common;
 using Grocery.Resources;
 using NorleVio.IOS.Core.CoreVCs;
 using CoreAnimation;
-using NorleVio.IOS.Core.Extensions;
+
 using NorleVio.IOS.Core.Presentations;
 using NorleVio.Core.Presentation.Config;
 using NorleVio.IOS.Core;
@@ -24,7 +24,7 @@ namespace Grocery.iOS
 		private string categoryName;
 		
 		public ShelfViewController (ShelfProvider shelfProvider, string categoryName)
-		   : base (shelfProvider, shelfProvider, null, null, new GroceryNavBar (), true)
+		   : base (shelfProvider, shelfProvider, null, null, new GroceryNavBar (), true, true)
 		{
 			this.categoryName = categoryName;
 		}
@@ -39,7 +39,7 @@ namespace Grocery.iOS
 		{			
 			base.ViewDidLoad ();
 			sortFilterView.Title = categoryName;
-			productProvider.Update ();
+			productProvider.Update (true);
 		}
 		
 		protected override string AnalyticPageName ()

@@ -5,7 +5,7 @@ using NorleVio.Core.ActionVOs;
 using NorleVio.Common.Entity.Tactical;
 using NorleVio.Common.DataCmdParamVOs.Tactical;
 using NorleVio.Common.DataCmdResponseVOs;
-using NorleVio.Common.Service.Tactical;
+
 
 using Galtatia.Common.Providers;
 

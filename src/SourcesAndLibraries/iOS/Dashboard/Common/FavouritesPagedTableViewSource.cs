@@ -75,21 +75,21 @@ namespace Grocery.iOS
 			if(tableView.Editing)
 			{
 				//set up the paging
-				if(ProductProvider.ShouldPage())
+				if((ProductProvider as IPagedProductProvider).ShouldPage())
 				{
 					int pageThreshold = ProductProvider.ProductCount() - (PagingOffset + favouriteTableViewEditingDelegate.WhyNotTryCount());
-					if(pageThreshold <= indexPath.Row && tableViewSourceHandler.IsLoadedTableContent())
+					if(pageThreshold <= indexPath.Row && (tableViewSourceHandler as IPagedProductTableViewSource).IsLoadedTableContent())
 					{
-						if (tableViewSourceHandler.CurrentPageNumber() == ProductProvider.CurrentPage())
+						if ((tableViewSourceHandler as IPagedProductTableViewSource).CurrentPageNumber() == (ProductProvider as IPagedProductProvider).CurrentPage())
 						{   
 							//if the view needs reloaded we need to reduce the page number we are currently on by one so that it will reload.
-							tableViewSourceHandler.ReducePageNumber();
+							(tableViewSourceHandler as IPagedProductTableViewSource).ReducePageNumber();
 							PagingOffset = 4;   //now load this many products above the threshold to let table view scroll back to where it was
 						}
 						else
 						{
 							PagingOffset = 1; //by default load the next one.
-							tableViewSourceHandler.LoadNextPage();
+							(tableViewSourceHandler as IPagedProductTableViewSource).LoadNextPage();
 						}
 					}
 				}

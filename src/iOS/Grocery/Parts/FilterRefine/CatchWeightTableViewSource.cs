@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using NorleVio.Grocery.Entity.Tactical;
-using NorleVio.IOS.Core.Extensions;
+
 using CGRect=CoreGraphics.CGRect;
 using Galtatia.iOS.UI;
 using Grocery.Common;

@@ -4,10 +4,10 @@ using NorleVio.Core.ActionVOs;
 
 using NorleVio.Grocery.Entity.Tactical;
 
-using NorleVio.Grocery.Request.Tactical;
-using NorleVio.Grocery.Service.Tactical;
 
-using NorleVio.Grocery.RestCmdVOs.Tactical;
+
+
+
 using NorleVio.Grocery.RestResults.Tactical;
 
 using NorleVio.Grocery.DataCmdParamVOs.Tactical;

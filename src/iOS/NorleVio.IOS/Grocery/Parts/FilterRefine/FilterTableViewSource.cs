@@ -1,6 +1,6 @@
 using System;
 using NorleVio.Grocery.VOs.App;
-using NorleVio.IOS.Core.Extensions;
+
 using NorleVio.IOS.Core.Logging;
 using Foundation;
 using Grocery.Common;
@@ -49,7 +49,7 @@ namespace Grocery.iOS
 
 			if (cell == null)
 			{
-				cell = ViewExtensions.LoadViewFromNib("FilterOptionCell", tableView) as FilterOptionCell;
+				cell = UIViewExtensions.LoadViewFromNib("FilterOptionCell", tableView) as FilterOptionCell;
 				cell.ClipsToBounds = true;
 			}
 

@@ -5,7 +5,7 @@ namespace Galtatia.iOS.UI
 {
 	public static class GaltatiaButtonExtensions
 	{
-		public static UIButton GaltatiaBlueButton(string title, CGSize size)
+		public static UIButton GaltatiaBlueButton(this string title, CGSize size)
 		{
 			UIImage backgroundImage = UIImage.FromBundle("Galtatia.UI/Buttons/blue_button_stretchable.png").CreateResizableImage(new UIEdgeInsets(2, 2, 3, 3));
 			UIImage rolloverImage = UIImage.FromBundle("Galtatia.UI/Buttons/blue_pressed_button_stretchable.png").CreateResizableImage(new UIEdgeInsets(2, 2, 3, 3));
@@ -19,7 +19,7 @@ namespace Galtatia.iOS.UI
 			return button;
 		}
 
-		public static UIButton GaltatiaGreyButton(string title, CGSize size)
+		public static UIButton GaltatiaGreyButton(this string title, CGSize size)
 		{
 			UIImage backgroundImage = UIImage.FromBundle("Galtatia.UI/Buttons/grey_button_stretchable.png").CreateResizableImage(new UIEdgeInsets(3, 3, 4, 4));
 			UIImage rolloverImage = UIImage.FromBundle("Galtatia.UI/Buttons/grey_pressed_button_stretchable.png").CreateResizableImage(new UIEdgeInsets(2, 2, 3, 3));

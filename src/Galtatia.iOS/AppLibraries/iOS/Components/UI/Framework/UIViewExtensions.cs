@@ -22,6 +22,16 @@ namespace Galtatia.iOS.UI
 			return view;
 		}
 
+		public static UIView LoadViewFromNib(this UIView view, string nibName)
+		{
+			return LoadViewFromNib(nibName, view);
+		}
+
+		public static UIView LoadViewFromNib(this UIView view, string nibName, UIView parent)
+		{
+			return LoadViewFromNib(nibName, parent);
+		}
+
 		public static void RemoveAllSubViews(this UIView view)
 		{
 			while(view.Subviews.Length > 0)

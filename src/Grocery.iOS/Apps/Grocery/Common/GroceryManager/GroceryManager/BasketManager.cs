@@ -11,6 +11,7 @@ using NorleVio.Core.DataCmdParamVOs;
 using NorleVio.Core.Logger;
 using NorleVio.Grocery.DataCmdParamVOs.Tactical;
 using NorleVio.Grocery.DataCmdResponseVOs;
+using Galtatia.iOS.UI;
 
 // Grocery Manager Namespace
 namespace Grocery.Common {

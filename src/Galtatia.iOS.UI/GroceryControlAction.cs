@@ -1,0 +1,10 @@
+namespace Galtatia.iOS.UI
+{
+	/// <summary>
+	/// The actions IGroceryController.ExecuteControlAction hands to the IGroceryControlDelegate.
+	/// </summary>
+	public enum GroceryControlAction
+	{
+		InitiateCheckout
+	}
+}

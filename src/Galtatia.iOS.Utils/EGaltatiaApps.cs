@@ -1,0 +1,11 @@
+namespace Galtatia.iOS.Utils
+{
+	/// <summary>
+	/// The other Galtatia apps this app opens.
+	/// </summary>
+	public enum EGaltatiaApps
+	{
+		eGaltatiaDigitalCoupon,
+		eTescoiPadGroceries
+	}
+}

@@ -1,0 +1,14 @@
+using Galtatia.iOS.UI;
+
+namespace Grocery.Common
+{
+	/// <summary>
+	/// Registers the app's controllers and providers in the container, then initialises them.
+	/// </summary>
+	public interface IGroceryFactory
+	{
+		void RegisterClasses();
+
+		void InitialiseClasses(IGroceryControlDelegate controlDelegate);
+	}
+}

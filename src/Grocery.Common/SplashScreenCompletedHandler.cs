@@ -1,0 +1,5 @@
+namespace Grocery.Common
+{
+	//Callback when the splash screen's animation has ended
+	public delegate void SplashScreenCompletedHandler();
+}

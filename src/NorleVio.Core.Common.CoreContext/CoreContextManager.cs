@@ -1,0 +1,19 @@
+// Files that import NorleVio.Core.Common write CoreContext.CoreContextManager: one alias makes that name reach this class.
+global using CoreContext = NorleVio.Core.Common.CoreContext;
+using NorleVio.Core.Logger;
+
+namespace NorleVio.Core.Common.CoreContext
+{
+	/// <summary>
+	/// Holds what the whole app shares: the logger.
+	/// </summary>
+	public static class CoreContextManager
+	{
+		static readonly CoreLogger logger = new CoreLogger();
+
+		public static CoreLogger Logger
+		{
+			get { return logger; }
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using NorleVio.Core.ActionVOs;
+
+namespace NorleVio.Core.Controller
+{
+	public interface IController
+	{
+		int ExecuteCommand(ActionRequest request);
+		void CancelCommand(int requestId);
+	}
+}

@@ -1,0 +1,37 @@
+// Stand-in for iOS: Foundation's set of indexes (the sections a table view reloads).
+using System;
+using System.Collections.Generic;
+
+namespace Foundation
+{
+	public class NSIndexSet : NSObject
+	{
+		readonly SortedSet<nuint> indexes = new SortedSet<nuint>();
+
+		public NSIndexSet()
+		{
+		}
+
+		public NSIndexSet(nuint index)
+		{
+			indexes.Add(index);
+		}
+
+		public static NSIndexSet FromIndex(nint index)
+		{
+			return new NSIndexSet((nuint)index);
+		}
+
+		public nuint Count
+		{
+			get { return (nuint)indexes.Count; }
+		}
+
+		public nuint[] ToArray()
+		{
+			nuint[] result = new nuint[indexes.Count];
+			indexes.CopyTo(result);
+			return result;
+		}
+	}
+}
