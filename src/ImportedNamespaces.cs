@@ -248,10 +248,6 @@ namespace Grocery.iOS.Analytics
 {
 }
 
-namespace Grocery.iOS.Common
-{
-}
-
 namespace Grocery.iOS.Components
 {
 }

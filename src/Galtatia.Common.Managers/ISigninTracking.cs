@@ -5,5 +5,18 @@ namespace Galtatia.Common.Managers
 	/// </summary>
 	public interface ISigninTracking
 	{
+		void SigninOpened();
+
+		void SigninAttempt();
+
+		void Register();
+
+		void ForgottenPassword();
+
+		void SignInCancelled();
+
+		void SigninSuccess();
+
+		void SigninFailed(int error, string errorDescription);
 	}
 }

@@ -237,30 +237,16 @@ namespace NorleVio.Core.Controller
 
 		static Dictionary<String, Type> FindResponseTypes()
 		{
+			// The response VOs are the app's own, compiled beside the base class.
 			Dictionary<String, Type> types = new Dictionary<String, Type>();
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			foreach (Type type in typeof(DataCmdResponseVO).Assembly.GetTypes())
 			{
-				foreach (Type type in TypesOf(assembly))
+				if (typeof(DataCmdResponseVO).IsAssignableFrom(type) && !type.IsAbstract && !types.ContainsKey(type.Name))
 				{
-					if (type != null && typeof(DataCmdResponseVO).IsAssignableFrom(type) && !type.IsAbstract && !types.ContainsKey(type.Name))
-					{
-						types.Add(type.Name, type);
-					}
+					types.Add(type.Name, type);
 				}
 			}
 			return types;
-		}
-
-		static Type[] TypesOf(Assembly assembly)
-		{
-			try
-			{
-				return assembly.GetTypes();
-			}
-			catch (ReflectionTypeLoadException ex)
-			{
-				return ex.Types;
-			}
 		}
 
 		#endregion

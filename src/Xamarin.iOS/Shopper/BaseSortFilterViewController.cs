@@ -6,7 +6,7 @@ using NorleVio.Core.Common;
 using NorleVio.Grocery.Entity.Tactical;
 using Foundation;
 using Grocery.Common;
-using Galtatia.Common.Exception;
+
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
 using Galtatia.iOS.SideMenu;

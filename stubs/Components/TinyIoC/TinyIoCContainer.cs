@@ -82,6 +82,13 @@ namespace TinyIoC
 			return AddRegistration(typeof(RegisterType), String.Empty, new RegisterOptions(typeof(RegisterImplementation), instance));
 		}
 
+		public RegisterOptions Register<RegisterType, RegisterImplementation>(RegisterImplementation instance, string name)
+			where RegisterType : class
+			where RegisterImplementation : class, RegisterType
+		{
+			return AddRegistration(typeof(RegisterType), name, new RegisterOptions(typeof(RegisterImplementation), instance));
+		}
+
 		RegisterOptions AddRegistration(Type registerType, string name, RegisterOptions options)
 		{
 			lock (sync)

@@ -62,7 +62,7 @@ namespace ObjCRuntime
 		[ModuleInitializer]
 		internal static void Install()
 		{
-			AssemblyLoadContext.Default.ResolvingUnmanagedDll += Resolve;
+			AssemblyLoadContext.GetLoadContext(typeof(Runtime).Assembly).ResolvingUnmanagedDll += Resolve;
 		}
 
 		static IntPtr Resolve(Assembly assembly, string libraryName)

@@ -54,7 +54,7 @@ namespace UIKit
 			{
 				assemblies.Add(Assembly.GetEntryAssembly());
 			}
-			assemblies.AddRange(AppDomain.CurrentDomain.GetAssemblies());
+			assemblies.AddRange(System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(UIApplication).Assembly).Assemblies);
 			Type byName = null;
 			foreach (Assembly assembly in assemblies.Distinct())
 			{

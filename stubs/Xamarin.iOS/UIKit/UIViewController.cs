@@ -89,9 +89,25 @@ namespace UIKit
 
 		public virtual void LoadView()
 		{
-			if (NibName != null)
+			NSBundle bundle = NibBundle ?? NSBundle.MainBundle;
+			string nibName = NibName;
+			if (nibName == null)
 			{
-				(NibBundle ?? NSBundle.MainBundle).LoadNib(NibName, this, null);
+				// As iOS does without a nib name: the nib named after the class, without "Controller" first.
+				string className = GetType().Name;
+				string shortName = className.EndsWith("Controller") ? className.Substring(0, className.Length - "Controller".Length) : null;
+				if (shortName != null && bundle.PathForResource(shortName, "xib") != null)
+				{
+					nibName = shortName;
+				}
+				else if (bundle.PathForResource(className, "xib") != null)
+				{
+					nibName = className;
+				}
+			}
+			if (nibName != null)
+			{
+				bundle.LoadNib(nibName, this, null);
 			}
 		}
 

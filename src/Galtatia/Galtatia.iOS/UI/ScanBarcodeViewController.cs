@@ -1,4 +1,5 @@
 using System;
+using Foundation;
 using UIKit;
 using Galtatia.iOS.Utils;
 using CoreGraphics;

@@ -349,7 +349,7 @@ namespace Grocery.iOS
 		public void TrackBasketView(BasketViewType basketViewType)
 		{
             ClearADMSProperties();
-            if (basketViewType == BasketViewType.BasketViewTypeDetailed)
+            if (basketViewType == BasketViewType.GridView)
 			{
                 ADMSMeasurer.SetProp(19, "Grid View");
                 ADMSMeasurer.SetProp(42, "Basket Grid View");
@@ -623,12 +623,12 @@ namespace Grocery.iOS
 			{
                 if (amendOpType == AmendOpertionType.AmendCancel)
 					TrackCancelAmendOrder();
-                else if (amendOpType == AmendOpertionType.AmendStart)
+                else if (amendOpType == AmendOpertionType.AmendMakeChange)
 					TrackOrderBeingAmendedWithOrderNumber();
                 else if (amendOpType == AmendOpertionType.AmendSave)
 					TrackAmendOrderBeingSavedWithOrderNumber();
 
-                if(amendOpType != AmendOpertionType.AmendStart)
+                if(amendOpType != AmendOpertionType.AmendMakeChange)
 					orderNumber = string.Empty;				
                 
                 amendOpType = AmendOpertionType.AmendOperationNone;

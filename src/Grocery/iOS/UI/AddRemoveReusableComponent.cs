@@ -6,7 +6,7 @@ using UIKit;
 using Galtatia.iOS.UI;
 using Grocery.iOS;
 using Galtatia.iOS.Utils;
-using Grocery.iOS.Common;
+
 using Grocery.Common;
 using CoreGraphics;
 using CoreAnimation;

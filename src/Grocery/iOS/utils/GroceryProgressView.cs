@@ -11,7 +11,7 @@ using Zendarel.iOS.FilterTemplate.Utils;
 
 using ObjCRuntime;
 using Galtatia.iOS.UI;
-using Grocery.iOS.Common;
+
 using Galtatia.iOS.Utils;
 
 namespace Grocery.iOS

@@ -837,7 +837,7 @@ namespace Grocery.iOS
 		
 		private void SlotsUpdated ()
 		{
-			if (dt.SlotsUpdateState() == SlotState.Ready)
+			if (dt.SlotsUpdateState() == SlotState.Idle)
 			{
 				if (this.state == ChooseSlotState.Initialising)
 				{

@@ -4,7 +4,8 @@ namespace Grocery.iOS
     {
         TermsAndCondition, 
         PrivacyAndCookies,
-        Version
+        Version,
+        Count
     }
 
     internal enum HelpAndAbout
@@ -18,7 +19,8 @@ namespace Grocery.iOS
         Help,
         ContactUs,
         FeedbackOnThisApp,
-        SignUpForEmails
+        SignUpForEmails,
+        Count
     }
 
     public interface HelpAboutTableViewSourceInterface

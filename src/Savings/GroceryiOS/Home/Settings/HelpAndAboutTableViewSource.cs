@@ -1,5 +1,6 @@
 namespace Grocery.iOS
 {
+    using System;
     using Foundation;
     using UIKit;
     using CoreGraphics;

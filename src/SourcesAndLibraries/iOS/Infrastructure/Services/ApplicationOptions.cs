@@ -132,7 +132,7 @@ namespace Grocery.iOS
 		{
 			switch (applicationNumber) {
 
-				case ApplicationNumber.AppRatingHowManyCheckoutsDoUntilAppRatingButton:
+				case ApplicationNumber.CheckoutsForAppRating:
 			{
 				return CheckoutsForAppRating.IntValue;
 			}

@@ -1,0 +1,161 @@
+extern alias server;
+
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Foundation;
+using UIKit;
+using Grocery.iOS;
+
+namespace Grocery.Tests
+{
+	/// <summary>
+	/// The app as a user meets it: the back end's replacement on a free port, then the app started from Application.Main
+	/// on a thread of its own (the stand-in host runs its main loop there). Runs inside an Isolated scenario.
+	/// </summary>
+	public sealed class App : IDisposable
+	{
+		static readonly TimeSpan Patience = TimeSpan.FromSeconds(15);
+
+		readonly server::GroceryServer.Server backEnd;
+		readonly Thread mainThread;
+		readonly NSObject mainLoop = new NSObject();
+
+		App(string home)
+		{
+			backEnd = server::GroceryServer.Server.Start("http://127.0.0.1:0");
+			Environment.SetEnvironmentVariable("GROCERY_ApiBaseUrl", backEnd.BaseUrl);
+			Environment.SetEnvironmentVariable("GROCERY_HOME", home);
+
+			MethodInfo main = typeof(Application).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+			mainThread = new Thread(() => main.Invoke(null, new object[] { new string[0] }));
+			mainThread.IsBackground = true;
+			mainThread.Start();
+			WaitFor(() => AppDelegate.Instance() != null && AppDelegate.Instance().Window != null);
+		}
+
+		/// <summary>A first launch: a new home folder, nothing remembered.</summary>
+		public static App Launch()
+		{
+			return new App(Directory.CreateTempSubdirectory("grocery-home").FullName);
+		}
+
+		/// <summary>The user's settings as a launch after the first leaves them: the language chosen and the guide seen.</summary>
+		public static App LaunchAgain()
+		{
+			string home = Directory.CreateTempSubdirectory("grocery-home").FullName;
+			Environment.SetEnvironmentVariable("GROCERY_HOME", home);
+			NSUserDefaults.StandardUserDefaults.SetBool(true, "Language_selected");
+			NSUserDefaults.StandardUserDefaults.SetBool(true, "ONBOARDING_APP_LAUNCH_FIRST_TIME");
+			NSUserDefaults.StandardUserDefaults.Synchronize();
+			return new App(home);
+		}
+
+		#region Acting on the main loop
+
+		public void Do(Action action)
+		{
+			mainLoop.InvokeOnMainThread(action);
+		}
+
+		public T Read<T>(Func<T> read)
+		{
+			T result = default(T);
+			mainLoop.InvokeOnMainThread(() => result = read());
+			return result;
+		}
+
+		/// <summary>Waits until the condition, read on the main loop, holds.</summary>
+		public void WaitFor(Func<bool> condition, string what = null)
+		{
+			DateTime end = DateTime.UtcNow + Patience;
+			while (!Read(condition))
+			{
+				if (DateTime.UtcNow > end)
+				{
+					throw new TimeoutException(String.Format("Waited in vain for {0}", what ?? "the screen"));
+				}
+				Thread.Sleep(20);
+			}
+		}
+
+		public T WaitFor<T>(Func<T> find, string what = null) where T : class
+		{
+			T found = null;
+			WaitFor(() => (found = find()) != null, what);
+			return found;
+		}
+
+		#endregion
+
+		#region Reading the screen
+
+		public UINavigationController Navigation
+		{
+			get { return Read(() => AppDelegate.Instance().NavController); }
+		}
+
+		public UIViewController Top
+		{
+			get { return Read(() => AppDelegate.Instance().NavController.TopViewController); }
+		}
+
+		public UIAlertView Alert
+		{
+			get { return Read(() => UIAlertView.VisibleAlert); }
+		}
+
+		public static IEnumerable<UIView> Tree(UIView root)
+		{
+			yield return root;
+			foreach (UIView child in root.Subviews)
+			{
+				foreach (UIView view in Tree(child))
+				{
+					yield return view;
+				}
+			}
+		}
+
+		public static IEnumerable<string> Texts(UIView root)
+		{
+			return Tree(root).OfType<UILabel>().Where(l => !l.Hidden && !String.IsNullOrEmpty(l.Text)).Select(l => l.Text);
+		}
+
+		/// <summary>Taps a control as a finger would.</summary>
+		public void Tap(UIControl control)
+		{
+			Do(() => control.SendActionForControlEvents(UIControlEvent.TouchUpInside));
+		}
+
+		/// <summary>Answers the visible alert with the button of that title.</summary>
+		public void Answer(string buttonTitle)
+		{
+			Do(() =>
+			{
+				UIAlertView alert = UIAlertView.VisibleAlert;
+				for (int i = 0; i < alert.ButtonCount; i++)
+				{
+					if (alert.ButtonTitle(i) == buttonTitle)
+					{
+						alert.DismissWithClickedButtonIndex(i, false);
+						return;
+					}
+				}
+				throw new InvalidOperationException(String.Format("No button {0} on the alert", buttonTitle));
+			});
+		}
+
+		#endregion
+
+		public void Dispose()
+		{
+			Do(() => UIApplication.SharedApplication.Terminate());
+			mainThread.Join(Patience);
+			backEnd.Stop();
+		}
+	}
+}
