@@ -33,7 +33,7 @@ namespace Grocery.iOS
 
         bool amendCoupons;
 
-        public CheckoutViewController(bool amendCoupons = false):base()
+        public CheckoutViewController(bool amendCoupons = false):base(null, null)
         {
             this.amendCoupons = amendCoupons;
         }

@@ -32,7 +32,7 @@ namespace Grocery.iOS
 		protected ISurchargeController surchargeController;
 		protected ISlotController slotController;
 
-		public JustCheckingBaseViewController()
+		public JustCheckingBaseViewController() : base(null, null)
 		{
 			checkoutController = GroceryIOC.Resolve<ICheckoutController>();
 			surchargeController = GroceryIOC.Resolve<ISurchargeController>();
@@ -481,6 +481,43 @@ namespace Grocery.iOS
 				return GroceryIOC.Resolve<IBasketController> ().BasketItems ().Count ();
 			}
 			return 0;
+		}
+
+		// The just-checking screen lists no basket lines: nothing asks it for these.
+		public bool IsBasketItemsProductsDownloaded()
+		{
+			return true;
+		}
+
+		public BasketLineItemEntity GetBasketItemForIndex(int index)
+		{
+			return GroceryIOC.Resolve<IBasketController>().BasketItems().ElementAtOrDefault(index);
+		}
+
+		public void ShowProductDetailForIndex(int index)
+		{
+		}
+
+		public CGSize GetLabelSizeForBasketItemMessageAtIndex(int index)
+		{
+			return CGSize.Empty;
+		}
+
+		public bool IsMessageNotExistAtIndex(int index)
+		{
+			return string.IsNullOrEmpty(GetBasketItemForIndex(index).Message);
+		}
+
+		public void ShowSubstitutionPopUP(BasketLineItemEntity product, CGRect position, int index)
+		{
+		}
+
+		public void ShowOffersViewController(BasketLineItemEntity product)
+		{
+		}
+
+		public void ShowPickerNotePopUP(BasketLineItemEntity product, CGRect position, int index)
+		{
 		}
 		#endregion
 		#region JustChecking Delegates

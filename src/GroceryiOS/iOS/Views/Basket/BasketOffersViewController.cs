@@ -50,7 +50,7 @@ namespace Grocery.iOS
         /// Initializes a new instance of the <see cref="BasketOffersViewController"/> class.
         /// </summary>
         /// <param name="restOfShelfProvider">Rest of shelf provider.</param>
-        public BasketOffersViewController (OffersByIdProvider restOfShelfProvider, string offerPromotions, string productID,int numberOfMissedOffersFromBasketScreen) : base (restOfShelfProvider, null, null, new GroceryNavBar())
+        public BasketOffersViewController (OffersByIdProvider restOfShelfProvider, string offerPromotions, string productID,int numberOfMissedOffersFromBasketScreen) : base (restOfShelfProvider, null, null, new GroceryNavBar(), false, false)
         {
             this.offerPromotions = offerPromotions;
             this.productID = productID;
