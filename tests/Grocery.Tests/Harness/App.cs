@@ -9,6 +9,7 @@ using System.Threading;
 using Foundation;
 using UIKit;
 using Grocery.iOS;
+using Grocery.Common;
 
 namespace Grocery.Tests
 {
@@ -123,6 +124,34 @@ namespace Grocery.Tests
 		public static IEnumerable<string> Texts(UIView root)
 		{
 			return Tree(root).OfType<UILabel>().Where(l => !l.Hidden && !String.IsNullOrEmpty(l.Text)).Select(l => l.Text);
+		}
+
+		/// <summary>The view a screen's [Outlet] of that name holds, as its nib connected it.</summary>
+		public static T Outlet<T>(object owner, string name) where T : class
+		{
+			PropertyInfo outlet = owner.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			return (T)outlet.GetValue(owner);
+		}
+
+		/// <summary>Types into a field as the keyboard would: its delegate is asked and EditingChanged is raised.</summary>
+		public void Type(UITextField field, string text)
+		{
+			Do(() =>
+			{
+				field.Text = String.Empty;
+				field.InsertText(text);
+			});
+		}
+
+		/// <summary>Signs in through the sign-in screen, as the user does from the menu or the dashboard.</summary>
+		public void SignIn(string email = "jane.doe@example.com", string password = "Groceries1")
+		{
+			Do(() => LoginUIManager.Instance.ShowLogin());
+			var signIn = WaitFor(() => AppDelegate.Instance().ModalNavController == null ? null : AppDelegate.Instance().ModalNavController.TopViewController as Galtatia.iOS.UI.SignInViewController, "the sign-in screen");
+			Type(Read(() => Outlet<UITextField>(signIn, "emailAddress")), email);
+			Type(Read(() => Outlet<UITextField>(signIn, "password")), password);
+			Tap(Read(() => Outlet<UIButton>(signIn, "signInButton")));
+			WaitFor(() => GroceryIOC.Resolve<Grocery.Common.IGroceryController>().SignedIn(), "the sign-in");
 		}
 
 		/// <summary>Taps a control as a finger would.</summary>
