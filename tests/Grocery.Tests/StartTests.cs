@@ -29,7 +29,8 @@ namespace Grocery.Tests
 				Assert.Contains("DashboardiPhoneFavouriteViewController", children);
 				Assert.Contains("DashboardStoreFinderViewController", children);
 				Assert.Contains("DashboardiPhoneSeasonalBuylistViewController", children);
-				Assert.Contains("Half price", app.Read(() => App.Texts(dashboard.View).ToList()));
+				app.WaitFor(() => App.Texts(dashboard.View).Contains("Example Mature Cheddar 400G"), "the offers card's products");
+				Assert.Contains("Half Price", app.Read(() => App.Texts(dashboard.View).ToList()));
 			}
 		}
 	}
