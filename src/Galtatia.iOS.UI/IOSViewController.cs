@@ -26,6 +26,7 @@ namespace Galtatia.iOS.UI
 		private UIButton closeNavigationButton;
 		private UIButton defaultModalCloseButton;
 		private UIButton backButton;
+		private UIButton leftNavigationButton;
 
 		#endregion
 
@@ -45,9 +46,27 @@ namespace Galtatia.iOS.UI
 		#region Navigation bar buttons and views
 
 		/// <summary>
-		/// The button on the left of the navigation bar, as the screen sets it.
+		/// The button on the left of the navigation bar: the one the screen sets, else the one its navigation behaviour
+		/// put there (the menu or back button).
 		/// </summary>
-		public UIButton leftButton { get; set; }
+		public UIButton leftButton
+		{
+			get
+			{
+				if (leftNavigationButton == null && NavigationItem.LeftBarButtonItems != null)
+				{
+					foreach (UIBarButtonItem item in NavigationItem.LeftBarButtonItems)
+					{
+						if (item.CustomView is UIButton)
+						{
+							return (UIButton)item.CustomView;
+						}
+					}
+				}
+				return leftNavigationButton;
+			}
+			set { leftNavigationButton = value; }
+		}
 
 		/// <summary>
 		/// The menu (or back) button the screen puts on the left of the navigation bar.

@@ -31,6 +31,7 @@ namespace Grocery.Common
 		int dashboardRequestId = -1;
 		DashboardCmdResponse dashboardResponse;
 		DashboardContextState contextState = Grocery.Common.DashboardContextState.NONE;
+		IListPendingOrdersProvider listPendingOrdersProvider;
 
 		#endregion
 
@@ -137,9 +138,16 @@ namespace Grocery.Common
 			return dashboardResponse != null && dashboardResponse.HasFavourites;
 		}
 
+		/// <summary>
+		/// The one provider of the customer's orders: the screens keep it and ask it to update again (after a cancel).
+		/// </summary>
 		public IListPendingOrdersProvider GetPendingOrders()
 		{
-			return GroceryIOC.Resolve<IListPendingOrdersProvider>();
+			if (listPendingOrdersProvider == null)
+			{
+				listPendingOrdersProvider = GroceryIOC.Resolve<IListPendingOrdersProvider>();
+			}
+			return listPendingOrdersProvider;
 		}
 
 		#endregion

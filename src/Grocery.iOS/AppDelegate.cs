@@ -308,12 +308,21 @@ namespace Grocery.iOS
 			bookingSlotStartedFrom = viewController;
 		}
 
+		/// <summary>
+		/// Back to the screen the booking started from: a basket or just-checking screen goes on itself (to the
+		/// checkout it was waiting for), any other is popped to; without one, the home screen.
+		/// </summary>
 		public void ContinueAfterSlotBooking()
 		{
 			UIViewController startedFrom = bookingSlotStartedFrom;
 			bookingSlotStartedFrom = null;
 
-			if (startedFrom != null && startedFrom.NavigationController != null)
+			IBookingSlotContinueDelegate continueDelegate = startedFrom as IBookingSlotContinueDelegate;
+			if (continueDelegate != null && startedFrom.NavigationController != null)
+			{
+				continueDelegate.SlotBookedContinue();
+			}
+			else if (startedFrom != null && startedFrom.NavigationController != null)
 			{
 				PopToViewControllerInNavgiationController(startedFrom.NavigationController, startedFrom);
 			}

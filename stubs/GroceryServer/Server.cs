@@ -155,7 +155,8 @@ namespace GroceryServer
 		{
 			State state = State.Load(SeedFilePath());
 
-			WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
+			// No watching of settings files: each server would hold an inotify instance, and a test run starts many.
+			WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory, Args = new[] { "--hostBuilder:reloadConfigOnChange=false" } });
 			builder.Logging.ClearProviders();
 			builder.WebHost.UseUrls(url);
 			WebApplication app = builder.Build();
@@ -235,6 +236,7 @@ namespace GroceryServer
 					{
 						response = Reply.InvalidInput<DataCmdResponseVO>(ex.Message);
 					}
+					RememberSession(context, session);
 					response.GMTServerDatetime = state.Now;
 					ProductListCmdResponse productList = response as ProductListCmdResponse;
 					if (productList != null && productList.ProductList == null)
@@ -262,9 +264,21 @@ namespace GroceryServer
 			if (session == null)
 			{
 				session = state.NewSession();
-				context.Response.Cookies.Append(SessionCookie, session.Id, new CookieOptions { Path = "/", HttpOnly = true });
 			}
 			return session;
+		}
+
+		/// <summary>
+		/// A new session gets its cookie only once it holds something (a sign-in, a basket line): the app's first
+		/// commands go out together without a cookie, and a late answer to one of them must not replace the cookie of
+		/// the session that signed in meanwhile.
+		/// </summary>
+		void RememberSession(HttpContext context, Session session)
+		{
+			if (session.Id != context.Request.Cookies[SessionCookie] && (session.SignedIn || session.AnonymousBasket.Lines.Count > 0))
+			{
+				context.Response.Cookies.Append(SessionCookie, session.Id, new CookieOptions { Path = "/", HttpOnly = true });
+			}
 		}
 
 		#endregion

@@ -354,6 +354,12 @@ namespace GroceryServer
 					item.Product.OfferPromotion = offer.OfferPromotion;
 					item.Product.OfferValidity = offer.OfferValidity;
 				}
+				else
+				{
+					// the app measures the offer text of every product: one with no offer has empty texts
+					item.Product.OfferPromotion = String.Empty;
+					item.Product.OfferValidity = String.Empty;
+				}
 			}
 			foreach (Customer customer in Customers)
 			{

@@ -287,9 +287,10 @@ namespace UIKit
 			get { return "9.0"; }
 		}
 
+		/// <summary>The hardware's model: an iPhone, unless GROCERY_DeviceModel names another (the iPhone app runs on an iPad too).</summary>
 		public virtual string Model
 		{
-			get { return "iPhone"; }
+			get { return Environment.GetEnvironmentVariable("GROCERY_DeviceModel") ?? "iPhone"; }
 		}
 
 		public virtual string Name

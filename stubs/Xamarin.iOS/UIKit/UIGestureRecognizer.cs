@@ -1,4 +1,5 @@
-// Stand-in for iOS: UIKit's gesture recognizers, keeping their targets, state and settings (no touches are read).
+// Stand-in for iOS: UIKit's gesture recognizers, keeping their targets, state and settings (no touches are read);
+// a recognised gesture (State set to Recognized, as the host does at the end of a tap) sends the targets' actions.
 using System;
 using System.Collections.Generic;
 using CoreGraphics;
@@ -49,7 +50,25 @@ namespace UIKit
 
 		#region State
 
-		public virtual UIGestureRecognizerState State { get; set; }
+		UIGestureRecognizerState state;
+
+		/// <summary>As in UIKit, a recognizer whose state becomes Recognized (the touch that ends a tap) sends its
+		/// targets their action messages, when it is enabled and on a view.</summary>
+		public virtual UIGestureRecognizerState State
+		{
+			get { return state; }
+			set
+			{
+				state = value;
+				if (value == UIGestureRecognizerState.Recognized && Enabled && View != null)
+				{
+					foreach (Action action in actions.ToArray())
+					{
+						action();
+					}
+				}
+			}
+		}
 
 		public virtual UIView View { get; internal set; }
 

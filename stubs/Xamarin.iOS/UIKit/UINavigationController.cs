@@ -144,11 +144,12 @@ namespace UIKit
 				}
 				stack.Add(controller);
 			}
-			ShowTop(old, animated);
+			// As on iOS, the children are the new stack at once: the new top loads its view without the old ones beside it.
 			foreach (UIViewController controller in removed)
 			{
 				controller.RemoveFromParentViewController();
 			}
+			ShowTop(old, animated);
 			foreach (UIViewController controller in next)
 			{
 				controller.DidMoveToParentViewController(this);
@@ -180,6 +181,12 @@ namespace UIKit
 					old.View.RemoveFromSuperview();
 				}
 			});
+			// A controller pushed from the appear calls of the one being shown (e.g. a scanner pushed from its
+			// ViewWillAppear) has taken the top meanwhile: as on iOS, only the new top's view stays.
+			if (top != null && !ReferenceEquals(TopViewController, top) && top.IsViewLoaded && ReferenceEquals(top.View.Superview, View))
+			{
+				top.View.RemoveFromSuperview();
+			}
 		}
 
 		CGRect ContentFrame()

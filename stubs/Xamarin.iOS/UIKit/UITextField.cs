@@ -42,7 +42,14 @@ namespace UIKit
 
 		#region Text
 
-		public virtual string Text { get; set; }
+		string text = String.Empty;
+
+		/// <summary>As on iOS, an empty string by default and after setting null.</summary>
+		public virtual string Text
+		{
+			get { return text; }
+			set { text = value ?? String.Empty; }
+		}
 
 		public virtual NSAttributedString AttributedText
 		{

@@ -475,6 +475,11 @@ namespace UIKit
 
 		#region Gesture recognizers
 
+		public virtual UIGestureRecognizer[] GestureRecognizers
+		{
+			get { return gestureRecognizers.ToArray(); }
+		}
+
 		public virtual void AddGestureRecognizer(UIGestureRecognizer gestureRecognizer)
 		{
 			if (gestureRecognizer != null && !gestureRecognizers.Contains(gestureRecognizer))

@@ -143,9 +143,22 @@ namespace Grocery.Tests
 			});
 		}
 
+		/// <summary>Stops the back end: the app's next commands find nobody listening.</summary>
+		public void StopBackEnd()
+		{
+			backEnd.Stop();
+		}
+
+		/// <summary>Waits for the splash to end, as the user does before touching the screen.</summary>
+		public void WaitForSplash()
+		{
+			WaitFor(() => !AppDelegate.Instance().GroceryContainerViewController.ChildViewControllers.OfType<LoadingViewController>().Any(), "the splash to end");
+		}
+
 		/// <summary>Signs in through the sign-in screen, as the user does from the menu or the dashboard.</summary>
 		public void SignIn(string email = "jane.doe@example.com", string password = "Groceries1")
 		{
+			WaitForSplash();
 			Do(() => LoginUIManager.Instance.ShowLogin());
 			var signIn = WaitFor(() => AppDelegate.Instance().ModalNavController == null ? null : AppDelegate.Instance().ModalNavController.TopViewController as Galtatia.iOS.UI.SignInViewController, "the sign-in screen");
 			Type(Read(() => Outlet<UITextField>(signIn, "emailAddress")), email);
@@ -184,7 +197,7 @@ namespace Grocery.Tests
 		{
 			Do(() => UIApplication.SharedApplication.Terminate());
 			mainThread.Join(Patience);
-			backEnd.Stop();
+			backEnd.Dispose();
 		}
 	}
 }
