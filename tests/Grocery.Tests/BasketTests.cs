@@ -234,7 +234,7 @@ namespace Grocery.Tests
 			using (var app = App.LaunchAgain())
 			{
 				SignInWith(app);
-				TapMenuRow(app, 0, 5);
+				app.TapMenuRow(0, 5);
 				var deliveryType = app.WaitFor(() => app.Top as ChoseDeliveryTypeViewController, "the delivery types");
 				Settled(app, deliveryType);
 				app.Tap(app.Read(() => App.Outlet<UIButton>(deliveryType, "clickCollectButton")));
@@ -243,7 +243,7 @@ namespace Grocery.Tests
 				UITableView list = app.Read(() => App.Outlet<UITableView>(points, "collectionPointList"));
 				app.WaitFor(() => list.NumberOfSections() > 0 && list.NumberOfRowsInSection(0) == 2, "the points near SW1A 1AA");
 				Assert.Equal("Example Westminster Metro", app.Read(() => list.CellAt(NSIndexPath.FromRowSection(0, 0)).TextLabel.Text));
-				TapRow(app, list, NSIndexPath.FromRowSection(0, 0));
+				app.TapRow(list, NSIndexPath.FromRowSection(0, 0));
 
 				var slots = app.WaitFor(() => app.Top as ChooseDeliverySlotViewController, "the collection slots");
 				string time = BookAndContinue(app, app.Navigation, slots);
@@ -263,7 +263,7 @@ namespace Grocery.Tests
 			{
 				app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 				app.SignIn("sam.green@example.com", "Groceries2");
-				TapMenuRow(app, 0, 5);
+				app.TapMenuRow(0, 5);
 				var deliveryType = app.WaitFor(() => app.Top as ChoseDeliveryTypeViewController, "the delivery types");
 				Settled(app, deliveryType);
 				app.Tap(app.Read(() => App.Outlet<UIButton>(deliveryType, "clickCollectButton")));
@@ -291,7 +291,7 @@ namespace Grocery.Tests
 
 				var addresses = OpenAddresses(app, slots);
 				UITableView list = app.Read(() => App.Outlet<UITableView>(addresses, "listDeliveryAddressTableView"));
-				TapRow(app, list, NSIndexPath.FromRowSection(1, 0));
+				app.TapRow(list, NSIndexPath.FromRowSection(1, 0));
 				var search = app.WaitFor(() => app.Top as AddNewAddressViewController, "the postcode search");
 				app.Type(app.Read(() => App.Outlet<UITextField>(search, "searchPostcodeTextField")), "ec1a 1bb\n");
 
@@ -313,7 +313,7 @@ namespace Grocery.Tests
 				list = app.Read(() => App.Outlet<UITableView>(addresses, "listDeliveryAddressTableView"));
 				app.WaitFor(() => list.NumberOfRowsInSection(0) == 3, "both addresses");
 				Assert.Equal("Home, SW1A 1AA", app.Read(() => list.CellAt(NSIndexPath.FromRowSection(0, 0)).TextLabel.Text));
-				TapRow(app, list, NSIndexPath.FromRowSection(0, 0));
+				app.TapRow(list, NSIndexPath.FromRowSection(0, 0));
 				app.WaitFor(() => app.Top == slots, "the slot page once more");
 				app.WaitFor(() => location.Text == "Home, SW1A 1AA", "the old address as the default");
 			}
@@ -328,7 +328,7 @@ namespace Grocery.Tests
 			{
 				var slots = OpenDeliverySlots(app);
 				var addresses = OpenAddresses(app, slots);
-				TapRow(app, app.Read(() => App.Outlet<UITableView>(addresses, "listDeliveryAddressTableView")), NSIndexPath.FromRowSection(1, 0));
+				app.TapRow(app.Read(() => App.Outlet<UITableView>(addresses, "listDeliveryAddressTableView")), NSIndexPath.FromRowSection(1, 0));
 				var search = app.WaitFor(() => app.Top as AddNewAddressViewController, "the postcode search");
 				app.Type(app.Read(() => App.Outlet<UITextField>(search, "searchPostcodeTextField")), "ZZ9 9ZZ\n");
 
@@ -424,7 +424,7 @@ namespace Grocery.Tests
 			using (var app = App.LaunchAgain())
 			{
 				SignInWith(app);
-				TapMenuRow(app, 0, 5);
+				app.TapMenuRow(0, 5);
 				BookHomeDelivery(app, app.Navigation);
 				var dashboard = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 				var card = app.Read(() => dashboard.ChildViewControllers.OfType<DashboardContextCardViewController>().First());
@@ -501,7 +501,7 @@ namespace Grocery.Tests
 			UITableView table = app.WaitFor(() => CurrentSlotTable(slots), "the day's slots");
 			NSIndexPath row = app.WaitFor(() => Rows(table).FirstOrDefault(r => SlotPrice(table, r) != GroceryResources.Avocado_Slot_Unavailable), "an available slot");
 			string time = app.Read(() => App.Outlet<UILabel>(table.CellAt(row), "timeLabel").Text);
-			TapRow(app, table, row);
+			app.TapRow(table, row);
 			BottomBannerView banner = app.Read(() => App.Tree(slots.View).OfType<BottomBannerView>().First());
 			app.Tap(app.Read(() => App.Tree(banner).OfType<UIButton>().First(b => b.Enabled)));
 			return time;
@@ -529,25 +529,11 @@ namespace Grocery.Tests
 		{
 			return App.Outlet<UILabel>(table.CellAt(row), "priceLabel").Text;
 		}
-
-		/// <summary>A finger's tap on a row: the source is asked WillSelectRow, then told RowSelected.</summary>
-		static void TapRow(App app, UITableView table, NSIndexPath row)
-		{
-			app.Do(() =>
-			{
-				NSIndexPath selected = table.Source.WillSelectRow(table, row);
-				if (selected != null)
-				{
-					table.Source.RowSelected(table, selected);
-				}
-			});
-		}
-
 		/// <summary>Signs in, then Book a slot from the menu, then home delivery: the slot page, loaded.</summary>
 		static ChooseDeliverySlotViewController OpenDeliverySlots(App app)
 		{
 			SignInWith(app);
-			TapMenuRow(app, 0, 5);
+			app.TapMenuRow(0, 5);
 			var deliveryType = app.WaitFor(() => app.Top as ChoseDeliveryTypeViewController, "the delivery types");
 			Settled(app, deliveryType);
 			app.Tap(app.Read(() => App.Outlet<UIButton>(deliveryType, "homeDeliveryButton")));
@@ -570,11 +556,11 @@ namespace Grocery.Tests
 		/// <summary>Taps a choice row of the new address's form, then the item of that text in the list it opens.</summary>
 		static void Choose(App app, UITableView form, int row, string item)
 		{
-			TapRow(app, form, NSIndexPath.FromRowSection(row, 1));
+			app.TapRow(form, NSIndexPath.FromRowSection(row, 1));
 			var choices = app.WaitFor(() => app.Top as HouseNameListViewController, "the choices");
 			UITableView list = app.Read(() => App.Outlet<UITableView>(choices, "houseNameListTableView"));
 			NSIndexPath found = app.WaitFor(() => Rows(list).FirstOrDefault(r => list.CellAt(r).TextLabel.Text == item), item);
-			TapRow(app, list, found);
+			app.TapRow(list, found);
 			app.WaitFor(() => !(app.Top is HouseNameListViewController), "the form again");
 		}
 
@@ -583,14 +569,6 @@ namespace Grocery.Tests
 		{
 			return app.WaitFor(() => App.Tree(view).OfType<BottomBannerView>().SelectMany(b => App.Tree(b)).OfType<UIButton>().FirstOrDefault(b => b.Title(UIControlState.Normal) == (title ?? GroceryResources.CHECKOUT) && b.Enabled), "the banner's button");
 		}
-
-		/// <summary>Taps a row of the side menu.</summary>
-		static void TapMenuRow(App app, int section, int row)
-		{
-			UITableView menu = app.Read(() => App.Tree(AppDelegate.Instance().Window).OfType<UITableView>().First(t => t.Source == AppDelegate.Instance().SideMenuSource()));
-			TapRow(app, menu, NSIndexPath.FromRowSection(row, section));
-		}
-
 		static BasketViewController OpenBasket(App app)
 		{
 			app.Do(() => AppDelegate.Instance().ShowBasket(true));

@@ -83,14 +83,14 @@ namespace Grocery.Tests
 				app.WaitFor(() => ProductNames(shelf).Count == 4, "the fruit");
 
 				var refine = OpenRefine(app, shelf);
-				app.Do(() => TapRow(App.Outlet<UITableView>(refine, "refineTableView"), NSIndexPath.FromRowSection(1, 0)));
+				app.TapRow(App.Outlet<UITableView>(refine, "refineTableView"), NSIndexPath.FromRowSection(1, 0));
 				app.Tap(app.Read(() => BarButton(refine, GroceryResources.Apply_Button)));
 				app.WaitFor(() => AppDelegate.Instance().ModalNavController == null || AppDelegate.Instance().ModalNavController.TopViewController != refine, "the refine screen to close");
 				app.WaitFor(() => ProductNames(shelf).FirstOrDefault() == "Example Bananas 5 Pack", "the shelf sorted by price");
 				Assert.Equal(new[] { "Example Bananas 5 Pack", "Example Fairtrade Bananas 5 Pack", "Example Conference Pears 4 Pack", "Example Pink Lady Apples 4 Pack" }, app.Read(() => ProductNames(shelf)));
 
 				refine = OpenRefine(app, shelf);
-				app.Do(() => TapRow(App.Outlet<UITableView>(refine, "refineTableView"), NSIndexPath.FromRowSection(1, 1)));
+				app.TapRow(App.Outlet<UITableView>(refine, "refineTableView"), NSIndexPath.FromRowSection(1, 1));
 				app.Tap(app.Read(() => BarButton(refine, GroceryResources.Apply_Button)));
 				app.WaitFor(() => ProductNames(shelf).Count == 1, "the new products only");
 				Assert.Equal("Example Fairtrade Bananas 5 Pack", app.Read(() => ProductNames(shelf).Single()));
@@ -138,7 +138,7 @@ namespace Grocery.Tests
 
 				app.Tap(app.Read(() => Button(search.View, GroceryResources.RefineTitle)));
 				var refine = app.WaitFor(() => AppDelegate.Instance().ModalNavController == null ? null : AppDelegate.Instance().ModalNavController.TopViewController as RefineViewController, "the refine screen");
-				app.Do(() => TapRow(App.Outlet<UITableView>(refine, "refineTableView"), NSIndexPath.FromRowSection(4, 0)));
+				app.TapRow(App.Outlet<UITableView>(refine, "refineTableView"), NSIndexPath.FromRowSection(4, 0));
 				app.Tap(app.Read(() => BarButton(refine, GroceryResources.Apply_Button)));
 
 				app.WaitFor(() => ProductNames(search).FirstOrDefault() == "Example Red Kidney Beans 400G", "the beans from Z to A");
@@ -300,7 +300,7 @@ namespace Grocery.Tests
 				app.Tap(app.Read(() => App.Outlet<UIButton>(view, "checkByWeightButton")));
 				var weights = app.Read(() => App.Outlet<UITableView>(view, "catchWeightTableView"));
 				Assert.Equal(new[] { "1.2kg/£3.60", "1.5kg/£4.50", "1.8kg/£5.40" }, app.Read(() => CellTexts(weights)));
-				app.Do(() => TapRow(weights, NSIndexPath.FromRowSection(2, 0)));
+				app.TapRow(weights, NSIndexPath.FromRowSection(2, 0));
 				Assert.Equal("1.8kg/£5.40", app.Read(() => weightLabel.Text));
 
 				app.Tap(app.Read(() => AddRemoveButton(view, GroceryResources.AVOCADO_ACCESSIBILITY_ADD_ITEM)));
@@ -508,20 +508,7 @@ namespace Grocery.Tests
 		/// <summary>Taps the row showing that text, as a finger does: the source is asked WillSelectRow, then RowSelected.</summary>
 		static void TapRow(App app, UITableView table, string text)
 		{
-			app.Do(() =>
-			{
-				UITableViewCell cell = table.VisibleCells.First(c => App.Texts(c).Contains(text));
-				TapRow(table, table.IndexPathForCell(cell));
-			});
-		}
-
-		static void TapRow(UITableView table, NSIndexPath indexPath)
-		{
-			NSIndexPath chosen = table.Source.WillSelectRow(table, indexPath);
-			if (chosen != null)
-			{
-				table.Source.RowSelected(table, chosen);
-			}
+			app.TapRow(table, app.Read(() => table.IndexPathForCell(table.VisibleCells.First(c => App.Texts(c).Contains(text)))));
 		}
 
 		static UITableView ProductTable(BaseProductViewController screen)

@@ -113,26 +113,26 @@ namespace Grocery.Tests
 				Assert.Contains("Shop all groceries", rows);
 				Assert.Contains("Store finder", rows);
 
-				SelectRow(app, table, 0, 1);
+				app.TapRow(table, 0, 1);
 				app.WaitFor(() => app.Top as ShowAllGroceryContainerbaseViewController, "the shop");
 				Assert.Equal(0, app.Read(() => (double)Menu(app).View.Alpha));
 
-				SelectRow(app, OpenMenu(app), 1, 1);
+				app.TapRow(OpenMenu(app), 1, 1);
 				var storeFinder = app.WaitFor(() => app.Top as GroceryWebViewController, "the store finder");
 				Assert.Contains("store-locator", app.Read(() => App.Tree(storeFinder.View).OfType<UIWebView>().First().Request.Url.AbsoluteString));
 
-				SelectRow(app, OpenMenu(app), 1, 2);
+				app.TapRow(OpenMenu(app), 1, 2);
 				Assert.Equal("You are about to leave the app. Do you want to continue?", app.Alert.Message);
 				app.Answer("OK");
 				Assert.Equal("http://realfood.galtatia.example", app.Read(() => UIApplication.SharedApplication.OpenedUrls.Last().AbsoluteString.TrimEnd('/')));
 
-				SelectRow(app, OpenMenu(app), 2, 1);
+				app.TapRow(OpenMenu(app), 2, 1);
 				app.WaitFor(() => app.Top is GroceryWebViewController && app.Navigation.ViewControllers.Length == 2, "the feedback page");
 				Assert.IsType<HelpAndAboutViewController>(app.Read(() => app.Navigation.ViewControllers[0]));
 				app.Tap(LeftButton(app));
 				app.WaitFor(() => app.Top as HelpAndAboutViewController, "help and support");
 
-				SelectRow(app, OpenMenu(app), 0, 0);
+				app.TapRow(OpenMenu(app), 0, 0);
 				app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the home screen again");
 			}
 		}
@@ -152,19 +152,19 @@ namespace Grocery.Tests
 				Assert.True(app.Read(() => App.Outlet<UIView>(user, "loggedOutView").Hidden));
 				Assert.StartsWith("Hello Jane", app.Read(() => App.Outlet<UILabel>(user, "customerWelcome").Text));
 
-				SelectRow(app, table, 0, 2);
+				app.TapRow(table, 0, 2);
 				app.WaitFor(() => app.Top as FavouriteHubViewController, "the favourites hub");
 
-				SelectRow(app, OpenMenu(app), 0, 5);
+				app.TapRow(OpenMenu(app), 0, 5);
 				app.WaitFor(() => app.Top as ChoseDeliveryTypeViewController, "the delivery type screen");
 
-				SelectRow(app, OpenMenu(app), 0, 6);
+				app.TapRow(OpenMenu(app), 0, 6);
 				app.WaitFor(() => app.Top as MyOrdersViewController, "my orders");
 
-				SelectRow(app, OpenMenu(app), 0, 3);
+				app.TapRow(OpenMenu(app), 0, 3);
 				app.WaitFor(() => app.Top as BuyListContainerViewController, "the buy list");
 
-				SelectRow(app, OpenMenu(app), 0, 4);
+				app.TapRow(OpenMenu(app), 0, 4);
 				app.WaitFor(() => app.Top as SpecialOffersContainerViewController, "the special offers");
 			}
 		}
@@ -178,7 +178,7 @@ namespace Grocery.Tests
 			{
 				WaitForSplashToEnd(app);
 				var home = (DashboardiPhoneContainerViewController)app.Top;
-				SelectRow(app, OpenMenu(app), 0, 5);
+				app.TapRow(OpenMenu(app), 0, 5);
 
 				app.WaitFor(() => AppDelegate.Instance().ModalNavController != null && AppDelegate.Instance().ModalNavController.TopViewController is SignInViewController, "the sign-in screen");
 				Assert.Same(home, app.Top);
@@ -194,7 +194,7 @@ namespace Grocery.Tests
 			{
 				WaitForSplashToEnd(app);
 				var home = (DashboardiPhoneContainerViewController)app.Top;
-				SelectRow(app, OpenMenu(app), 1, 3);
+				app.TapRow(OpenMenu(app), 1, 3);
 				app.Answer("Cancel");
 
 				Assert.Empty(app.Read(() => UIApplication.SharedApplication.OpenedUrls));
@@ -292,7 +292,7 @@ namespace Grocery.Tests
 				app.WaitFor(() => App.Texts(app.Top.View).Contains("Order placed"), "the pending order's card");
 				app.StopBackEnd();
 
-				SelectRow(app, OpenMenu(app), 0, 0);
+				app.TapRow(OpenMenu(app), 0, 0);
 				var home = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the home screen");
 				var card = app.Read(() => home.ChildViewControllers.OfType<DashboardContextCardViewController>().Single());
 				app.WaitFor(() => App.Texts(card.View).Contains("Sorry, something went wrong. Please try again."), "the card's error");
@@ -379,11 +379,6 @@ namespace Grocery.Tests
 			var menu = Menu(app);
 			app.WaitFor(() => menu.View.Alpha == 1, "the menu to open");
 			return app.Read(() => App.Outlet<UITableView>(menu, "tableView"));
-		}
-
-		static void SelectRow(App app, UITableView table, int section, int row)
-		{
-			app.Do(() => table.Source.RowSelected(table, NSIndexPath.FromRowSection(row, section)));
 		}
 
 		static UIButton CardButton(App app, UIViewController screen, string title)

@@ -253,7 +253,7 @@ namespace Grocery.Tests
 				app.WaitFor(() => App.Texts(products).Contains("Example Pink Lady Apples 4 Pack"), "the apples");
 
 				app.Tap(app.Read(() => screen.GetEditButton()));
-				TapRow(app, products, NSIndexPath.FromRowSection(0, 0));
+				app.TapRow(products, NSIndexPath.FromRowSection(0, 0));
 				app.Tap(app.Read(() => NavButton(screen, "Delete")));
 
 				app.WaitFor(() => !App.Texts(products).Contains("Example Pink Lady Apples 4 Pack") && App.Texts(products).Contains("Example British Semi Skimmed Milk 4 Pints"), "the apples to go");
@@ -289,7 +289,7 @@ namespace Grocery.Tests
 				UITableView hub = OpenFavouritesHub(app);
 				app.WaitFor(() => App.Texts(hub).Contains("Weekly Shop"), "the shopping lists");
 
-				TapRow(app, hub, NSIndexPath.FromRowSection(0, 1));
+				app.TapRow(hub, NSIndexPath.FromRowSection(0, 1));
 
 				var screen = app.WaitFor(() => app.Top as ShoppingListViewController, "the shopping list");
 				UITableView products = WaitForProducts(app, screen);
@@ -353,7 +353,7 @@ namespace Grocery.Tests
 			{
 				UITableView menus = OpenSpecialOffers(app);
 
-				TapRow(app, menus, NSIndexPath.FromRowSection(0, 0));
+				app.TapRow(menus, NSIndexPath.FromRowSection(0, 0));
 
 				var screen = app.WaitFor(() => app.Top as ProductsForOfferViewController, "the half price products");
 				UITableView products = WaitForProducts(app, screen);
@@ -370,7 +370,7 @@ namespace Grocery.Tests
 			using (var app = SignedIn())
 			{
 				UITableView menus = OpenSpecialOffers(app);
-				TapRow(app, menus, NSIndexPath.FromRowSection(2, 0));
+				app.TapRow(menus, NSIndexPath.FromRowSection(2, 0));
 				var list = app.WaitFor(() => app.Top as ProductsForOfferViewController, "the top offers");
 				UITableView products = WaitForProducts(app, list);
 				UILabel offer = app.WaitFor(() => App.Tree(products).OfType<UILabel>().FirstOrDefault(l => l.Text == "Any 3 for £2.00"), "the beans' offer");
@@ -398,7 +398,7 @@ namespace Grocery.Tests
 		{
 			using (var app = Home())
 			{
-				Menu(app, 0, 3);
+				app.TapMenuRow(0, 3);
 
 				UITableView categories = WaitForBuyListCategories(app);
 				Assert.Equal(new[] { "All", "Meat & Fish", "Salad", "Drinks" }, app.Read(() => App.Texts(categories).ToArray()));
@@ -412,10 +412,10 @@ namespace Grocery.Tests
 		{
 			using (var app = Home())
 			{
-				Menu(app, 0, 3);
+				app.TapMenuRow(0, 3);
 				UITableView categories = WaitForBuyListCategories(app);
 
-				TapRow(app, categories, NSIndexPath.FromRowSection(3, 0));
+				app.TapRow(categories, NSIndexPath.FromRowSection(3, 0));
 
 				var screen = app.WaitFor(() => app.Top as BuyListViewController, "the drinks");
 				UITableView products = WaitForProducts(app, screen);
@@ -562,7 +562,7 @@ namespace Grocery.Tests
 		{
 			using (var app = Home())
 			{
-				Menu(app, 0, 6);
+				app.TapMenuRow(0, 6);
 
 				app.WaitFor(() => AppDelegate.Instance().ModalNavController != null && AppDelegate.Instance().ModalNavController.TopViewController is Galtatia.iOS.UI.SignInViewController, "the sign-in screen");
 				app.WaitFor(() => app.Top is DashboardiPhoneContainerViewController, "the dashboard under it");
@@ -627,37 +627,10 @@ namespace Grocery.Tests
 			app.SignIn();
 			return app;
 		}
-
-		/// <summary>Taps a row of the side menu.</summary>
-		static void Menu(App app, int section, int row)
-		{
-			app.Do(() =>
-			{
-				UITableViewSource source = AppDelegate.Instance().SideMenuSource();
-				UITableView table = App.Tree(AppDelegate.Instance().Window).OfType<UITableView>().First(t => t.Source == source);
-				source.RowSelected(table, NSIndexPath.FromRowSection(row, section));
-			});
-		}
-
 		static T Field<T>(object owner, string name)
 		{
 			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 		}
-
-		/// <summary>Taps a row as a finger does: the source is asked, the row selected, then told.</summary>
-		static void TapRow(App app, UITableView table, NSIndexPath indexPath)
-		{
-			app.Do(() =>
-			{
-				NSIndexPath row = table.Source.WillSelectRow(table, indexPath);
-				if (row != null)
-				{
-					table.SelectRow(row, false, UITableViewScrollPosition.None);
-					table.Source.RowSelected(table, row);
-				}
-			});
-		}
-
 		static UIButton NavButton(UIViewController screen, string title)
 		{
 			IEnumerable<UIBarButtonItem> items = (screen.NavigationItem.RightBarButtonItems ?? new UIBarButtonItem[0]).Concat(screen.NavigationItem.LeftBarButtonItems ?? new UIBarButtonItem[0]);
@@ -666,7 +639,7 @@ namespace Grocery.Tests
 
 		static UITableView OpenSpecialOffers(App app)
 		{
-			Menu(app, 0, 4);
+			app.TapMenuRow(0, 4);
 			var container = app.WaitFor(() => app.Top as SpecialOffersContainerViewController, "special offers");
 			var list = app.WaitFor(() => container.ChildViewControllers.OfType<SpecialOffersListViewController>().FirstOrDefault(), "the offer menus");
 			UITableView table = app.Read(() => App.Outlet<UITableView>(list, "menuTableView"));
@@ -685,7 +658,7 @@ namespace Grocery.Tests
 
 		static ClubcardRegistrationViewController OpenClubcardRegistration(App app)
 		{
-			Menu(app, 1, 0);
+			app.TapMenuRow(1, 0);
 			return app.WaitFor(() => app.Top as ClubcardRegistrationViewController, "Add your Clubcard");
 		}
 
@@ -724,7 +697,7 @@ namespace Grocery.Tests
 
 		static UITableView OpenFavouritesHub(App app)
 		{
-			Menu(app, 0, 2);
+			app.TapMenuRow(0, 2);
 			var hub = app.WaitFor(() => app.Top as FavouriteHubViewController, "the favourites hub");
 			UITableView table = app.Read(() => hub.tableView());
 			app.WaitFor(() => table.Source != null && HubTopCell(table) != null, "the hub");
@@ -748,7 +721,7 @@ namespace Grocery.Tests
 
 		static UITableView OpenMyOrders(App app)
 		{
-			Menu(app, 0, 6);
+			app.TapMenuRow(0, 6);
 			var myOrders = app.WaitFor(() => app.Top as MyOrdersViewController, "My orders");
 			UITableView table = app.Read(() => App.Outlet<UITableView>(myOrders, "myOrdersTableView"));
 			app.WaitFor(() => table.Source != null && !table.Hidden, "the orders");

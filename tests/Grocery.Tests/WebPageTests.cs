@@ -34,17 +34,7 @@ namespace Grocery.Tests
 		static void TapMenuRow(App app, int section, int row)
 		{
 			app.Do(() => ((GaltatiaViewController)AppDelegate.Instance().NavController.TopViewController).OpenSideMenu());
-			app.Do(() =>
-			{
-				MenuTableViewController menu = AppDelegate.Instance().GroceryContainerViewController.ChildViewControllers.OfType<MenuTableViewController>().Single();
-				UITableView table = App.Outlet<UITableView>(menu, "tableView");
-				table.Source.RowSelected(table, NSIndexPath.FromRowSection(row, section));
-			});
-		}
-
-		static void TapRow(App app, UITableView table, int section, int row)
-		{
-			app.Do(() => table.Source.RowSelected(table, NSIndexPath.FromRowSection(row, section)));
+			app.TapMenuRow(section, row);
 		}
 
 		static UIWebView WebView(GroceryWebViewController page)
@@ -135,7 +125,7 @@ namespace Grocery.Tests
 				};
 				foreach (var expected in pages)
 				{
-					TapRow(app, table, expected.Item1, expected.Item2);
+					app.TapRow(table, expected.Item1, expected.Item2);
 					var page = TopPage(app);
 					Assert.Equal(expected.Item3, PageUrl(app, page));
 
@@ -176,7 +166,7 @@ namespace Grocery.Tests
 				string version = app.Read(() => NSBundle.MainBundle.ObjectForInfoDictionary("CFBundleShortVersionString").ToString());
 				Assert.Contains(version, app.Read(() => App.Texts(table).ToList()));
 
-				TapRow(app, table, 1, 2);
+				app.TapRow(table, 1, 2);
 				Assert.Same(help, app.Top);
 				Assert.Null(app.Alert);
 			}

@@ -167,6 +167,31 @@ namespace Grocery.Tests
 			WaitFor(() => GroceryIOC.Resolve<Grocery.Common.IGroceryController>().SignedIn(), "the sign-in");
 		}
 
+		/// <summary>Taps a table row as a finger would: the source may redirect or refuse it, the table marks it selected.</summary>
+		public void TapRow(UITableView table, NSIndexPath indexPath)
+		{
+			Do(() =>
+			{
+				NSIndexPath row = table.Source.WillSelectRow(table, indexPath);
+				if (row != null)
+				{
+					table.SelectRow(row, false, UITableViewScrollPosition.None);
+					table.Source.RowSelected(table, row);
+				}
+			});
+		}
+
+		public void TapRow(UITableView table, int section, int row)
+		{
+			TapRow(table, NSIndexPath.FromRowSection(row, section));
+		}
+
+		/// <summary>Taps a row of the side menu.</summary>
+		public void TapMenuRow(int section, int row)
+		{
+			TapRow(Read(() => Tree(AppDelegate.Instance().Window).OfType<UITableView>().First(t => t.Source == AppDelegate.Instance().SideMenuSource())), section, row);
+		}
+
 		/// <summary>Taps a control as a finger would.</summary>
 		public void Tap(UIControl control)
 		{
