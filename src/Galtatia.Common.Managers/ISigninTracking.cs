@@ -11,8 +11,6 @@ namespace Galtatia.Common.Managers
 
 		void Register();
 
-		void ForgottenPassword();
-
 		void SignInCancelled();
 
 		void SigninSuccess();

@@ -39,14 +39,6 @@ namespace Galtatia.iOS.UI
 
 		public BarcodeType BarcodeType { get; private set; }
 
-		/// <summary>
-		/// The barcode's modules from left to right, true for black.
-		/// </summary>
-		public bool[] Modules
-		{
-			get { return modules; }
-		}
-
 		public override CGRect Frame
 		{
 			get

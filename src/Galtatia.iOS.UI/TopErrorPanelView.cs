@@ -36,15 +36,6 @@ namespace Galtatia.iOS.UI
 
 		#endregion
 
-		#region Properties
-
-		public string Message
-		{
-			get { return messageLabel == null ? null : messageLabel.Text; }
-		}
-
-		#endregion
-
 		#region BaseErrorPanelView
 
 		public override void Initialise(string message)

@@ -81,6 +81,7 @@ namespace Grocery.Common
 				BuyListName = responseVO.BuyListName;
 				BuyListDescription = responseVO.BuyListDescription;
 				buyListImagePath = responseVO.BuyListImagePath ?? String.Empty;
+				BuyListCacheManager.StoreBuyListCache(new BuyListImageCache(buyListId, BuyListName));
 				SelectCategory(selectedCategory);
 
 				OnBuyListEvent(BuyListDetailsUpdated);

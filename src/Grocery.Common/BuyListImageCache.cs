@@ -11,10 +11,6 @@ namespace Grocery.Common
 
 		public string BuylistDescription { get; set; }
 
-		public BuyListImageCache()
-		{
-		}
-
 		public BuyListImageCache(string buyListId, string buylistDescription)
 		{
 			BuyListId = buyListId;

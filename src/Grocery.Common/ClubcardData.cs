@@ -26,7 +26,6 @@ namespace Grocery.Common
 		const string ClubcardNumberKey = "ClubcardNumber";
 		const string ClubcardPointsKey = "ClubcardPoints";
 		const string ClubcardValueKey = "ClubcardValue";
-		const string ClubcardCustomerNameKey = "ClubcardCustomerName";
 
 		#endregion
 
@@ -50,11 +49,6 @@ namespace Grocery.Common
 		public String ClubcardValue
 		{
 			get { return ReadSetting(ClubcardValueKey); }
-		}
-
-		public String CustomerName
-		{
-			get { return ReadSetting(ClubcardCustomerNameKey); }
 		}
 
 		//The back end tells no card type: every card is a standard one
@@ -87,7 +81,6 @@ namespace Grocery.Common
 			settings.SetString(clubcardNumber ?? String.Empty, ClubcardNumberKey);
 			settings.SetString(clubcardPoints.ToString(), ClubcardPointsKey);
 			settings.SetString(GroceryFormatter.FormatCurrency(value), ClubcardValueKey);
-			settings.SetString(customerName ?? String.Empty, ClubcardCustomerNameKey);
 			settings.Synchronize();
 		}
 
@@ -98,7 +91,6 @@ namespace Grocery.Common
 			settings.RemoveObject(ClubcardNumberKey);
 			settings.RemoveObject(ClubcardPointsKey);
 			settings.RemoveObject(ClubcardValueKey);
-			settings.RemoveObject(ClubcardCustomerNameKey);
 			settings.Synchronize();
 		}
 

@@ -29,7 +29,7 @@ namespace Grocery.Common
 
 		#endregion
 
-		#region IFilterOption
+		#region Selected state
 
 		public FilterSelectedState CurrentSelectedState
 		{

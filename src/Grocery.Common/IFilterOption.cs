@@ -5,10 +5,5 @@ namespace Grocery.Common
 	/// </summary>
 	public interface IFilterOption
 	{
-		//The filters on for the products the list holds
-		FilterSelectedState CurrentSelectedState { get; }
-
-		//The availability of each filter when the filters of the state given are on
-		FilterAvailabilityOption AvailabilityForSelectedState(FilterSelectedState selectedState);
 	}
 }

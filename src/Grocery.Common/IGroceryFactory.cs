@@ -1,5 +1,3 @@
-using Galtatia.iOS.UI;
-
 namespace Grocery.Common
 {
 	/// <summary>
@@ -7,8 +5,5 @@ namespace Grocery.Common
 	/// </summary>
 	public interface IGroceryFactory
 	{
-		void RegisterClasses();
-
-		void InitialiseClasses(IGroceryControlDelegate controlDelegate);
 	}
 }

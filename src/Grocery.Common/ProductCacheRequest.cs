@@ -54,11 +54,6 @@ namespace Grocery.Common
 		/// </summary>
 		public int RequestId { get; private set; }
 
-		public string ProductId
-		{
-			get { return productId; }
-		}
-
 		#endregion
 
 		#region Request

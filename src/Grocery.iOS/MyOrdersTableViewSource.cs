@@ -18,7 +18,6 @@ namespace Grocery.iOS
 		#region Constants
 
 		private const int PendingOrdersSection = 0;
-		private const int PreviousOrdersSection = 1;
 
 		private const string PendingOrdersHeaderText = "Pending orders";
 		private const string PendingOrderCellIdentifier = "PendingOrderCell";

@@ -5,6 +5,5 @@ namespace NorleVio.Core.Controller
 	public interface IController
 	{
 		int ExecuteCommand(ActionRequest request);
-		void CancelCommand(int requestId);
 	}
 }

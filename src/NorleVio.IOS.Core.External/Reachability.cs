@@ -10,12 +10,7 @@ namespace NorleVio.IOS.Core.External
 
 	public class ReachabilityEventArgs : EventArgs
 	{
-		public ReachabilityEventArgs(ReachabilityStatus status)
-		{
-			Status = status;
-		}
-
-		public ReachabilityStatus Status { get; private set; }
+		public ReachabilityStatus Status { get; }
 	}
 
 	public delegate void ReachabilityUpdatedHandler(object sender, ReachabilityEventArgs e);

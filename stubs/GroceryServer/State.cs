@@ -194,7 +194,6 @@ namespace GroceryServer
 	public class Order
 	{
 		public const String Pending = "Pending";
-		public const String Delivered = "Delivered";
 		public const String Cancelled = "Cancelled";
 
 		public String OrderNumber { get; set; }

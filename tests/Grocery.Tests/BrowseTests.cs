@@ -299,6 +299,7 @@ namespace Grocery.Tests
 
 				app.Tap(app.Read(() => App.Outlet<UIButton>(view, "checkByWeightButton")));
 				var weights = app.Read(() => App.Outlet<UITableView>(view, "catchWeightTableView"));
+				app.WaitFor(() => CellTexts(weights).Count() == 3, "the weights");
 				Assert.Equal(new[] { "1.2kg/£3.60", "1.5kg/£4.50", "1.8kg/£5.40" }, app.Read(() => CellTexts(weights)));
 				app.TapRow(weights, NSIndexPath.FromRowSection(2, 0));
 				Assert.Equal("1.8kg/£5.40", app.Read(() => weightLabel.Text));

@@ -204,15 +204,6 @@ namespace Galtatia.iOS.UI
 		[Outlet]
 		UITableView formTableView { get; set; }
 
-		void ReleaseDesignerOutlets()
-		{
-			if (formTableView != null)
-			{
-				formTableView.Dispose();
-				formTableView = null;
-			}
-		}
-
 		#endregion
 	}
 }

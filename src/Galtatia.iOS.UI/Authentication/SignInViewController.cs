@@ -220,33 +220,6 @@ namespace Galtatia.iOS.UI
 		[Outlet]
 		UIButton signInButton { get; set; }
 
-		void ReleaseDesignerOutlets()
-		{
-			if (emailAddress != null)
-			{
-				emailAddress.Dispose();
-				emailAddress = null;
-			}
-
-			if (password != null)
-			{
-				password.Dispose();
-				password = null;
-			}
-
-			if (registerButton != null)
-			{
-				registerButton.Dispose();
-				registerButton = null;
-			}
-
-			if (signInButton != null)
-			{
-				signInButton.Dispose();
-				signInButton = null;
-			}
-		}
-
 		#endregion
 	}
 }

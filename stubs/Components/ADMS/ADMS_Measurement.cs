@@ -1,4 +1,4 @@
-// Stand-in for Adobe Mobile Services (ADMS AppMeasurement binding): keeps what it is given; Track records one hit, nothing is sent.
+// Stand-in for Adobe Mobile Services (ADMS AppMeasurement binding): keeps what it is given; Track sends nothing.
 using System;
 using System.Collections.Generic;
 using Foundation;
@@ -9,16 +9,6 @@ namespace ADMS
 	public enum ADMS_AutoTrackOptions
 	{
 		Lifecycle = 1
-	}
-
-	/// <summary>One tracked hit: the variables, props and events set when Track was called.</summary>
-	public class ADMS_Hit
-	{
-		public string AppState { get; set; }
-		public string Events { get; set; }
-		public string Products { get; set; }
-		public Dictionary<int, string> Props { get; set; }
-		public Dictionary<int, string> EventVars { get; set; }
 	}
 
 	public class ADMS_Measurement : NSObject
@@ -36,7 +26,6 @@ namespace ADMS
 
 		readonly Dictionary<int, string> props = new Dictionary<int, string>();
 		readonly Dictionary<int, string> eventVars = new Dictionary<int, string>();
-		readonly List<ADMS_Hit> hits = new List<ADMS_Hit>();
 
 		#region Configuration
 
@@ -98,21 +87,8 @@ namespace ADMS
 
 		#region Tracking
 
-		/// <summary>The hits tracked so far, oldest first.</summary>
-		public List<ADMS_Hit> Hits
-		{
-			get { return hits; }
-		}
-
 		public void Track()
 		{
-			ADMS_Hit hit = new ADMS_Hit();
-			hit.AppState = AppState;
-			hit.Events = Events;
-			hit.Products = Products;
-			hit.Props = new Dictionary<int, string>(props);
-			hit.EventVars = new Dictionary<int, string>(eventVars);
-			hits.Add(hit);
 		}
 
 		#endregion

@@ -51,16 +51,6 @@ namespace Carousels
 		readonly List<UIView> itemViews = new List<UIView>();
 		nint currentItemIndex;
 
-		public iCarousel()
-		{
-			CenterItemWhenSelected = true;
-		}
-
-		public iCarousel(CGRect frame) : base(frame)
-		{
-			CenterItemWhenSelected = true;
-		}
-
 		/// <summary>Made by a nib that names the class.</summary>
 		public iCarousel(IntPtr handle) : base(handle)
 		{

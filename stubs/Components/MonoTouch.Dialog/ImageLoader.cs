@@ -6,7 +6,6 @@ namespace MonoTouch.Dialog.Utilities
 {
 	public interface IImageUpdated
 	{
-		void UpdatedImage(Uri uri);
 	}
 
 	public static class ImageLoader

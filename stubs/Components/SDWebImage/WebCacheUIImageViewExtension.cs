@@ -7,9 +7,7 @@ namespace SDWebImage
 {
 	public enum SDImageCacheType
 	{
-		None,
-		Disk,
-		Memory
+		None
 	}
 
 	[Flags]

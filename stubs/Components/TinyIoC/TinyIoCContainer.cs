@@ -61,20 +61,6 @@ namespace TinyIoC
 
 		#region Register
 
-		public RegisterOptions Register<RegisterType, RegisterImplementation>()
-			where RegisterType : class
-			where RegisterImplementation : class, RegisterType
-		{
-			return AddRegistration(typeof(RegisterType), String.Empty, new RegisterOptions(typeof(RegisterImplementation), null));
-		}
-
-		public RegisterOptions Register<RegisterType, RegisterImplementation>(string name)
-			where RegisterType : class
-			where RegisterImplementation : class, RegisterType
-		{
-			return AddRegistration(typeof(RegisterType), name, new RegisterOptions(typeof(RegisterImplementation), null));
-		}
-
 		public RegisterOptions Register<RegisterType, RegisterImplementation>(RegisterImplementation instance)
 			where RegisterType : class
 			where RegisterImplementation : class, RegisterType

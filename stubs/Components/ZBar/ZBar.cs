@@ -1,12 +1,9 @@
-// Stand-in for the ZBar SDK binding: the reader's camera frame is the picture named by GROCERY_ScannerImage, decoded with ZXing.Net.
+// Stand-in for the ZBar SDK binding: the types the app's reader delegate names (nothing in the app starts a reader).
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using Foundation;
 using UIKit;
-using ZXing;
-using ZXing.Mobile;
 
 namespace ZBar
 {
@@ -18,11 +15,6 @@ namespace ZBar
 	{
 		readonly string data;
 
-		public ZBarSymbol(string data)
-		{
-			this.data = data;
-		}
-
 		public string Data
 		{
 			get { return data; }
@@ -32,11 +24,6 @@ namespace ZBar
 	public class ZBarSymbolSet : NSObject, IEnumerable<ZBarSymbol>
 	{
 		readonly List<ZBarSymbol> symbols;
-
-		public ZBarSymbolSet(List<ZBarSymbol> symbols)
-		{
-			this.symbols = symbols;
-		}
 
 		public int Count
 		{
@@ -63,39 +50,5 @@ namespace ZBar
 
 	public class ZBarReaderView : UIView
 	{
-		bool reading;
-		int readNumber;
-
-		public ZBarReaderViewDelegate ReaderDelegate { get; set; }
-
-		/// <summary>Reads the camera's frame on a worker thread and hands a code found in it to the delegate on the main
-		/// loop, once. No picture or no code means no scan.</summary>
-		public void Start()
-		{
-			reading = true;
-			int thisRead = ++readNumber;
-			Task.Run(() =>
-			{
-				Result result = ScannerCamera.ReadFrame();
-				if (result == null)
-				{
-					return;
-				}
-				BeginInvokeOnMainThread(() =>
-				{
-					if (reading && thisRead == readNumber && ReaderDelegate != null)
-					{
-						reading = false;
-						ZBarSymbolSet symbols = new ZBarSymbolSet(new List<ZBarSymbol> { new ZBarSymbol(result.Text) });
-						ReaderDelegate.DidReadSymbols(this, symbols, new UIImage());
-					}
-				});
-			});
-		}
-
-		public void Stop()
-		{
-			reading = false;
-		}
 	}
 }

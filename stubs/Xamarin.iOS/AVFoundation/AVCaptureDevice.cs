@@ -8,8 +8,7 @@ namespace AVFoundation
 	public enum AVCaptureTorchMode : long
 	{
 		Off,
-		On,
-		Auto
+		On
 	}
 
 	public static class AVMediaType

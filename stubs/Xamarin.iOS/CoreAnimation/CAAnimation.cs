@@ -25,7 +25,6 @@ namespace CoreAnimation
 			return animation;
 		}
 
-		public virtual NSObject From { get; set; }
 		public virtual NSObject To { get; set; }
 	}
 

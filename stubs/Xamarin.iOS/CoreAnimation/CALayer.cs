@@ -53,13 +53,7 @@ namespace CoreAnimation
 
 		public virtual CGColor BackgroundColor { get; set; }
 		public virtual nfloat CornerRadius { get; set; }
-		public virtual nfloat BorderWidth { get; set; }
-		public virtual CGColor BorderColor { get; set; }
-		public virtual bool MasksToBounds { get; set; }
-		public virtual CGColor ShadowColor { get; set; }
 		public virtual CGSize ShadowOffset { get; set; }
-		public virtual float ShadowOpacity { get; set; }
-		public virtual nfloat ShadowRadius { get; set; }
 		public virtual float Opacity { get; set; }
 		public virtual CALayer Mask { get; set; }
 
@@ -72,22 +66,10 @@ namespace CoreAnimation
 			get { return sublayers.Count == 0 ? null : sublayers.ToArray(); }
 		}
 
-		public virtual CALayer SuperLayer
-		{
-			get { return superLayer; }
-		}
-
 		public virtual void AddSublayer(CALayer layer)
 		{
 			layer.RemoveFromSuperLayer();
 			sublayers.Add(layer);
-			layer.superLayer = this;
-		}
-
-		public virtual void InsertSublayer(CALayer layer, int index)
-		{
-			layer.RemoveFromSuperLayer();
-			sublayers.Insert(Math.Min(Math.Max(index, 0), sublayers.Count), layer);
 			layer.superLayer = this;
 		}
 
@@ -114,21 +96,11 @@ namespace CoreAnimation
 			animations.Clear();
 		}
 
-		public virtual CAAnimation AnimationForKey(string key)
-		{
-			CAAnimation animation;
-			return animations.TryGetValue(key ?? String.Empty, out animation) ? animation : null;
-		}
-
 		#endregion
 
 		#region Drawing (none)
 
 		public virtual void RenderInContext(CGContext ctx)
-		{
-		}
-
-		public virtual void SetNeedsDisplay()
 		{
 		}
 

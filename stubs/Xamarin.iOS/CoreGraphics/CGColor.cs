@@ -24,16 +24,6 @@ namespace CoreGraphics
 			components = new nfloat[] { red, green, blue, alpha };
 		}
 
-		public nfloat[] Components
-		{
-			get { return (nfloat[])components.Clone(); }
-		}
-
-		public nfloat Alpha
-		{
-			get { return components[components.Length - 1]; }
-		}
-
 		public static bool operator ==(CGColor a, CGColor b)
 		{
 			if (ReferenceEquals(a, b))

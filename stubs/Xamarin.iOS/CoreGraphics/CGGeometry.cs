@@ -11,10 +11,7 @@ namespace CoreGraphics
 		public static readonly CGPoint Empty = new CGPoint(0, 0);
 
 		public CGPoint(nfloat x, nfloat y) { X = x; Y = y; }
-		public CGPoint(double x, double y) { X = (nfloat)x; Y = (nfloat)y; }
 		public CGPoint(float x, float y) { X = x; Y = y; }
-
-		public bool IsEmpty { get { return X == 0 && Y == 0; } }
 
 		public static bool operator ==(CGPoint a, CGPoint b) { return a.X == b.X && a.Y == b.Y; }
 		public static bool operator !=(CGPoint a, CGPoint b) { return !(a == b); }
@@ -34,8 +31,6 @@ namespace CoreGraphics
 		public CGSize(nfloat width, nfloat height) { Width = width; Height = height; }
 		public CGSize(double width, double height) { Width = (nfloat)width; Height = (nfloat)height; }
 		public CGSize(float width, float height) { Width = width; Height = height; }
-
-		public bool IsEmpty { get { return Width == 0 && Height == 0; } }
 
 		public static explicit operator CGSize(System.Drawing.SizeF size) { return new CGSize(size.Width, size.Height); }
 
@@ -80,12 +75,8 @@ namespace CoreGraphics
 		public nfloat Bottom { get { return Y + Height; } }
 		public bool IsEmpty { get { return Width <= 0 || Height <= 0; } }
 
-		public nfloat GetMinX() { return X; }
-		public nfloat GetMinY() { return Y; }
 		public nfloat GetMidX() { return X + Width / 2; }
 		public nfloat GetMidY() { return Y + Height / 2; }
-		public nfloat GetMaxX() { return X + Width; }
-		public nfloat GetMaxY() { return Y + Height; }
 
 		public bool Contains(CGPoint point)
 		{
@@ -108,11 +99,6 @@ namespace CoreGraphics
 		public void Inflate(CGSize size)
 		{
 			Inflate(size.Width, size.Height);
-		}
-
-		public CGRect Inset(nfloat dx, nfloat dy)
-		{
-			return new CGRect(X + dx, Y + dy, Width - 2 * dx, Height - 2 * dy);
 		}
 
 		public static implicit operator CGRect(System.Drawing.RectangleF rect) { return new CGRect(rect.X, rect.Y, rect.Width, rect.Height); }

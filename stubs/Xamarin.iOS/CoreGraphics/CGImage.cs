@@ -6,21 +6,7 @@ namespace CoreGraphics
 	[Flags]
 	public enum CGBitmapFlags : uint
 	{
-		None = 0,
 		PremultipliedLast = 1,
-		PremultipliedFirst = 2,
-		Last = 3,
-		First = 4,
-		NoneSkipLast = 5,
-		NoneSkipFirst = 6,
-		Only = 7,
-		AlphaInfoMask = 0x1F,
-		FloatComponents = 1 << 8,
-		ByteOrderMask = 0x7000,
-		ByteOrderDefault = 0,
-		ByteOrder16Little = 1 << 12,
-		ByteOrder32Little = 2 << 12,
-		ByteOrder16Big = 3 << 12,
 		ByteOrder32Big = 4 << 12
 	}
 

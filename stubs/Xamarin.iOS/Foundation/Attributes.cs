@@ -6,7 +6,6 @@ namespace Foundation
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface)]
 	public class RegisterAttribute : Attribute
 	{
-		public RegisterAttribute() { }
 		public RegisterAttribute(string name) { Name = name; }
 		public RegisterAttribute(string name, bool isWrapper) { Name = name; IsWrapper = isWrapper; }
 
@@ -26,7 +25,6 @@ namespace Foundation
 	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor)]
 	public class ExportAttribute : Attribute
 	{
-		public ExportAttribute() { }
 		public ExportAttribute(string selector) { Selector = selector; }
 
 		public string Selector { get; set; }
@@ -35,17 +33,11 @@ namespace Foundation
 	[AttributeUsage(AttributeTargets.Method)]
 	public class ActionAttribute : ExportAttribute
 	{
-		public ActionAttribute() { }
 		public ActionAttribute(string selector) : base(selector) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ModelAttribute : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public class ProtocolAttribute : Attribute
 	{
 	}
 }

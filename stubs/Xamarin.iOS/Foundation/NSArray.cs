@@ -9,11 +9,6 @@ namespace Foundation
 	{
 		readonly NSObject[] items;
 
-		public NSArray()
-		{
-			items = new NSObject[0];
-		}
-
 		internal NSArray(IEnumerable<NSObject> items)
 		{
 			this.items = items.ToArray();
@@ -25,11 +20,6 @@ namespace Foundation
 
 		#region Factories
 
-		public static NSArray FromObjects(params NSObject[] items)
-		{
-			return new NSArray(items);
-		}
-
 		public static NSArray FromNSObjects(params NSObject[] items)
 		{
 			return new NSArray(items);
@@ -37,21 +27,11 @@ namespace Foundation
 
 		#endregion
 
-		public nuint Count
-		{
-			get { return (nuint)items.Length; }
-		}
-
 		/// <summary>The handle of the object at the index (Runtime.GetNSObject gives the object back).</summary>
 		public IntPtr ValueAt(nuint idx)
 		{
 			NSObject item = items[(int)idx];
 			return item == null ? IntPtr.Zero : item.Handle;
-		}
-
-		public T GetItem<T>(nuint index) where T : NSObject
-		{
-			return items[(int)index] as T;
 		}
 	}
 }

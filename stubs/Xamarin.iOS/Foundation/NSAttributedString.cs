@@ -29,10 +29,6 @@ namespace Foundation
 
 		#region Constructors
 
-		public NSAttributedString()
-		{
-		}
-
 		public NSAttributedString(string str)
 		{
 			text.Append(str);
@@ -126,10 +122,6 @@ namespace Foundation
 	{
 		#region Constructors
 
-		public NSMutableAttributedString()
-		{
-		}
-
 		public NSMutableAttributedString(string str) : base(str)
 		{
 		}
@@ -153,11 +145,6 @@ namespace Foundation
 		#endregion
 
 		public void AddAttributes(UIStringAttributes attrs, NSRange range)
-		{
-			AddRun(attrs, range);
-		}
-
-		public void AddAttributes(CTStringAttributes attrs, NSRange range)
 		{
 			AddRun(attrs, range);
 		}

@@ -37,21 +37,6 @@ namespace Foundation
 			return dictionary;
 		}
 
-		public static NSDictionary FromObjectAndKey(NSObject obj, NSObject key)
-		{
-			return FromObjectsAndKeys(new NSObject[] { obj }, new NSObject[] { key });
-		}
-
-		public nuint Count
-		{
-			get { return (nuint)entries.Count; }
-		}
-
-		public NSObject[] Keys
-		{
-			get { return entries.Keys.ToArray(); }
-		}
-
 		public NSObject ObjectForKey(NSObject key)
 		{
 			NSObject value;

@@ -9,31 +9,9 @@ namespace Foundation
 		readonly nint code;
 		readonly string localizedDescription;
 
-		public NSError()
-		{
-			domain = new NSString(String.Empty);
-		}
-
-		public NSError(NSString domain, nint code)
-		{
-			this.domain = domain;
-			this.code = code;
-			localizedDescription = String.Format("The operation couldn't be completed. ({0} error {1}.)", domain, code);
-		}
-
-		public string Domain
-		{
-			get { return domain; }
-		}
-
 		public nint Code
 		{
 			get { return code; }
-		}
-
-		public string LocalizedDescription
-		{
-			get { return localizedDescription; }
 		}
 
 		public string Description

@@ -7,8 +7,7 @@ namespace Foundation
 	public enum NSHttpCookieAcceptPolicy : ulong
 	{
 		Always,
-		Never,
-		OnlyFromMainDocumentDomain
+		Never
 	}
 
 	public class NSHttpCookie : NSObject

@@ -36,11 +36,6 @@ namespace Foundation
 			get { return row; }
 		}
 
-		public int Item
-		{
-			get { return row; }
-		}
-
 		public int Section
 		{
 			get { return section; }

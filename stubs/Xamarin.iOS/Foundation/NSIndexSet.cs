@@ -8,10 +8,6 @@ namespace Foundation
 	{
 		readonly SortedSet<nuint> indexes = new SortedSet<nuint>();
 
-		public NSIndexSet()
-		{
-		}
-
 		public NSIndexSet(nuint index)
 		{
 			indexes.Add(index);
@@ -20,18 +16,6 @@ namespace Foundation
 		public static NSIndexSet FromIndex(nint index)
 		{
 			return new NSIndexSet((nuint)index);
-		}
-
-		public nuint Count
-		{
-			get { return (nuint)indexes.Count; }
-		}
-
-		public nuint[] ToArray()
-		{
-			nuint[] result = new nuint[indexes.Count];
-			indexes.CopyTo(result);
-			return result;
 		}
 	}
 }

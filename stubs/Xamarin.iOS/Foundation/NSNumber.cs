@@ -18,11 +18,6 @@ namespace Foundation
 			return new NSNumber(value);
 		}
 
-		public double DoubleValue
-		{
-			get { return value; }
-		}
-
 		public override bool Equals(object obj)
 		{
 			NSNumber other = obj as NSNumber;

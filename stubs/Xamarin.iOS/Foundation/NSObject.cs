@@ -21,17 +21,6 @@ namespace Foundation
 			}
 		}
 
-		/// <summary>The live object made with this handle, or null (what ObjCRuntime.Runtime.GetNSObject answers).</summary>
-		public static NSObject FromHandle(IntPtr handle)
-		{
-			NSObject obj;
-			lock (live)
-			{
-				WeakReference<NSObject> reference;
-				return live.TryGetValue(handle, out reference) && reference.TryGetTarget(out obj) ? obj : null;
-			}
-		}
-
 		/// <summary>A new unique handle, for an object made with its (IntPtr) constructor (as nib loading does).</summary>
 		internal static IntPtr AllocHandle()
 		{

@@ -8,8 +8,6 @@ namespace Foundation
 		public nint Location;
 		public nint Length;
 
-		public static readonly nint NotFound = nint.MaxValue;
-
 		public NSRange(nint start, nint len)
 		{
 			Location = start;

@@ -8,9 +8,7 @@ namespace Foundation
 {
 	public enum NSRunLoopMode
 	{
-		Default,
-		Common,
-		UITracking
+		Default
 	}
 
 	public class NSRunLoop : NSObject
@@ -23,11 +21,6 @@ namespace Foundation
 		bool running;
 
 		public static NSRunLoop Main
-		{
-			get { return main; }
-		}
-
-		public static NSRunLoop Current
 		{
 			get { return main; }
 		}

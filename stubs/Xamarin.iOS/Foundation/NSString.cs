@@ -7,21 +7,12 @@ namespace Foundation
 	public enum NSStringDrawingOptions
 	{
 		UsesLineFragmentOrigin = 1,
-		UsesFontLeading = 2,
-		DisableScreenFontSubstitution = 4,
-		UsesDeviceMetrics = 8,
-		OneShot = 16,
-		TruncatesLastVisibleLine = 32
+		UsesFontLeading = 2
 	}
 
 	public class NSString : NSObject, IEquatable<NSString>
 	{
 		readonly string value;
-
-		public NSString()
-		{
-			value = String.Empty;
-		}
 
 		public NSString(string str)
 		{
@@ -30,11 +21,6 @@ namespace Foundation
 				throw new ArgumentNullException("str");
 			}
 			value = str;
-		}
-
-		public NSString(IntPtr handle) : base(handle)
-		{
-			value = String.Empty;
 		}
 
 		#region Conversions
@@ -50,11 +36,6 @@ namespace Foundation
 		}
 
 		#endregion
-
-		public nint Length
-		{
-			get { return value.Length; }
-		}
 
 		public NSString Replace(NSRange range, NSString replacement)
 		{

@@ -19,11 +19,6 @@ namespace Foundation
 			timer = new Timer(_ => NSRunLoop.Main.Enqueue(Fire), null, this.interval, repeats ? this.interval : Timeout.InfiniteTimeSpan);
 		}
 
-		public bool IsValid
-		{
-			get { return timer != null; }
-		}
-
 		void Fire()
 		{
 			if (timer == null)
@@ -42,29 +37,9 @@ namespace Foundation
 			return new NSTimer(when, false, action);
 		}
 
-		public static NSTimer CreateScheduledTimer(double seconds, Action<NSTimer> action)
-		{
-			return new NSTimer(TimeSpan.FromSeconds(seconds), false, action);
-		}
-
-		public static NSTimer CreateScheduledTimer(TimeSpan when, Action action)
-		{
-			return new NSTimer(when, false, t => action());
-		}
-
-		public static NSTimer CreateRepeatingScheduledTimer(TimeSpan when, Action<NSTimer> action)
-		{
-			return new NSTimer(when, true, action);
-		}
-
 		public static NSTimer CreateRepeatingScheduledTimer(double seconds, Action<NSTimer> action)
 		{
 			return new NSTimer(TimeSpan.FromSeconds(seconds), true, action);
-		}
-
-		public static NSTimer CreateRepeatingScheduledTimer(TimeSpan when, Action action)
-		{
-			return new NSTimer(when, true, t => action());
 		}
 
 		public void Invalidate()

@@ -39,26 +39,6 @@ namespace Foundation
 			get { return absoluteString; }
 		}
 
-		public string Scheme
-		{
-			get { return uri == null ? null : uri.Scheme; }
-		}
-
-		public string Host
-		{
-			get { return uri == null ? null : uri.Host; }
-		}
-
-		public string Path
-		{
-			get { return uri == null ? null : Uri.UnescapeDataString(uri.AbsolutePath); }
-		}
-
-		public string Query
-		{
-			get { return uri == null || uri.Query.Length == 0 ? null : uri.Query.Substring(1); }
-		}
-
 		#endregion
 
 		public override string ToString()
@@ -74,11 +54,6 @@ namespace Foundation
 		public NSUrlRequest(NSUrl url)
 		{
 			this.url = url;
-		}
-
-		public static NSUrlRequest FromUrl(NSUrl url)
-		{
-			return new NSUrlRequest(url);
 		}
 
 		public NSUrl Url

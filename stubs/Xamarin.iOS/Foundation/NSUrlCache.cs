@@ -1,7 +1,5 @@
-// Stand-in for iOS: Foundation's URL responses and the shared URL cache. No page is fetched here, so the
-// cache holds only what is stored in it.
+// Stand-in for iOS: Foundation's URL responses and the shared URL cache. No page is fetched here, so the cache holds nothing.
 using System;
-using System.Collections.Generic;
 
 namespace Foundation
 {
@@ -30,20 +28,12 @@ namespace Foundation
 
 	public class NSCachedUrlResponse : NSObject
 	{
-		public NSCachedUrlResponse(NSUrlResponse response)
-		{
-			Response = response;
-		}
-
 		public NSUrlResponse Response { get; private set; }
 	}
 
 	public class NSUrlCache : NSObject
 	{
 		static readonly NSUrlCache sharedCache = new NSUrlCache();
-
-		readonly object sync = new object();
-		readonly Dictionary<string, NSCachedUrlResponse> responses = new Dictionary<string, NSCachedUrlResponse>();
 
 		public static NSUrlCache SharedCache
 		{
@@ -52,31 +42,7 @@ namespace Foundation
 
 		public NSCachedUrlResponse CachedResponseForRequest(NSUrlRequest request)
 		{
-			if (request == null || request.Url == null)
-			{
-				return null;
-			}
-			lock (sync)
-			{
-				NSCachedUrlResponse response;
-				return responses.TryGetValue(request.Url.AbsoluteString, out response) ? response : null;
-			}
-		}
-
-		public void StoreCachedResponse(NSCachedUrlResponse cachedResponse, NSUrlRequest forRequest)
-		{
-			lock (sync)
-			{
-				responses[forRequest.Url.AbsoluteString] = cachedResponse;
-			}
-		}
-
-		public void RemoveAllCachedResponses()
-		{
-			lock (sync)
-			{
-				responses.Clear();
-			}
+			return null;
 		}
 	}
 }

@@ -128,11 +128,6 @@ namespace Foundation
 			Set(defaultName, (double)(long)value);
 		}
 
-		public void SetDouble(double value, string defaultName)
-		{
-			Set(defaultName, value);
-		}
-
 		public void RemoveObject(string defaultName)
 		{
 			lock (sync)

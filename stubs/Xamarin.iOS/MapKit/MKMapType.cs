@@ -5,8 +5,5 @@ namespace MapKit
 {
 	public enum MKMapType : ulong
 	{
-		Standard,
-		Satellite,
-		Hybrid
 	}
 }

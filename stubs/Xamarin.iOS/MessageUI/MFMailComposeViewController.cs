@@ -16,18 +16,7 @@ namespace MessageUI
 
 	public class MFComposeResultEventArgs : EventArgs
 	{
-		public MFComposeResultEventArgs(MFMailComposeViewController controller, MFMailComposeResult result, NSError error)
-		{
-			Controller = controller;
-			Result = result;
-			Error = error;
-		}
-
-		public MFMailComposeViewController Controller { get; private set; }
-
 		public MFMailComposeResult Result { get; private set; }
-
-		public NSError Error { get; private set; }
 	}
 
 	[Register("MFMailComposeViewController", true)]
@@ -65,7 +54,5 @@ namespace MessageUI
 			MessageBody = body;
 			IsHtml = isHtml;
 		}
-
-		public event EventHandler<MFComposeResultEventArgs> Finished;
 	}
 }

@@ -45,11 +45,6 @@ namespace ObjCRuntime
 				return null;
 			}
 		}
-
-		public static T GetNSObject<T>(IntPtr ptr) where T : NSObject
-		{
-			return GetNSObject(ptr) as T;
-		}
 	}
 
 	/// <summary>Answers DllImports of the Objective-C runtime library with the native stand-in

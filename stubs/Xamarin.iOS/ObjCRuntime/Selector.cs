@@ -15,11 +15,6 @@ namespace ObjCRuntime
 
 		public string Name { get; private set; }
 
-		public IntPtr Handle
-		{
-			get { return GetHandle(Name); }
-		}
-
 		public static IntPtr GetHandle(string name)
 		{
 			return new IntPtr(name == null ? 0 : name.GetHashCode() & 0x7fffffff);

@@ -17,28 +17,16 @@ namespace System
 			v = value;
 		}
 
-		public static readonly nfloat MaxValue = new nfloat(double.MaxValue);
-		public static readonly nfloat MinValue = new nfloat(double.MinValue);
-		public static readonly nfloat Epsilon = new nfloat(double.Epsilon);
-		public static readonly nfloat NaN = new nfloat(double.NaN);
-
 		#region Conversions
 
 		public static implicit operator nfloat(float value) { return new nfloat(value); }
 		public static explicit operator nfloat(double value) { return new nfloat(value); }
 		public static implicit operator nfloat(int value) { return new nfloat(value); }
 		public static implicit operator nfloat(long value) { return new nfloat(value); }
-		public static implicit operator nfloat(uint value) { return new nfloat(value); }
-		public static implicit operator nfloat(ulong value) { return new nfloat(value); }
-		public static implicit operator nfloat(short value) { return new nfloat(value); }
-		public static implicit operator nfloat(byte value) { return new nfloat(value); }
 		public static implicit operator double(nfloat value) { return value.v; }
 		public static explicit operator float(nfloat value) { return (float)value.v; }
 		public static explicit operator int(nfloat value) { return (int)value.v; }
 		public static explicit operator long(nfloat value) { return (long)value.v; }
-		public static explicit operator uint(nfloat value) { return (uint)value.v; }
-		public static explicit operator decimal(nfloat value) { return (decimal)value.v; }
-		public static explicit operator nfloat(decimal value) { return new nfloat((double)value); }
 
 		#endregion
 
@@ -46,13 +34,10 @@ namespace System
 
 		public static nfloat operator +(nfloat a) { return a; }
 		public static nfloat operator -(nfloat a) { return new nfloat(-a.v); }
-		public static nfloat operator ++(nfloat a) { return new nfloat(a.v + 1); }
-		public static nfloat operator --(nfloat a) { return new nfloat(a.v - 1); }
 		public static nfloat operator +(nfloat a, nfloat b) { return new nfloat(a.v + b.v); }
 		public static nfloat operator -(nfloat a, nfloat b) { return new nfloat(a.v - b.v); }
 		public static nfloat operator *(nfloat a, nfloat b) { return new nfloat(a.v * b.v); }
 		public static nfloat operator /(nfloat a, nfloat b) { return new nfloat(a.v / b.v); }
-		public static nfloat operator %(nfloat a, nfloat b) { return new nfloat(a.v % b.v); }
 		public static bool operator ==(nfloat a, nfloat b) { return a.v == b.v; }
 		public static bool operator !=(nfloat a, nfloat b) { return a.v != b.v; }
 		public static bool operator <(nfloat a, nfloat b) { return a.v < b.v; }
@@ -62,22 +47,12 @@ namespace System
 
 		#endregion
 
-		public static bool IsNaN(nfloat value)
-		{
-			return double.IsNaN(value.v);
-		}
-
 		public static bool TryParse(string s, out nfloat result)
 		{
 			double d;
 			bool ok = double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d);
 			result = new nfloat(d);
 			return ok;
-		}
-
-		public static nfloat Parse(string s)
-		{
-			return new nfloat(double.Parse(s, CultureInfo.InvariantCulture));
 		}
 
 		public int CompareTo(object obj)

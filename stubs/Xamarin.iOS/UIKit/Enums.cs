@@ -11,21 +11,13 @@ namespace UIKit
 		Normal = 0,
 		Highlighted = 1 << 0,
 		Disabled = 1 << 1,
-		Selected = 1 << 2,
-		Focused = 1 << 3,
-		Application = 0x00FF0000,
-		Reserved = 0xFF000000
+		Selected = 1 << 2
 	}
 
 	[Flags]
 	public enum UIControlEvent : ulong
 	{
 		TouchDown = 1 << 0,
-		TouchDownRepeat = 1 << 1,
-		TouchDragInside = 1 << 2,
-		TouchDragOutside = 1 << 3,
-		TouchDragEnter = 1 << 4,
-		TouchDragExit = 1 << 5,
 		TouchUpInside = 1 << 6,
 		TouchUpOutside = 1 << 7,
 		TouchCancel = 1 << 8,
@@ -34,46 +26,31 @@ namespace UIKit
 		EditingDidBegin = 1 << 16,
 		EditingChanged = 1 << 17,
 		EditingDidEnd = 1 << 18,
-		EditingDidEndOnExit = 1 << 19,
-		AllTouchEvents = 0x00000FFF,
-		AllEditingEvents = 0x000F0000,
-		ApplicationReserved = 0x0F000000,
-		SystemReserved = 0xF0000000,
-		AllEvents = 0xFFFFFFFF
+		EditingDidEndOnExit = 1 << 19
 	}
 
 	public enum UIControlContentHorizontalAlignment : long
 	{
 		Center,
 		Left,
-		Right,
-		Fill
+		Right
 	}
 
 	public enum UIControlContentVerticalAlignment : long
 	{
-		Center,
-		Top,
-		Bottom,
-		Fill
+		Center
 	}
 
 	public enum UIButtonType : long
 	{
 		Custom,
 		RoundedRect,
-		DetailDisclosure,
-		InfoLight,
-		InfoDark,
-		ContactAdd,
 		System = RoundedRect
 	}
 
 	public enum UIActivityIndicatorViewStyle : long
 	{
-		WhiteLarge,
-		White,
-		Gray
+		WhiteLarge
 	}
 
 	#endregion
@@ -84,9 +61,7 @@ namespace UIKit
 	{
 		Left,
 		Center,
-		Right,
-		Justified,
-		Natural
+		Right
 	}
 
 	public enum UILineBreakMode : long
@@ -95,15 +70,13 @@ namespace UIKit
 		CharacterWrap,
 		Clip,
 		HeadTruncation,
-		TailTruncation,
-		MiddleTruncation
+		TailTruncation
 	}
 
 	public enum UIBaselineAdjustment : long
 	{
 		AlignBaselines,
-		AlignCenters,
-		None
+		AlignCenters
 	}
 
 	public enum UIKeyboardType : long
@@ -115,10 +88,7 @@ namespace UIKit
 		NumberPad,
 		PhonePad,
 		NamePhonePad,
-		EmailAddress,
-		DecimalPad,
-		Twitter,
-		WebSearch
+		EmailAddress
 	}
 
 	public enum UIReturnKeyType : long
@@ -132,9 +102,7 @@ namespace UIKit
 		Search,
 		Send,
 		Yahoo,
-		Done,
-		EmergencyCall,
-		Continue
+		Done
 	}
 
 	public enum UITextAutocapitalizationType : long
@@ -148,16 +116,12 @@ namespace UIKit
 	public enum UITextAutocorrectionType : long
 	{
 		Default,
-		No,
-		Yes
+		No
 	}
 
 	public enum UITextBorderStyle : long
 	{
-		None,
-		Line,
-		Bezel,
-		RoundedRect
+		None
 	}
 
 	public enum UITextFieldViewMode : long
@@ -170,17 +134,13 @@ namespace UIKit
 
 	public enum NSUnderlineStyle : long
 	{
-		None = 0,
-		Single = 1,
-		Thick = 2,
-		Double = 9
+		None = 0
 	}
 
 	public enum NSLigatureType : long
 	{
 		None,
-		Default,
-		All
+		Default
 	}
 
 	#endregion
@@ -190,87 +150,46 @@ namespace UIKit
 	[Flags]
 	public enum UIViewAutoresizing : ulong
 	{
-		None = 0,
 		FlexibleLeftMargin = 1 << 0,
 		FlexibleWidth = 1 << 1,
 		FlexibleRightMargin = 1 << 2,
 		FlexibleTopMargin = 1 << 3,
 		FlexibleHeight = 1 << 4,
 		FlexibleBottomMargin = 1 << 5,
-		FlexibleMargins = FlexibleBottomMargin | FlexibleTopMargin | FlexibleLeftMargin | FlexibleRightMargin,
-		FlexibleDimensions = FlexibleHeight | FlexibleWidth,
-		All = FlexibleMargins | FlexibleDimensions
+		FlexibleDimensions = FlexibleHeight | FlexibleWidth
 	}
 
 	public enum UIViewContentMode : long
 	{
-		ScaleToFill,
-		ScaleAspectFit,
-		ScaleAspectFill,
-		Redraw,
-		Center,
-		Top,
-		Bottom,
-		Left,
-		Right,
-		TopLeft,
-		TopRight,
-		BottomLeft,
-		BottomRight
+		ScaleToFill
 	}
 
 	public enum UIViewAnimationCurve : long
 	{
 		EaseInOut,
 		EaseIn,
-		EaseOut,
-		Linear
+		EaseOut
 	}
 
 	[Flags]
 	public enum UIViewAnimationOptions : ulong
 	{
-		LayoutSubviews = 1 << 0,
-		AllowUserInteraction = 1 << 1,
-		BeginFromCurrentState = 1 << 2,
-		Repeat = 1 << 3,
-		Autoreverse = 1 << 4,
-		OverrideInheritedDuration = 1 << 5,
-		OverrideInheritedCurve = 1 << 6,
-		AllowAnimatedContent = 1 << 7,
-		ShowHideTransitionViews = 1 << 8,
-		OverrideInheritedOptions = 1 << 9,
 		CurveEaseInOut = 0 << 16,
 		CurveEaseIn = 1 << 16,
-		CurveEaseOut = 2 << 16,
 		CurveLinear = 3 << 16,
 		TransitionNone = 0 << 20,
-		TransitionFlipFromLeft = 1 << 20,
-		TransitionFlipFromRight = 2 << 20,
-		TransitionCurlUp = 3 << 20,
-		TransitionCurlDown = 4 << 20,
-		TransitionCrossDissolve = 5 << 20,
-		TransitionFlipFromTop = 6 << 20,
 		TransitionFlipFromBottom = 7 << 20
 	}
 
 	[Flags]
 	public enum UIRectEdge : ulong
 	{
-		None = 0,
-		Top = 1 << 0,
-		Left = 1 << 1,
-		Bottom = 1 << 2,
-		Right = 1 << 3,
-		All = Top | Left | Bottom | Right
+		None = 0
 	}
 
 	public enum UIBarMetrics : long
 	{
-		Default,
-		Compact,
-		DefaultPrompt = 101,
-		CompactPrompt
+		Default
 	}
 
 	public enum UIBarButtonSystemItem : long
@@ -281,23 +200,7 @@ namespace UIKit
 		Save,
 		Add,
 		FlexibleSpace,
-		FixedSpace,
-		Compose,
-		Reply,
-		Action,
-		Organize,
-		Bookmarks,
-		Search,
-		Refresh,
-		Stop,
-		Camera,
-		Trash,
-		Play,
-		Pause,
-		Rewind,
-		FastForward,
-		Undo,
-		Redo
+		FixedSpace
 	}
 
 	#endregion
@@ -306,9 +209,7 @@ namespace UIKit
 
 	public enum UIInterfaceOrientation : long
 	{
-		Unknown = 0,
 		Portrait = 1,
-		PortraitUpsideDown = 2,
 		LandscapeLeft = 4,
 		LandscapeRight = 3
 	}
@@ -321,8 +222,7 @@ namespace UIKit
 		LandscapeRight = 1 << 3,
 		PortraitUpsideDown = 1 << 2,
 		Landscape = LandscapeLeft | LandscapeRight,
-		All = PortraitUpsideDown | Portrait | LandscapeRight | LandscapeLeft,
-		AllButUpsideDown = Portrait | LandscapeRight | LandscapeLeft
+		All = PortraitUpsideDown | Portrait | LandscapeRight | LandscapeLeft
 	}
 
 	public enum UIUserInterfaceIdiom : long
@@ -352,20 +252,12 @@ namespace UIKit
 	public enum UISwipeGestureRecognizerDirection : ulong
 	{
 		Right = 1 << 0,
-		Left = 1 << 1,
-		Up = 1 << 2,
-		Down = 1 << 3
+		Left = 1 << 1
 	}
 
 	#endregion
 
 	#region Tables and collections
-
-	public enum UITableViewStyle : long
-	{
-		Plain,
-		Grouped
-	}
 
 	public enum UITableViewCellStyle : long
 	{
@@ -380,8 +272,7 @@ namespace UIKit
 		None,
 		DisclosureIndicator,
 		DetailDisclosureButton,
-		Checkmark,
-		DetailButton
+		Checkmark
 	}
 
 	public enum UITableViewCellEditingStyle : long
@@ -395,15 +286,13 @@ namespace UIKit
 	{
 		None,
 		Blue,
-		Gray,
-		Default
+		Gray
 	}
 
 	public enum UITableViewCellSeparatorStyle : long
 	{
 		None,
-		SingleLine,
-		SingleLineEtched
+		SingleLine
 	}
 
 	public enum UITableViewRowAnimation : long
@@ -413,23 +302,18 @@ namespace UIKit
 		Left,
 		Top,
 		Bottom,
-		None,
-		Middle,
-		Automatic = 100
+		None
 	}
 
 	public enum UITableViewScrollPosition : long
 	{
 		None,
-		Top,
-		Middle,
-		Bottom
+		Top
 	}
 
 	public enum UICollectionElementKindSection
 	{
-		Header,
-		Footer
+		Header
 	}
 
 	#endregion

@@ -22,10 +22,6 @@ namespace UIKit
 	[Model]
 	public class UIAlertViewDelegate : NSObject
 	{
-		public UIAlertViewDelegate()
-		{
-		}
-
 		public virtual void Clicked(UIAlertView alertview, nint buttonIndex)
 		{
 		}
@@ -45,11 +41,6 @@ namespace UIKit
 		#region Constructors
 
 		public UIAlertView()
-		{
-			CancelButtonIndex = -1;
-		}
-
-		public UIAlertView(IntPtr handle) : base(handle)
 		{
 			CancelButtonIndex = -1;
 		}
@@ -116,17 +107,6 @@ namespace UIKit
 				lock (shown)
 				{
 					return shown.Count == 0 ? null : shown[shown.Count - 1];
-				}
-			}
-		}
-
-		public virtual bool Visible
-		{
-			get
-			{
-				lock (shown)
-				{
-					return shown.Contains(this);
 				}
 			}
 		}

@@ -168,11 +168,6 @@ namespace UIKit
 		UIViewController rootViewController;
 		bool shown;
 
-		public UIWindow()
-		{
-			Frame = UIScreen.MainScreen.Bounds;
-		}
-
 		public UIWindow(CGRect frame) : base(frame)
 		{
 		}
@@ -291,16 +286,6 @@ namespace UIKit
 		public virtual string Model
 		{
 			get { return Environment.GetEnvironmentVariable("GROCERY_DeviceModel") ?? "iPhone"; }
-		}
-
-		public virtual string Name
-		{
-			get { return "iPhone"; }
-		}
-
-		public bool CheckSystemVersion(int major, int minor)
-		{
-			return major < 9 || (major == 9 && minor <= 0);
 		}
 	}
 }

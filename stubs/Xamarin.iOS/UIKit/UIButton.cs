@@ -176,20 +176,6 @@ namespace UIKit
 			}
 		}
 
-		public virtual UIImageView ImageView
-		{
-			get
-			{
-				if (imageView == null)
-				{
-					imageView = new UIImageView(Bounds);
-					AddSubview(imageView);
-					StateChanged();
-				}
-				return imageView;
-			}
-		}
-
 		public virtual UIFont Font
 		{
 			get { return TitleLabel.Font; }

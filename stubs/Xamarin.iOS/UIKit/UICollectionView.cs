@@ -23,11 +23,6 @@ namespace UIKit
 
 		#region Constructors
 
-		public UICollectionView(CGRect frame, UICollectionViewLayout layout) : base(frame)
-		{
-			CollectionViewLayout = layout;
-		}
-
 		public UICollectionView(IntPtr handle) : base(handle)
 		{
 			CollectionViewLayout = new UICollectionViewFlowLayout();
@@ -70,8 +65,6 @@ namespace UIKit
 				ReloadData();
 			}
 		}
-
-		public virtual UIView BackgroundView { get; set; }
 
 		public override void LayoutSubviews()
 		{
@@ -162,29 +155,6 @@ namespace UIKit
 
 		#region Cells
 
-		public virtual UICollectionViewCell CellForItem(NSIndexPath indexPath)
-		{
-			if (indexPath.Section < 0 || indexPath.Section >= sections.Count)
-			{
-				return null;
-			}
-			List<UICollectionViewCell> cells = sections[(int)indexPath.Section];
-			return indexPath.Item >= 0 && indexPath.Item < cells.Count ? cells[(int)indexPath.Item] : null;
-		}
-
-		public virtual NSIndexPath IndexPathForCell(UICollectionViewCell cell)
-		{
-			for (int s = 0; s < sections.Count; s++)
-			{
-				int i = sections[s].IndexOf(cell);
-				if (i >= 0)
-				{
-					return NSIndexPath.FromItemSection(i, s);
-				}
-			}
-			return null;
-		}
-
 		/// <summary>The cells of every item (the stand-in builds every item's cell).</summary>
 		public virtual UICollectionViewCell[] VisibleCells
 		{
@@ -211,34 +181,14 @@ namespace UIKit
 			return classes.Keys.Concat(nibs.Keys).Any(k => identifier == null ? k.StartsWith(prefix, StringComparison.Ordinal) : k == Key(kind, identifier));
 		}
 
-		public void RegisterClassForCell(Type cellType, string reuseIdentifier)
-		{
-			classes[Key(null, reuseIdentifier)] = cellType;
-		}
-
-		public void RegisterClassForCell(Type cellType, NSString reuseIdentifier)
-		{
-			RegisterClassForCell(cellType, reuseIdentifier.ToString());
-		}
-
 		public virtual void RegisterNibForCell(UINib nib, NSString reuseIdentifier)
 		{
 			nibs[Key(null, reuseIdentifier.ToString())] = nib;
 		}
 
-		public void RegisterNibForCell(UINib nib, string reuseIdentifier)
-		{
-			nibs[Key(null, reuseIdentifier)] = nib;
-		}
-
 		public void RegisterNibForSupplementaryView(UINib nib, UICollectionElementKindSection section, NSString reuseIdentifier)
 		{
 			nibs[Key(Kind(section), reuseIdentifier.ToString())] = nib;
-		}
-
-		public virtual void RegisterNibForSupplementaryView(UINib nib, NSString kind, NSString identifier)
-		{
-			nibs[Key(kind.ToString(), identifier.ToString())] = nib;
 		}
 
 		UICollectionReusableView Make(string key, string identifier)
@@ -270,19 +220,9 @@ namespace UIKit
 			return Make(Key(null, reuseIdentifier.ToString()), reuseIdentifier.ToString());
 		}
 
-		public UICollectionReusableView DequeueReusableCell(string reuseIdentifier, NSIndexPath indexPath)
-		{
-			return Make(Key(null, reuseIdentifier), reuseIdentifier);
-		}
-
 		public virtual UICollectionReusableView DequeueReusableSupplementaryView(NSString kind, NSString identifier, NSIndexPath indexPath)
 		{
 			return Make(Key(kind.ToString(), identifier.ToString()), identifier.ToString());
-		}
-
-		public UICollectionReusableView DequeueReusableSupplementaryView(UICollectionElementKindSection kind, NSString identifier, NSIndexPath indexPath)
-		{
-			return Make(Key(Kind(kind), identifier.ToString()), identifier.ToString());
 		}
 
 		#endregion
@@ -291,14 +231,6 @@ namespace UIKit
 	[Register("UICollectionReusableView", true)]
 	public class UICollectionReusableView : UIView
 	{
-		public UICollectionReusableView()
-		{
-		}
-
-		public UICollectionReusableView(CGRect frame) : base(frame)
-		{
-		}
-
 		public UICollectionReusableView(IntPtr handle) : base(handle)
 		{
 		}
@@ -311,16 +243,6 @@ namespace UIKit
 	{
 		UIView contentView;
 		UIView backgroundView;
-
-		public UICollectionViewCell()
-		{
-			ContentView = new UIView(Bounds);
-		}
-
-		public UICollectionViewCell(CGRect frame) : base(frame)
-		{
-			ContentView = new UIView(Bounds);
-		}
 
 		public UICollectionViewCell(IntPtr handle) : base(handle)
 		{
@@ -361,12 +283,6 @@ namespace UIKit
 				}
 			}
 		}
-
-		public virtual UIView SelectedBackgroundView { get; set; }
-
-		public virtual bool Selected { get; set; }
-
-		public virtual bool Highlighted { get; set; }
 
 		public override CGRect Frame
 		{
@@ -422,10 +338,6 @@ namespace UIKit
 		{
 		}
 
-		public UICollectionViewDelegate(IntPtr handle) : base(handle)
-		{
-		}
-
 		public virtual void ItemSelected(UICollectionView collectionView, NSIndexPath indexPath)
 		{
 		}
@@ -436,10 +348,6 @@ namespace UIKit
 	public class UICollectionViewDelegateFlowLayout : UICollectionViewDelegate
 	{
 		public UICollectionViewDelegateFlowLayout()
-		{
-		}
-
-		public UICollectionViewDelegateFlowLayout(IntPtr handle) : base(handle)
 		{
 		}
 
@@ -461,10 +369,6 @@ namespace UIKit
 	public class UICollectionViewSource : UICollectionViewDelegate
 	{
 		public UICollectionViewSource()
-		{
-		}
-
-		public UICollectionViewSource(IntPtr handle) : base(handle)
 		{
 		}
 

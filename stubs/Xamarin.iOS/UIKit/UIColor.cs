@@ -23,10 +23,6 @@ namespace UIKit
 			this.alpha = alpha;
 		}
 
-		public UIColor(nfloat white, nfloat alpha) : this(white, white, white, alpha)
-		{
-		}
-
 		public UIColor(UIImage patternImage) : this(0, 0, 0, 1)
 		{
 			PatternImage = patternImage;
@@ -41,34 +37,9 @@ namespace UIKit
 			return new UIColor(red, green, blue, 1);
 		}
 
-		public static UIColor FromRGB(int red, int green, int blue)
-		{
-			return new UIColor(red / 255f, green / 255f, blue / 255f, 1);
-		}
-
-		public static UIColor FromRGBA(nfloat red, nfloat green, nfloat blue, nfloat alpha)
-		{
-			return new UIColor(red, green, blue, alpha);
-		}
-
-		public static UIColor FromRGBA(int red, int green, int blue, int alpha)
-		{
-			return new UIColor(red / 255f, green / 255f, blue / 255f, alpha / 255f);
-		}
-
-		public static UIColor FromWhiteAlpha(nfloat white, nfloat alpha)
-		{
-			return new UIColor(white, alpha);
-		}
-
 		public static UIColor FromPatternImage(UIImage image)
 		{
 			return new UIColor(image);
-		}
-
-		public virtual UIColor ColorWithAlpha(nfloat alpha)
-		{
-			return new UIColor(red, green, blue, alpha);
 		}
 
 		#endregion

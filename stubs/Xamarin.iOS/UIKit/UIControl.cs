@@ -62,16 +62,6 @@ namespace UIKit
 			}
 		}
 
-		public virtual bool Highlighted
-		{
-			get { return highlighted; }
-			set
-			{
-				highlighted = value;
-				StateChanged();
-			}
-		}
-
 		public virtual UIControlState State
 		{
 			get
@@ -121,11 +111,6 @@ namespace UIKit
 			targets.Add(new Target { Events = events, Receiver = target, Action = sel });
 		}
 
-		public virtual void RemoveTarget(NSObject target, Selector sel, UIControlEvent events)
-		{
-			targets.RemoveAll(t => ReferenceEquals(t.Receiver, target) && (sel == null || (t.Action != null && t.Action.Name == sel.Name)));
-		}
-
 		/// <summary>Raises the events: calls every target registered for any of them, in the order added.</summary>
 		public virtual void SendActionForControlEvents(UIControlEvent events)
 		{
@@ -144,12 +129,6 @@ namespace UIKit
 					Selector.Invoke(target.Receiver, target.Action, this);
 				}
 			}
-		}
-
-		public event EventHandler TouchDown
-		{
-			add { AddTarget(value, UIControlEvent.TouchDown); }
-			remove { RemoveTarget(value, UIControlEvent.TouchDown); }
 		}
 
 		public event EventHandler TouchUpInside
@@ -182,12 +161,6 @@ namespace UIKit
 			remove { RemoveTarget(value, UIControlEvent.EditingDidEnd); }
 		}
 
-		public event EventHandler AllEvents
-		{
-			add { AddTarget(value, UIControlEvent.AllEvents); }
-			remove { RemoveTarget(value, UIControlEvent.AllEvents); }
-		}
-
 		#endregion
 	}
 
@@ -203,20 +176,8 @@ namespace UIKit
 		{
 		}
 
-		public UISegmentedControl(CGRect frame) : base(frame)
-		{
-		}
-
 		public UISegmentedControl(IntPtr handle) : base(handle)
 		{
-		}
-
-		public UISegmentedControl(params string[] strings)
-		{
-			foreach (string title in strings)
-			{
-				segments.Add(title);
-			}
 		}
 
 		#endregion
@@ -273,10 +234,6 @@ namespace UIKit
 	[Register("UIPageControl", true)]
 	public class UIPageControl : UIControl
 	{
-		public UIPageControl()
-		{
-		}
-
 		public UIPageControl(CGRect frame) : base(frame)
 		{
 		}

@@ -22,16 +22,6 @@ namespace UIKit
 			Enabled = true;
 		}
 
-		public UIGestureRecognizer(Action action) : this()
-		{
-			AddTarget(action);
-		}
-
-		public UIGestureRecognizer(NSObject target, Selector action) : this()
-		{
-			AddTarget(target, action);
-		}
-
 		#endregion
 
 		#region Targets
@@ -74,34 +64,13 @@ namespace UIKit
 
 		public virtual bool Enabled { get; set; }
 
-		public virtual CGPoint LocationInView(UIView view)
-		{
-			return CGPoint.Empty;
-		}
-
 		#endregion
 
 		#region Delegate
 
-		public virtual UIGestureRecognizerDelegate Delegate { get; set; }
-
 		public UITouchEventArgs ShouldReceiveTouch { get; set; }
 
 		#endregion
-	}
-
-	[Register("UIGestureRecognizerDelegate", true)]
-	[Model]
-	public class UIGestureRecognizerDelegate : NSObject
-	{
-		public UIGestureRecognizerDelegate()
-		{
-		}
-
-		public virtual bool ShouldReceiveTouch(UIGestureRecognizer recognizer, UITouch touch)
-		{
-			return true;
-		}
 	}
 
 	[Register("UITapGestureRecognizer", true)]
@@ -117,11 +86,6 @@ namespace UIKit
 			AddTarget(action);
 		}
 
-		public UITapGestureRecognizer(NSObject target, Selector action) : this()
-		{
-			AddTarget(target, action);
-		}
-
 		public virtual nint NumberOfTapsRequired { get; set; }
 	}
 
@@ -134,24 +98,9 @@ namespace UIKit
 		{
 		}
 
-		public UIPanGestureRecognizer(Action action) : this()
-		{
-			AddTarget(action);
-		}
-
-		public UIPanGestureRecognizer(NSObject target, Selector action) : this()
-		{
-			AddTarget(target, action);
-		}
-
 		public virtual CGPoint TranslationInView(UIView view)
 		{
 			return translation;
-		}
-
-		public virtual void SetTranslation(CGPoint translation, UIView view)
-		{
-			this.translation = translation;
 		}
 	}
 
@@ -163,16 +112,6 @@ namespace UIKit
 			Direction = UISwipeGestureRecognizerDirection.Right;
 		}
 
-		public UISwipeGestureRecognizer(Action action) : this()
-		{
-			AddTarget(action);
-		}
-
-		public UISwipeGestureRecognizer(NSObject target, Selector action) : this()
-		{
-			AddTarget(target, action);
-		}
-
 		public virtual UISwipeGestureRecognizerDirection Direction { get; set; }
 	}
 
@@ -181,16 +120,6 @@ namespace UIKit
 	{
 		public UILongPressGestureRecognizer()
 		{
-		}
-
-		public UILongPressGestureRecognizer(Action action) : this()
-		{
-			AddTarget(action);
-		}
-
-		public UILongPressGestureRecognizer(NSObject target, Selector action) : this()
-		{
-			AddTarget(target, action);
 		}
 	}
 }

@@ -8,20 +8,7 @@ namespace UIKit
 {
 	public enum UIImageOrientation : long
 	{
-		Up,
-		Down,
-		Left,
-		Right,
-		UpMirrored,
-		DownMirrored,
-		LeftMirrored,
-		RightMirrored
-	}
-
-	public enum UIImageResizingMode : long
-	{
-		Tile,
-		Stretch
+		Up
 	}
 
 	[Register("UIImage", true)]
@@ -71,24 +58,9 @@ namespace UIKit
 			return new UIImage(image);
 		}
 
-		public static UIImage FromImage(CGImage image, nfloat scale, UIImageOrientation orientation)
-		{
-			return new UIImage(image, scale, orientation);
-		}
-
 		public virtual UIImage CreateResizableImage(UIEdgeInsets capInsets)
 		{
 			return new UIImage(image, Scale, UIImageOrientation.Up);
-		}
-
-		public virtual UIImage CreateResizableImage(UIEdgeInsets capInsets, UIImageResizingMode resizingMode)
-		{
-			return CreateResizableImage(capInsets);
-		}
-
-		public virtual UIImage StretchableImage(nint leftCapWidth, nint topCapHeight)
-		{
-			return CreateResizableImage(new UIEdgeInsets(topCapHeight, leftCapWidth, topCapHeight, leftCapWidth));
 		}
 
 		#endregion
@@ -147,16 +119,6 @@ namespace UIKit
 		}
 	}
 
-	[Flags]
-	public enum UIRectCorner : ulong
-	{
-		TopLeft = 1 << 0,
-		TopRight = 1 << 1,
-		BottomLeft = 1 << 2,
-		BottomRight = 1 << 3,
-		AllCorners = ~0UL
-	}
-
 	[Register("UIBezierPath", true)]
 	public class UIBezierPath : NSObject
 	{
@@ -167,11 +129,6 @@ namespace UIKit
 		}
 
 		public static UIBezierPath FromRoundedRect(CGRect rect, nfloat cornerRadius)
-		{
-			return new UIBezierPath(rect);
-		}
-
-		public static UIBezierPath FromRoundedRect(CGRect rect, UIRectCorner corners, CGSize radii)
 		{
 			return new UIBezierPath(rect);
 		}

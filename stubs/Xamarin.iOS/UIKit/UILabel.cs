@@ -79,8 +79,6 @@ namespace UIKit
 
 		public virtual bool Enabled { get; set; }
 
-		public virtual bool Highlighted { get; set; }
-
 		#endregion
 
 		#region Size
@@ -132,27 +130,15 @@ namespace UIKit
 
 		public virtual UIImage Image { get; set; }
 
-		public virtual bool Highlighted { get; set; }
-
 		public virtual UIImage[] AnimationImages { get; set; }
 
 		public virtual double AnimationDuration { get; set; }
 
 		public virtual nint AnimationRepeatCount { get; set; }
 
-		public virtual bool IsAnimating
-		{
-			get { return animating; }
-		}
-
 		public virtual void StartAnimating()
 		{
 			animating = AnimationImages != null && AnimationImages.Length > 0;
-		}
-
-		public virtual void StopAnimating()
-		{
-			animating = false;
 		}
 
 		public override CGSize SizeThatFits(CGSize size)
@@ -167,12 +153,6 @@ namespace UIKit
 		bool animating;
 
 		public UIActivityIndicatorView()
-		{
-			HidesWhenStopped = true;
-			Hidden = true;
-		}
-
-		public UIActivityIndicatorView(CGRect frame) : base(frame)
 		{
 			HidesWhenStopped = true;
 			Hidden = true;

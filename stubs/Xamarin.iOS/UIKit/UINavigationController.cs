@@ -27,14 +27,6 @@ namespace UIKit
 			PushViewController(rootViewController, false);
 		}
 
-		public UINavigationController(string nibName, NSBundle bundle) : base(nibName, bundle)
-		{
-		}
-
-		public UINavigationController(IntPtr handle) : base(handle)
-		{
-		}
-
 		#endregion
 
 		#region Stack
@@ -48,19 +40,6 @@ namespace UIKit
 		public virtual UIViewController TopViewController
 		{
 			get { return stack.Count == 0 ? null : stack[stack.Count - 1]; }
-		}
-
-		public virtual UIViewController VisibleViewController
-		{
-			get
-			{
-				UIViewController top = TopViewController;
-				if (PresentedViewController != null)
-				{
-					return PresentedViewController;
-				}
-				return top;
-			}
 		}
 
 		public virtual void PushViewController(UIViewController viewController, bool animated)
@@ -98,15 +77,6 @@ namespace UIKit
 				return null;
 			}
 			return PopTo(index, animated);
-		}
-
-		public virtual UIViewController[] PopToRootViewController(bool animated)
-		{
-			if (stack.Count == 0)
-			{
-				return null;
-			}
-			return PopTo(0, animated);
 		}
 
 		UIViewController[] PopTo(int index, bool animated)
@@ -247,10 +217,6 @@ namespace UIKit
 	{
 		readonly Dictionary<UIBarMetrics, UIImage> backgroundImages = new Dictionary<UIBarMetrics, UIImage>();
 
-		public UINavigationBar()
-		{
-		}
-
 		public UINavigationBar(CGRect frame) : base(frame)
 		{
 		}
@@ -277,10 +243,6 @@ namespace UIKit
 		UIBarButtonItem[] leftItems = new UIBarButtonItem[0];
 		UIBarButtonItem[] rightItems = new UIBarButtonItem[0];
 
-		public UINavigationItem()
-		{
-		}
-
 		public UINavigationItem(string title)
 		{
 			Title = title;
@@ -291,11 +253,6 @@ namespace UIKit
 		public virtual UIView TitleView { get; set; }
 
 		public virtual bool HidesBackButton { get; set; }
-
-		public virtual void SetHidesBackButton(bool hides, bool animated)
-		{
-			HidesBackButton = hides;
-		}
 
 		public virtual UIBarButtonItem LeftBarButtonItem
 		{
@@ -321,11 +278,6 @@ namespace UIKit
 			set { rightItems = value ?? new UIBarButtonItem[0]; }
 		}
 
-		public virtual void SetLeftBarButtonItem(UIBarButtonItem item, bool animated)
-		{
-			LeftBarButtonItem = item;
-		}
-
 		public virtual void SetRightBarButtonItem(UIBarButtonItem item, bool animated)
 		{
 			RightBarButtonItem = item;
@@ -349,15 +301,7 @@ namespace UIKit
 		{
 		}
 
-		public virtual string Title { get; set; }
-
-		public virtual UIImage Image { get; set; }
-
 		public virtual bool Enabled { get; set; }
-
-		public virtual nint Tag { get; set; }
-
-		public virtual string AccessibilityLabel { get; set; }
 	}
 
 	[Register("UIBarButtonItem", true)]
@@ -387,15 +331,10 @@ namespace UIKit
 		public virtual UIView CustomView { get; set; }
 
 		public virtual nfloat Width { get; set; }
-
-		public event EventHandler Clicked;
 	}
 
 	[Register("UITabBarItem", true)]
 	public class UITabBarItem : UIBarItem
 	{
-		public UITabBarItem()
-		{
-		}
 	}
 }

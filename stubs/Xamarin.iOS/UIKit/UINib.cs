@@ -180,11 +180,6 @@ namespace UIKit
 							((UICollectionViewCell)view).ContentView = content;
 						}
 					}
-					else if (key == "tableHeaderView" || key == "tableFooterView" || key == "backgroundView")
-					{
-						UIView keyed = Create(child, ids, connections, created) as UIView;
-						SetProperty(view, Capitalize(key), keyed);
-					}
 				}
 			}
 			AddConnections(element, obj, connections);
@@ -402,11 +397,6 @@ namespace UIKit
 			return value == "YES" || value == "true";
 		}
 
-		static string Capitalize(string name)
-		{
-			return Char.ToUpperInvariant(name[0]) + name.Substring(1);
-		}
-
 		#endregion
 
 		#region Connections
@@ -473,15 +463,6 @@ namespace UIKit
 		{
 			OutletAttribute outlet = (OutletAttribute)member.GetCustomAttribute(typeof(OutletAttribute), false);
 			return outlet != null && outlet.Name != null ? outlet.Name : name;
-		}
-
-		static void SetProperty(NSObject target, string name, NSObject value)
-		{
-			PropertyInfo property = target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
-			if (property != null && property.CanWrite && value != null && property.PropertyType.IsInstanceOfType(value))
-			{
-				property.SetValue(target, value);
-			}
 		}
 
 		#endregion

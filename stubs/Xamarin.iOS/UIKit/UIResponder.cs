@@ -75,24 +75,11 @@ namespace UIKit
 
 	public class UIEvent : NSObject
 	{
-		public UIEvent()
-		{
-		}
 	}
 
 	public class UITouch : NSObject
 	{
 		CGPoint location;
-
-		public UITouch()
-		{
-		}
-
-		public UITouch(UIView view, CGPoint locationInView)
-		{
-			View = view;
-			location = locationInView;
-		}
 
 		public UIView View { get; internal set; }
 

@@ -148,10 +148,6 @@ namespace UIKit
 		{
 		}
 
-		public UIScrollViewDelegate(IntPtr handle) : base(handle)
-		{
-		}
-
 		public virtual void Scrolled(UIScrollView scrollView)
 		{
 		}

@@ -17,8 +17,6 @@ namespace UIKit
 
 		public UIColor ForegroundColor { get; set; }
 
-		public UIColor BackgroundColor { get; set; }
-
 		public NSParagraphStyle ParagraphStyle { get; set; }
 
 		public NSShadow Shadow { get; set; }
@@ -63,9 +61,6 @@ namespace UIKit
 	[Register("NSStringDrawingContext", true)]
 	public class NSStringDrawingContext : NSObject
 	{
-		public NSStringDrawingContext()
-		{
-		}
 	}
 
 	public class UITextAttributes
@@ -102,11 +97,6 @@ namespace UIKit
 			return Measure(str, font, forWidth);
 		}
 
-		public static CGSize StringSize(this string str, UIFont font, CGSize constrainedToSize)
-		{
-			return Measure(str, font, constrainedToSize.Width);
-		}
-
 		public static CGSize StringSize(this string str, UIFont font, CGSize constrainedToSize, UILineBreakMode lineBreakMode)
 		{
 			return Measure(str, font, constrainedToSize.Width);
@@ -119,16 +109,6 @@ namespace UIKit
 		public static CGSize StringSize(this NSString str, UIFont font)
 		{
 			return Measure(str, font, 0);
-		}
-
-		public static CGSize StringSize(this NSString str, UIFont font, nfloat forWidth, UILineBreakMode breakMode)
-		{
-			return Measure(str, font, forWidth);
-		}
-
-		public static CGSize StringSize(this NSString str, UIFont font, CGSize constrainedToSize, UILineBreakMode lineBreakMode)
-		{
-			return Measure(str, font, constrainedToSize.Width);
 		}
 
 		public static CGSize GetSizeUsingAttributes(this NSString str, UIStringAttributes attributes)
@@ -151,8 +131,6 @@ namespace UIKit
 		public nfloat Bottom;
 		public nfloat Right;
 
-		public static readonly UIEdgeInsets Zero = new UIEdgeInsets(0, 0, 0, 0);
-
 		public UIEdgeInsets(nfloat top, nfloat left, nfloat bottom, nfloat right)
 		{
 			Top = top;
@@ -161,8 +139,6 @@ namespace UIKit
 			Right = right;
 		}
 
-		public static bool operator ==(UIEdgeInsets a, UIEdgeInsets b) { return a.Equals(b); }
-		public static bool operator !=(UIEdgeInsets a, UIEdgeInsets b) { return !a.Equals(b); }
 		public bool Equals(UIEdgeInsets other) { return Top == other.Top && Left == other.Left && Bottom == other.Bottom && Right == other.Right; }
 		public override bool Equals(object obj) { return obj is UIEdgeInsets && Equals((UIEdgeInsets)obj); }
 		public override int GetHashCode() { return Top.GetHashCode() ^ Left.GetHashCode() ^ Bottom.GetHashCode() ^ Right.GetHashCode(); }
@@ -174,16 +150,12 @@ namespace UIKit
 		public nfloat Horizontal;
 		public nfloat Vertical;
 
-		public static readonly UIOffset Zero = new UIOffset(0, 0);
-
 		public UIOffset(nfloat horizontal, nfloat vertical)
 		{
 			Horizontal = horizontal;
 			Vertical = vertical;
 		}
 
-		public static bool operator ==(UIOffset a, UIOffset b) { return a.Equals(b); }
-		public static bool operator !=(UIOffset a, UIOffset b) { return !a.Equals(b); }
 		public bool Equals(UIOffset other) { return Horizontal == other.Horizontal && Vertical == other.Vertical; }
 		public override bool Equals(object obj) { return obj is UIOffset && Equals((UIOffset)obj); }
 		public override int GetHashCode() { return Horizontal.GetHashCode() ^ Vertical.GetHashCode(); }

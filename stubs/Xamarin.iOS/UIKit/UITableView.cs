@@ -28,7 +28,6 @@ namespace UIKit
 		UITableViewSource source;
 		UIView tableHeaderView;
 		UIView tableFooterView;
-		UIView backgroundView;
 		bool loaded;
 		bool reloading;
 		bool reloadAgain;
@@ -43,12 +42,6 @@ namespace UIKit
 
 		public UITableView(CGRect frame) : base(frame)
 		{
-			Initialize();
-		}
-
-		public UITableView(CGRect frame, UITableViewStyle style) : base(frame)
-		{
-			Style = style;
 			Initialize();
 		}
 
@@ -330,22 +323,6 @@ namespace UIKit
 			cellNibs.Remove(reuseIdentifier.ToString());
 		}
 
-		public void RegisterClassForCellReuse(Type cellType, string reuseIdentifier)
-		{
-			RegisterClassForCellReuse(cellType, new NSString(reuseIdentifier));
-		}
-
-		public virtual void RegisterNibForCellReuse(UINib nib, NSString reuseIdentifier)
-		{
-			cellNibs[reuseIdentifier.ToString()] = nib;
-			cellClasses.Remove(reuseIdentifier.ToString());
-		}
-
-		public void RegisterNibForCellReuse(UINib nib, string reuseIdentifier)
-		{
-			RegisterNibForCellReuse(nib, new NSString(reuseIdentifier));
-		}
-
 		/// <summary>A new cell of the class or nib registered for the identifier, else null (no cells are reused).</summary>
 		public virtual UITableViewCell DequeueReusableCell(NSString identifier)
 		{
@@ -377,11 +354,6 @@ namespace UIKit
 		}
 
 		public virtual UITableViewCell DequeueReusableCell(NSString reuseIdentifier, NSIndexPath indexPath)
-		{
-			return DequeueReusableCell(reuseIdentifier);
-		}
-
-		public UITableViewCell DequeueReusableCell(string reuseIdentifier, NSIndexPath indexPath)
 		{
 			return DequeueReusableCell(reuseIdentifier);
 		}
@@ -471,8 +443,6 @@ namespace UIKit
 
 		#region Appearance
 
-		public virtual UITableViewStyle Style { get; private set; }
-
 		public virtual nfloat RowHeight { get; set; }
 
 		public virtual nfloat SectionHeaderHeight { get; set; }
@@ -482,28 +452,6 @@ namespace UIKit
 		public virtual UIColor SeparatorColor { get; set; }
 
 		public virtual UIEdgeInsets SeparatorInset { get; set; }
-
-		public virtual UIView TableHeaderView
-		{
-			get { return tableHeaderView; }
-			set
-			{
-				if (tableHeaderView != null && ReferenceEquals(tableHeaderView.Superview, this))
-				{
-					tableHeaderView.RemoveFromSuperview();
-				}
-				tableHeaderView = value;
-				if (value != null)
-				{
-					value.Frame = new CGRect(0, 0, Bounds.Width, value.Frame.Height);
-					AddSubview(value);
-				}
-				if (loaded)
-				{
-					Rebuild();
-				}
-			}
-		}
 
 		public virtual UIView TableFooterView
 		{
@@ -523,24 +471,6 @@ namespace UIKit
 				if (loaded)
 				{
 					Rebuild();
-				}
-			}
-		}
-
-		public virtual UIView BackgroundView
-		{
-			get { return backgroundView; }
-			set
-			{
-				if (backgroundView != null && ReferenceEquals(backgroundView.Superview, this))
-				{
-					backgroundView.RemoveFromSuperview();
-				}
-				backgroundView = value;
-				if (value != null)
-				{
-					value.Frame = Bounds;
-					InsertSubview(value, 0);
 				}
 			}
 		}

@@ -16,17 +16,11 @@ namespace UIKit
 		UIView backgroundView;
 		UIView accessoryView;
 		bool selected;
-		bool highlighted;
 		bool editing;
 
 		#region Constructors
 
 		public UITableViewCell()
-		{
-			Initialize();
-		}
-
-		public UITableViewCell(CGRect frame) : base(frame)
 		{
 			Initialize();
 		}
@@ -211,26 +205,9 @@ namespace UIKit
 
 		public virtual UITableViewCellSelectionStyle SelectionStyle { get; set; }
 
-		public virtual bool Selected
-		{
-			get { return selected; }
-			set { SetSelected(value, false); }
-		}
-
 		public virtual void SetSelected(bool selected, bool animated)
 		{
 			this.selected = selected;
-		}
-
-		public virtual bool Highlighted
-		{
-			get { return highlighted; }
-			set { SetHighlighted(value, false); }
-		}
-
-		public virtual void SetHighlighted(bool highlighted, bool animated)
-		{
-			this.highlighted = highlighted;
 		}
 
 		public virtual bool Editing

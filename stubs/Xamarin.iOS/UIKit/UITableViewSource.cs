@@ -12,10 +12,6 @@ namespace UIKit
 		{
 		}
 
-		public UITableViewSource(IntPtr handle) : base(handle)
-		{
-		}
-
 		#region Data
 
 		public virtual nint NumberOfSections(UITableView tableView)

@@ -51,19 +51,11 @@ namespace UIKit
 			set { text = value ?? String.Empty; }
 		}
 
-		public virtual NSAttributedString AttributedText
-		{
-			get { return Text == null ? null : new NSAttributedString(Text); }
-			set { Text = value == null ? null : value.Value; }
-		}
-
 		public virtual string Placeholder { get; set; }
 
 		public virtual UIFont Font { get; set; }
 
 		public virtual UIColor TextColor { get; set; }
-
-		public virtual UITextAlignment TextAlignment { get; set; }
 
 		#endregion
 
@@ -152,11 +144,6 @@ namespace UIKit
 
 		#region Editing
 
-		public virtual bool Editing
-		{
-			get { return IsFirstResponder; }
-		}
-
 		public override bool CanBecomeFirstResponder
 		{
 			get { return Enabled; }
@@ -212,16 +199,6 @@ namespace UIKit
 			}
 		}
 
-		/// <summary>Deletes the last character as the keyboard's delete key does.</summary>
-		public virtual void DeleteBackward()
-		{
-			string current = Text ?? String.Empty;
-			if (current.Length > 0)
-			{
-				ReplaceText(new NSRange(current.Length - 1, 1), String.Empty);
-			}
-		}
-
 		void ReplaceText(NSRange range, string replacement)
 		{
 			if (!AskChange(range, replacement))
@@ -240,10 +217,6 @@ namespace UIKit
 	[Model]
 	public class UITextFieldDelegate : NSObject
 	{
-		public UITextFieldDelegate()
-		{
-		}
-
 		public virtual bool ShouldBeginEditing(UITextField textField)
 		{
 			return true;

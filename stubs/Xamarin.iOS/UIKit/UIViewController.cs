@@ -41,10 +41,6 @@ namespace UIKit
 			NibBundle = bundle ?? NSBundle.MainBundle;
 		}
 
-		public UIViewController(IntPtr handle) : base(handle)
-		{
-		}
-
 		#endregion
 
 		#region View
@@ -144,10 +140,6 @@ namespace UIKit
 		}
 
 		public virtual void DidReceiveMemoryWarning()
-		{
-		}
-
-		public virtual void AwakeFromNib()
 		{
 		}
 
@@ -251,13 +243,6 @@ namespace UIKit
 				}
 				return null;
 			}
-		}
-
-		public virtual bool Editing { get; set; }
-
-		public virtual void SetEditing(bool editing, bool animated)
-		{
-			Editing = editing;
 		}
 
 		#endregion
@@ -433,12 +418,6 @@ namespace UIKit
 	{
 		FullScreen = 0,
 		PageSheet,
-		FormSheet,
-		CurrentContext,
-		Custom,
-		OverFullScreen,
-		OverCurrentContext,
-		Popover,
-		None = -1
+		FormSheet
 	}
 }

@@ -12,11 +12,6 @@ namespace UIKit
 
 	public class UIWebErrorArgs : EventArgs
 	{
-		public UIWebErrorArgs(NSError error)
-		{
-			Error = error;
-		}
-
 		public NSError Error { get; set; }
 	}
 
