@@ -19,6 +19,7 @@ namespace Foundation
 		readonly Queue<Action> queue = new Queue<Action>();
 		int mainThreadId = -1;
 		bool running;
+		bool ended;
 
 		public static NSRunLoop Main
 		{
@@ -66,7 +67,8 @@ namespace Foundation
 			}
 			lock (sync)
 			{
-				mainThreadId = -1;
+				// The app has ended: what is posted to it from now on is dropped, as on iOS.
+				ended = true;
 				queue.Clear();
 			}
 		}
@@ -96,6 +98,10 @@ namespace Foundation
 		{
 			lock (sync)
 			{
+				if (ended)
+				{
+					return;
+				}
 				queue.Enqueue(action);
 				Monitor.PulseAll(sync);
 			}
@@ -138,7 +144,16 @@ namespace Foundation
 						done.Set();
 					}
 				});
-				done.Wait();
+				while (!done.Wait(100))
+				{
+					lock (sync)
+					{
+						if (ended)
+						{
+							return;
+						}
+					}
+				}
 			}
 			if (error != null)
 			{
