@@ -155,24 +155,6 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
-		public void ARecentOrderShowsItsProducts() { Isolated.Run(ARecentOrderShowsItsProductsScenario); }
-
-		static void ARecentOrderShowsItsProductsScenario()
-		{
-			using (var app = SignedIn())
-			{
-				UITableView table = OpenMyOrders(app);
-
-				app.Do(() => table.Source.RowSelected(table, NSIndexPath.FromRowSection(0, 1)));
-
-				var previous = app.WaitFor(() => app.Top as PreviousOrderViewController, "the recent order");
-				UITableView products = WaitForProducts(app, previous);
-				app.WaitFor(() => App.Texts(products).Contains("Example Bananas 5 Pack"), "the bananas ordered");
-				Assert.Contains("Example Everyday Tea Bags 80 Pack", app.Read(() => App.Texts(products).ToList()));
-			}
-		}
-
-		[Fact]
 		public void AddAllToBasketPutsARecentOrdersProductsInTheBasket() { Isolated.Run(AddAllToBasketPutsARecentOrdersProductsInTheBasketScenario); }
 
 		static void AddAllToBasketPutsARecentOrdersProductsInTheBasketScenario()
@@ -182,7 +164,9 @@ namespace Grocery.Tests
 				UITableView table = OpenMyOrders(app);
 				app.Do(() => table.Source.RowSelected(table, NSIndexPath.FromRowSection(0, 1)));
 				var previous = app.WaitFor(() => app.Top as PreviousOrderViewController, "the recent order");
-				WaitForProducts(app, previous);
+				UITableView products = WaitForProducts(app, previous);
+				app.WaitFor(() => App.Texts(products).Contains("Example Bananas 5 Pack"), "the bananas ordered");
+				Assert.Contains("Example Everyday Tea Bags 80 Pack", app.Read(() => App.Texts(products).ToList()));
 				int before = app.Read(() => GroceryIOC.Resolve<IBasketController>().Basket().TotalItemsCount);
 
 				UIButton addAll = app.WaitFor(() => Button(previous.View, "Add all to basket"), "Add all to basket");
