@@ -204,7 +204,7 @@ namespace Grocery.Tests
 		{
 			using (var app = App.LaunchAgain())
 			{
-				Environment.SetEnvironmentVariable("GROCERY_ScannerImage", BarcodePicture("5000001236342"));
+				Environment.SetEnvironmentVariable("GROCERY_ScannerImage", App.BarcodePicture(ZXing.BarcodeFormat.EAN_13, "5000001236342"));
 				var dashboard = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 				app.Tap(app.Read(() => App.Outlet<UIButton>(dashboard, "scanButton")));
 
@@ -224,7 +224,7 @@ namespace Grocery.Tests
 			using (var app = App.LaunchAgain())
 			{
 				var search = OpenSearch(app);
-				Environment.SetEnvironmentVariable("GROCERY_ScannerImage", BarcodePicture("5000001237257"));
+				Environment.SetEnvironmentVariable("GROCERY_ScannerImage", App.BarcodePicture(ZXing.BarcodeFormat.EAN_13, "5000001237257"));
 				app.Tap(app.Read(() => App.Outlet<UIButton>(search, "scanButton")));
 				app.WaitFor(() => app.Top is GroceryScanViewController, "the scanner");
 
@@ -240,7 +240,7 @@ namespace Grocery.Tests
 		{
 			using (var app = App.LaunchAgain())
 			{
-				Environment.SetEnvironmentVariable("GROCERY_ScannerImage", BarcodePicture("5012345678900"));
+				Environment.SetEnvironmentVariable("GROCERY_ScannerImage", App.BarcodePicture(ZXing.BarcodeFormat.EAN_13, "5012345678900"));
 				var dashboard = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 				app.Tap(app.Read(() => App.Outlet<UIButton>(dashboard, "scanButton")));
 
@@ -552,27 +552,6 @@ namespace Grocery.Tests
 		{
 			return App.Tree(root).OfType<AddRemoveReuseableComponent.AddRemoveReusableComponent>().Single().Subviews.OfType<UILabel>().First().Text;
 		}
-
-		/// <summary>A picture of the EAN-13 barcode, as the camera would see it: a binary greyscale PGM file.</summary>
-		static string BarcodePicture(string code)
-		{
-			var writer = new ZXing.BarcodeWriterPixelData
-			{
-				Format = ZXing.BarcodeFormat.EAN_13,
-				Options = new ZXing.Common.EncodingOptions { Width = 400, Height = 200, Margin = 20 }
-			};
-			ZXing.Rendering.PixelData pixels = writer.Write(code);
-			byte[] header = System.Text.Encoding.ASCII.GetBytes(String.Format("P5\n{0} {1}\n255\n", pixels.Width, pixels.Height));
-			byte[] grey = new byte[pixels.Width * pixels.Height];
-			for (int i = 0; i < grey.Length; i++)
-			{
-				grey[i] = pixels.Pixels[i * 4];
-			}
-			string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), String.Format("barcode-{0}.pgm", code));
-			System.IO.File.WriteAllBytes(path, header.Concat(grey).ToArray());
-			return path;
-		}
-
 		#endregion
 	}
 }

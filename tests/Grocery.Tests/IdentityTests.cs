@@ -221,7 +221,7 @@ namespace Grocery.Tests
 
 		static void ScanningAClubcardFillsItsNumberInScenario()
 		{
-			string picture = ClubcardPicture("634004123456789017");
+			string picture = App.BarcodePicture(ZXing.BarcodeFormat.CODE_128, "634004123456789017");
 			Environment.SetEnvironmentVariable("GROCERY_ScannerImage", picture);
 			try
 			{
@@ -367,25 +367,6 @@ namespace Grocery.Tests
 		{
 			Enter(app, app.Read(() => App.Outlet<UITextField>(screen, outlet)), text);
 		}
-
-		/// <summary>A picture of the Clubcard's barcode, as the camera would see it (plain PGM).</summary>
-		static string ClubcardPicture(string number)
-		{
-			var writer = new ZXing.BarcodeWriterPixelData { Format = ZXing.BarcodeFormat.CODE_128, Options = new ZXing.Common.EncodingOptions { Width = 400, Height = 120, Margin = 20 } };
-			var pixels = writer.Write(number);
-			string path = Path.Combine(Path.GetTempPath(), String.Format("clubcard-{0}.pgm", Guid.NewGuid().ToString("N")));
-			using (var file = File.Create(path))
-			{
-				byte[] header = System.Text.Encoding.ASCII.GetBytes(String.Format("P5\n{0} {1}\n255\n", pixels.Width, pixels.Height));
-				file.Write(header, 0, header.Length);
-				for (int i = 0; i < pixels.Pixels.Length; i += 4)
-				{
-					file.WriteByte(pixels.Pixels[i]);
-				}
-			}
-			return path;
-		}
-
 		#endregion
 	}
 }

@@ -202,27 +202,6 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
-		public void MyFavouritesFromTheHubListsTheFavourites() { Isolated.Run(MyFavouritesFromTheHubListsTheFavouritesScenario); }
-
-		static void MyFavouritesFromTheHubListsTheFavouritesScenario()
-		{
-			using (var app = SignedIn())
-			{
-				UITableView hub = OpenFavouritesHub(app);
-				UIButton favourites = HubButton(app, hub, "favouritesButton");
-
-				app.Tap(favourites);
-
-				var screen = app.WaitFor(() => app.Top as FavouritesViewController, "my favourites");
-				UITableView products = WaitForProducts(app, screen);
-				app.WaitFor(() => App.Texts(products).Contains("Example Pink Lady Apples 4 Pack"), "the apples");
-				List<string> texts = app.Read(() => App.Texts(products).ToList());
-				Assert.Contains("Example British Semi Skimmed Milk 4 Pints", texts);
-				Assert.Contains("Example Smooth Orange Juice 1L", texts);
-			}
-		}
-
-		[Fact]
 		public void DeletingAFavouriteTakesItOffMyFavourites() { Isolated.Run(DeletingAFavouriteTakesItOffMyFavouritesScenario); }
 
 		static void DeletingAFavouriteTakesItOffMyFavouritesScenario()
@@ -235,6 +214,9 @@ namespace Grocery.Tests
 				var screen = app.WaitFor(() => app.Top as FavouritesViewController, "my favourites");
 				UITableView products = WaitForProducts(app, screen);
 				app.WaitFor(() => App.Texts(products).Contains("Example Pink Lady Apples 4 Pack"), "the apples");
+				List<string> texts = app.Read(() => App.Texts(products).ToList());
+				Assert.Contains("Example British Semi Skimmed Milk 4 Pints", texts);
+				Assert.Contains("Example Smooth Orange Juice 1L", texts);
 
 				app.Tap(app.Read(() => screen.GetEditButton()));
 				app.TapRow(products, NSIndexPath.FromRowSection(0, 0));
@@ -513,7 +495,7 @@ namespace Grocery.Tests
 
 		static void ScanningAClubcardFillsTheNumberToAddScenario()
 		{
-			string picture = ClubcardPicture("634004123456789017");
+			string picture = App.BarcodePicture(ZXing.BarcodeFormat.CODE_128, "634004123456789017");
 			Environment.SetEnvironmentVariable("GROCERY_ScannerImage", picture);
 			try
 			{
@@ -658,27 +640,6 @@ namespace Grocery.Tests
 			EnterClubcard(app, OpenClubcardRegistration(app), "SW1A 1AA", "634004123456789017");
 			return app.WaitFor(() => app.Top as ClubcardViewController, "the Clubcard");
 		}
-
-		/// <summary>A greyscale PGM picture of the card's barcode, as the scanner's camera would see it.</summary>
-		static string ClubcardPicture(string number)
-		{
-			var writer = new ZXing.BarcodeWriterPixelData
-			{
-				Format = ZXing.BarcodeFormat.CODE_128,
-				Options = new ZXing.Common.EncodingOptions { Width = 600, Height = 200, Margin = 20 }
-			};
-			ZXing.Rendering.PixelData pixels = writer.Write(number);
-			byte[] header = System.Text.Encoding.ASCII.GetBytes(String.Format("P5\n{0} {1}\n255\n", pixels.Width, pixels.Height));
-			byte[] grey = new byte[pixels.Width * pixels.Height];
-			for (int i = 0; i < grey.Length; i++)
-			{
-				grey[i] = pixels.Pixels[i * 4];
-			}
-			string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), String.Format("orders-clubcard-{0}.pgm", number));
-			System.IO.File.WriteAllBytes(path, header.Concat(grey).ToArray());
-			return path;
-		}
-
 		static UITableView OpenFavouritesHub(App app)
 		{
 			app.TapMenuRow(0, 2);

@@ -17,13 +17,10 @@ namespace Grocery.Tests
 	/// The app as a user meets it: the back end's replacement on a free port, then the app started from Application.Main
 	/// on a thread of its own (the stand-in host runs its main loop there). Runs inside an Isolated scenario.
 	/// </summary>
-	public sealed class App : IDisposable
+	public sealed class App : OnMainLoop, IDisposable
 	{
-		static readonly TimeSpan Patience = TimeSpan.FromSeconds(15);
-
 		readonly server::GroceryServer.Server backEnd;
 		readonly Thread mainThread;
-		readonly NSObject mainLoop = new NSObject();
 
 		App(string home)
 		{
@@ -54,43 +51,6 @@ namespace Grocery.Tests
 			NSUserDefaults.StandardUserDefaults.Synchronize();
 			return new App(home);
 		}
-
-		#region Acting on the main loop
-
-		public void Do(Action action)
-		{
-			mainLoop.InvokeOnMainThread(action);
-		}
-
-		public T Read<T>(Func<T> read)
-		{
-			T result = default(T);
-			mainLoop.InvokeOnMainThread(() => result = read());
-			return result;
-		}
-
-		/// <summary>Waits until the condition, read on the main loop, holds.</summary>
-		public void WaitFor(Func<bool> condition, string what = null)
-		{
-			DateTime end = DateTime.UtcNow + Patience;
-			while (!Read(condition))
-			{
-				if (DateTime.UtcNow > end)
-				{
-					throw new TimeoutException(String.Format("Waited in vain for {0}", what ?? "the screen"));
-				}
-				Thread.Sleep(20);
-			}
-		}
-
-		public T WaitFor<T>(Func<T> find, string what = null) where T : class
-		{
-			T found = null;
-			WaitFor(() => (found = find()) != null, what);
-			return found;
-		}
-
-		#endregion
 
 		#region Reading the screen
 

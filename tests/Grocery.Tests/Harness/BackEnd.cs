@@ -11,13 +11,10 @@ namespace Grocery.Tests
 	/// The back end's replacement on a free port and the main loop on a thread of its own, without the app's screens:
 	/// for the providers and managers as the app's code drives them. Runs inside an Isolated scenario.
 	/// </summary>
-	public sealed class BackEnd : IDisposable
+	public sealed class BackEnd : OnMainLoop, IDisposable
 	{
-		static readonly TimeSpan Patience = TimeSpan.FromSeconds(15);
-
 		readonly server::GroceryServer.Server server;
 		readonly Thread loop;
-		readonly NSObject mainLoop = new NSObject();
 
 		public BackEnd()
 		{
@@ -30,31 +27,6 @@ namespace Grocery.Tests
 			while (!NSRunLoop.Main.IsRunning)
 			{
 				Thread.Sleep(5);
-			}
-		}
-
-		public void Do(Action action)
-		{
-			mainLoop.InvokeOnMainThread(action);
-		}
-
-		public T Read<T>(Func<T> read)
-		{
-			T result = default(T);
-			mainLoop.InvokeOnMainThread(() => result = read());
-			return result;
-		}
-
-		public void WaitFor(Func<bool> condition, string what = null)
-		{
-			DateTime end = DateTime.UtcNow + Patience;
-			while (!Read(condition))
-			{
-				if (DateTime.UtcNow > end)
-				{
-					throw new TimeoutException(String.Format("Waited in vain for {0}", what ?? "the reply"));
-				}
-				Thread.Sleep(20);
 			}
 		}
 
