@@ -240,7 +240,7 @@ namespace Grocery.Common
 
 		/// <summary>
 		/// The checkout page reached its confirmation: the back end makes the order; the app then reads the basket,
-		/// the slot and the dashboard again and leaves amend mode.
+		/// the slot and the dashboard again, leaves amend mode and goes back to the home screen.
 		/// </summary>
 		public void CheckoutComplete()
 		{
@@ -270,6 +270,7 @@ namespace Grocery.Common
 				GroceryIOC.Resolve<ISlotController>().RefreshChosenSlot();
 			}
 			GroceryIOC.Resolve<IDashboardController>().RefreshDashboardState();
+			groceryController.GroceryControlDelegate().ResetToHomeScreen();
 			OnCheckoutEvent(CheckoutDone, "CheckoutDone");
 		}
 

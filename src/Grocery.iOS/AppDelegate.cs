@@ -370,6 +370,9 @@ namespace Grocery.iOS
 		{
 		}
 
+		/// <summary>
+		/// Forgets the web views' cookies; the app's session with the back end ends only on sign-out.
+		/// </summary>
 		public void ClearCookies()
 		{
 			NSHttpCookieStorage cookieStorage = NSHttpCookieStorage.SharedStorage;
@@ -377,7 +380,6 @@ namespace Grocery.iOS
 			{
 				cookieStorage.DeleteCookie(cookie);
 			}
-			Controller.Instance().ClearCookies();
 		}
 
 		/// <summary>

@@ -227,6 +227,32 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
+		public void FourHourSlotsListByDayAndBook() { Isolated.Run(FourHourSlotsListByDayAndBookScenario); }
+
+		static void FourHourSlotsListByDayAndBookScenario()
+		{
+			using (var app = App.LaunchAgain())
+			{
+				ChooseDeliverySlotViewController slots = OpenDeliverySlots(app);
+				UITableView oneHour = app.Read(() => CurrentSlotTable(slots));
+				GrocerySegmentedControl hours = app.Read(() => App.Tree(slots.View).OfType<GrocerySegmentedControl>().Single(c => !c.Hidden));
+				app.Do(() =>
+				{
+					hours.SelectedSegment = 1;
+					hours.SendActionForControlEvents(UIControlEvent.ValueChanged);
+				});
+				app.WaitFor(() => CurrentSlotTable(slots) != null && CurrentSlotTable(slots) != oneHour, "the 4-hour slots");
+
+				DayView[] days = app.Read(() => App.Tree(slots.View).OfType<DayView>().ToArray());
+				app.Tap(app.Read(() => App.Tree(days[1]).OfType<UIButton>().First()));
+				string time = BookAndContinue(app, app.Navigation, slots);
+
+				TimeSpan[] ends = time.Split(" - ").Select(t => TimeSpan.Parse(t)).ToArray();
+				Assert.Equal(TimeSpan.FromHours(4), ends[1] - ends[0]);
+			}
+		}
+
+		[Fact]
 		public void ACollectionSlotBookedFromTheMenuShowsOnTheDashboard() { Isolated.Run(ACollectionSlotBookedFromTheMenuShowsOnTheDashboardScenario); }
 
 		static void ACollectionSlotBookedFromTheMenuShowsOnTheDashboardScenario()
@@ -362,29 +388,46 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
-		public void TheCheckoutConfirmationPlacesTheOrderAndEmptiesTheBasket() { Isolated.Run(TheCheckoutConfirmationPlacesTheOrderAndEmptiesTheBasketScenario); }
+		public void TheCheckoutConfirmationsOkPlacesTheOrderAndReturnsHomeStillSignedIn() { Isolated.Run(TheCheckoutConfirmationsOkPlacesTheOrderAndReturnsHomeStillSignedInScenario); }
 
-		static void TheCheckoutConfirmationPlacesTheOrderAndEmptiesTheBasketScenario()
+		static void TheCheckoutConfirmationsOkPlacesTheOrderAndReturnsHomeStillSignedInScenario()
 		{
 			using (var app = App.LaunchAgain())
 			{
-				SignInWith(app, Apples, 2);
-				BasketViewController basket = OpenBasket(app);
-				app.Tap(app.Read(() => App.Outlet<UIButton>(App.Tree(basket.View).OfType<ChosenSlotSummaryView>().First(), "slotButton")));
-				string time = BookHomeDelivery(app, basket.NavigationController);
-				app.WaitFor(() => basket.NavigationController.TopViewController == basket, "the basket again");
-				app.Tap(CheckoutButton(app, basket.View));
-
-				var checkout = app.WaitFor(() => basket.NavigationController.TopViewController as CheckoutViewController, "the checkout page");
-				UIWebView page = app.Read(() => App.Tree(checkout.View).OfType<UIWebView>().First());
-				app.Do(() => page.LoadRequest(new NSUrlRequest(new NSUrl("https://checkout-proxy.example/mt/secure.shop.example/groceries/checkout/confirmation/default.aspx?order=1"))));
+				string time;
+				CheckoutViewController checkout = OpenCheckoutPage(app, out time);
+				LoadCheckoutPage(app, checkout, "https://checkout-proxy.example/mt/secure.shop.example/groceries/checkout/confirmation/default.aspx?order=1");
 				app.Tap(CheckoutButton(app, checkout.View, GroceryResources.OK));
 
-				app.WaitFor(() => Summary(app, basket) == "0 items £0.00 £0.00 saved", "the empty basket");
-				app.Do(() => AppDelegate.Instance().ShowBasket(false));
-				var dashboard = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
+				var dashboard = app.WaitFor(() => AppDelegate.Instance().IsBasketShown() ? null : app.Top as DashboardiPhoneContainerViewController, "the home screen");
 				var card = app.Read(() => dashboard.ChildViewControllers.OfType<DashboardContextCardViewController>().First());
 				app.WaitFor(() => App.Texts(card.View).Contains(GroceryResources.DASHBOARD_ORDER_PLACED_TITLE_MESSAGE) && App.Texts(card.View).Any(t => t.Contains(time)), "the new order on the dashboard");
+				Assert.Contains("Hello Jane", app.Read(() => App.Texts(dashboard.View).ToList()));
+
+				app.Do(() => AppDelegate.Instance().ShowBasket(true));
+				BasketViewController basket = app.WaitFor(() => ShownBasket(app), "the basket");
+				app.WaitFor(() => Summary(app, basket) == "0 items £0.00 £0.00 saved", "the empty basket");
+				app.Do(() => AppDelegate.Instance().ShowBasket(false));
+				AssertTwoPendingOrders(app);
+			}
+		}
+
+		[Fact]
+		public void ReachingTheGroceriesPagesEndsTheCheckoutAndKeepsTheSession() { Isolated.Run(ReachingTheGroceriesPagesEndsTheCheckoutAndKeepsTheSessionScenario); }
+
+		static void ReachingTheGroceriesPagesEndsTheCheckoutAndKeepsTheSessionScenario()
+		{
+			using (var app = App.LaunchAgain())
+			{
+				string time;
+				CheckoutViewController checkout = OpenCheckoutPage(app, out time);
+				LoadCheckoutPage(app, checkout, "https://checkout-proxy.example/mt/secure.shop.example/groceries/");
+
+				app.WaitFor(() => app.Alert != null, "the checkout's end");
+				Assert.Equal(GroceryResources.AVOCADO_CHECKOUT_DONE_OR_SLOT_EXIRED, app.Alert.Message);
+				app.Answer(GroceryResources.OK);
+				app.WaitFor(() => AppDelegate.Instance().IsBasketShown() ? null : app.Top as DashboardiPhoneContainerViewController, "the home screen");
+				AssertTwoPendingOrders(app);
 			}
 		}
 
@@ -569,6 +612,32 @@ namespace Grocery.Tests
 		{
 			return app.WaitFor(() => App.Tree(view).OfType<BottomBannerView>().SelectMany(b => App.Tree(b)).OfType<UIButton>().FirstOrDefault(b => b.Title(UIControlState.Normal) == (title ?? GroceryResources.CHECKOUT) && b.Enabled), "the banner's button");
 		}
+		/// <summary>Signs in with apples in the basket, books a home delivery slot from it, then Checkout: the checkout page.</summary>
+		static CheckoutViewController OpenCheckoutPage(App app, out string time)
+		{
+			SignInWith(app, Apples, 2);
+			BasketViewController basket = OpenBasket(app);
+			app.Tap(app.Read(() => App.Outlet<UIButton>(App.Tree(basket.View).OfType<ChosenSlotSummaryView>().First(), "slotButton")));
+			time = BookHomeDelivery(app, basket.NavigationController);
+			app.WaitFor(() => basket.NavigationController.TopViewController == basket, "the basket again");
+			app.Tap(CheckoutButton(app, basket.View));
+			return app.WaitFor(() => basket.NavigationController.TopViewController as CheckoutViewController, "the checkout page");
+		}
+
+		/// <summary>The checkout site leads its page to the address (the site itself is not rebuilt).</summary>
+		static void LoadCheckoutPage(App app, CheckoutViewController checkout, string url)
+		{
+			UIWebView page = app.Read(() => App.Tree(checkout.View).OfType<UIWebView>().First());
+			app.Do(() => page.LoadRequest(new NSUrlRequest(new NSUrl(url))));
+		}
+
+		/// <summary>My orders, signed in: Jane's pending order and the one just placed.</summary>
+		static void AssertTwoPendingOrders(App app)
+		{
+			UITableView orders = OrdersTests.OpenMyOrders(app);
+			app.WaitFor(() => orders.NumberOfRowsInSection(0) == 2, "the new order among the pending ones");
+		}
+
 		static BasketViewController OpenBasket(App app)
 		{
 			app.Do(() => AppDelegate.Instance().ShowBasket(true));

@@ -91,6 +91,26 @@ namespace Grocery.Tests
 			}
 		}
 
+		[Fact]
+		public void OkGotItClosesTheMenuOverlayAndWithABasketTheBasketOverlayFollows() { Isolated.Run(OkGotItClosesTheMenuOverlayAndWithABasketTheBasketOverlayFollowsScenario); }
+
+		static void OkGotItClosesTheMenuOverlayAndWithABasketTheBasketOverlayFollowsScenario()
+		{
+			using (var app = App.Launch())
+			{
+				var container = WaitForSplashToEnd(app);
+				app.SignIn("sam.green@example.com", "Groceries2");
+				var overlay = app.WaitFor(() => container.GetOnboardingViewController, "the menu overlay");
+
+				app.Tap(app.Read(() => App.Tree(overlay.View).OfType<UIButton>().Single(b => b.Title(UIControlState.Normal) == "Ok, got it")));
+
+				var basketOverlay = app.WaitFor(() => container.GetOnboardingViewController != overlay ? container.GetOnboardingViewController : null, "the basket overlay");
+				Assert.Null(app.Read(() => overlay.View.Superview));
+				Assert.Contains("To open your basket, just tap this button or swipe from the right.", app.Read(() => App.Texts(basketOverlay.View).ToList()));
+				Assert.False(app.Read(() => NSUserDefaults.StandardUserDefaults.BoolForKey("ONBOARDING_BASKET_SHOW")));
+			}
+		}
+
 		#endregion
 
 		#region The side menu

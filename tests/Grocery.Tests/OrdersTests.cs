@@ -202,9 +202,9 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
-		public void DeletingAFavouriteTakesItOffMyFavourites() { Isolated.Run(DeletingAFavouriteTakesItOffMyFavouritesScenario); }
+		public void DeletingAFavouriteTakesOnlyTheChosenOneOffMyFavourites() { Isolated.Run(DeletingAFavouriteTakesOnlyTheChosenOneOffMyFavouritesScenario); }
 
-		static void DeletingAFavouriteTakesItOffMyFavouritesScenario()
+		static void DeletingAFavouriteTakesOnlyTheChosenOneOffMyFavouritesScenario()
 		{
 			using (var app = SignedIn())
 			{
@@ -219,10 +219,15 @@ namespace Grocery.Tests
 				Assert.Contains("Example Smooth Orange Juice 1L", texts);
 
 				app.Tap(app.Read(() => screen.GetEditButton()));
+				app.TapRow(products, NSIndexPath.FromRowSection(1, 0));
+				app.Tap(app.Read(() => NavButton(screen, "Cancel")));
+				app.Tap(app.Read(() => screen.GetEditButton()));
 				app.TapRow(products, NSIndexPath.FromRowSection(0, 0));
 				app.Tap(app.Read(() => NavButton(screen, "Delete")));
 
-				app.WaitFor(() => !App.Texts(products).Contains("Example Pink Lady Apples 4 Pack") && App.Texts(products).Contains("Example British Semi Skimmed Milk 4 Pints"), "the apples to go");
+				app.WaitFor(() => !App.Texts(products).Contains("Example Pink Lady Apples 4 Pack"), "the apples to go");
+				Assert.Contains("Example British Semi Skimmed Milk 4 Pints", app.Read(() => App.Texts(products).ToList()));
+				Assert.Contains("Example Smooth Orange Juice 1L", app.Read(() => App.Texts(products).ToList()));
 			}
 		}
 
@@ -664,7 +669,7 @@ namespace Grocery.Tests
 			return hub.VisibleCells.OfType<FavouriteHubTopViewCell>().FirstOrDefault();
 		}
 
-		static UITableView OpenMyOrders(App app)
+		internal static UITableView OpenMyOrders(App app)
 		{
 			app.TapMenuRow(0, 6);
 			var myOrders = app.WaitFor(() => app.Top as MyOrdersViewController, "My orders");

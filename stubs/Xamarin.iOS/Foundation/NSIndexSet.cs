@@ -13,6 +13,11 @@ namespace Foundation
 			indexes.Add(index);
 		}
 
+		public bool Contains(nuint index)
+		{
+			return indexes.Contains(index);
+		}
+
 		public static NSIndexSet FromIndex(nint index)
 		{
 			return new NSIndexSet((nuint)index);

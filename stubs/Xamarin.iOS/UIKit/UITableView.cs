@@ -159,7 +159,8 @@ namespace UIKit
 			{
 				Section section = sections[s];
 				nfloat top = y;
-				section.Header = source.GetViewForHeader(this, s);
+				// As iOS, a section's header view is asked for only when its header has a height.
+				section.Header = section.HeaderHeight > 0 ? source.GetViewForHeader(this, s) : null;
 				if (section.Header != null)
 				{
 					section.Header.Frame = new CGRect(0, y, width, section.HeaderHeight);
@@ -201,8 +202,10 @@ namespace UIKit
 			Rebuild();
 		}
 
+		/// <summary>Rebuilds the table; the rows of the reloaded sections are deselected, as iOS does.</summary>
 		public virtual void ReloadSections(NSIndexSet sections, UITableViewRowAnimation withRowAnimation)
 		{
+			selected.RemoveAll(indexPath => sections.Contains((nuint)indexPath.Section));
 			Rebuild();
 		}
 

@@ -499,7 +499,7 @@ namespace UIKit
 
 		#endregion
 
-		#region Animations (applied at once)
+		#region Animations (the changes are applied at once; as iOS, the completion runs later on the main loop, once the animation's time has passed)
 
 		public static void Animate(double duration, Action animation)
 		{
@@ -508,23 +508,10 @@ namespace UIKit
 
 		public static void Animate(double duration, Action animation, Action completion)
 		{
-			animation();
-			if (completion != null)
-			{
-				completion();
-			}
+			Animate(duration, 0, UIViewAnimationOptions.TransitionNone, animation, completion);
 		}
 
 		public static void Animate(double duration, double delay, UIViewAnimationOptions options, Action animation, Action completion)
-		{
-			animation();
-			if (completion != null)
-			{
-				completion();
-			}
-		}
-
-		public static void Transition(UIView withView, double duration, UIViewAnimationOptions options, Action animation, Action completion)
 		{
 			if (animation != null)
 			{
@@ -532,8 +519,13 @@ namespace UIKit
 			}
 			if (completion != null)
 			{
-				completion();
+				NSRunLoop.Main.Post(completion, delay + duration);
 			}
+		}
+
+		public static void Transition(UIView withView, double duration, UIViewAnimationOptions options, Action animation, Action completion)
+		{
+			Animate(duration, 0, options, animation, completion);
 		}
 
 		public static void BeginAnimations(string animationID)
