@@ -394,12 +394,10 @@ namespace Grocery.Tests
 		{
 			using (var app = App.LaunchAgain())
 			{
+				SignInWith(app);
 				string time;
 				CheckoutViewController checkout = OpenCheckoutPage(app, out time);
-				LoadCheckoutPage(app, checkout, "https://checkout-proxy.example/mt/secure.shop.example/groceries/checkout/confirmation/default.aspx?order=1");
-				app.Tap(CheckoutButton(app, checkout.View, GroceryResources.OK));
-
-				var dashboard = app.WaitFor(() => AppDelegate.Instance().IsBasketShown() ? null : app.Top as DashboardiPhoneContainerViewController, "the home screen");
+				var dashboard = ConfirmCheckout(app, checkout);
 				var card = app.Read(() => dashboard.ChildViewControllers.OfType<DashboardContextCardViewController>().First());
 				app.WaitFor(() => App.Texts(card.View).Contains(GroceryResources.DASHBOARD_ORDER_PLACED_TITLE_MESSAGE) && App.Texts(card.View).Any(t => t.Contains(time)), "the new order on the dashboard");
 				Assert.Contains("Hello Jane", app.Read(() => App.Texts(dashboard.View).ToList()));
@@ -419,6 +417,7 @@ namespace Grocery.Tests
 		{
 			using (var app = App.LaunchAgain())
 			{
+				SignInWith(app);
 				string time;
 				CheckoutViewController checkout = OpenCheckoutPage(app, out time);
 				LoadCheckoutPage(app, checkout, "https://checkout-proxy.example/mt/secure.shop.example/groceries/");
@@ -428,6 +427,42 @@ namespace Grocery.Tests
 				app.Answer(GroceryResources.OK);
 				app.WaitFor(() => AppDelegate.Instance().IsBasketShown() ? null : app.Top as DashboardiPhoneContainerViewController, "the home screen");
 				AssertTwoPendingOrders(app);
+			}
+		}
+
+		[Fact]
+		public void WithAppRatingServedLaterAsksAgainAfterTheCountAndNoThanksNeverAgain() { Isolated.Run(WithAppRatingServedLaterAsksAgainAfterTheCountAndNoThanksNeverAgainScenario); }
+
+		static void WithAppRatingServedLaterAsksAgainAfterTheCountAndNoThanksNeverAgainScenario()
+		{
+			using (var app = LaunchWithAppRating(2))
+			{
+				SignInWith(app);
+				Assert.Null(CheckOut(app));
+				Assert.Equal(GroceryResources.RateTheAppMessage, CheckOut(app).Message);
+				app.Answer(GroceryResources.RateTheAppLaterButtonTitle);
+
+				Assert.Null(CheckOut(app));
+				Assert.NotNull(CheckOut(app));
+				app.Answer(GroceryResources.RateTheAppNoButtonTitle);
+
+				Assert.Null(CheckOut(app));
+				Assert.Empty(app.Read(() => UIApplication.SharedApplication.OpenedUrls.ToList()));
+			}
+		}
+
+		[Fact]
+		public void RatingTheAppOpensTheStoreLink() { Isolated.Run(RatingTheAppOpensTheStoreLinkScenario); }
+
+		static void RatingTheAppOpensTheStoreLinkScenario()
+		{
+			using (var app = LaunchWithAppRating(1))
+			{
+				SignInWith(app);
+				Assert.Equal(GroceryResources.RateTheAppTitle, CheckOut(app).Title);
+				app.Answer(GroceryResources.RateTheAppOkButtonTitle);
+
+				Assert.Equal(new[] { "itms-apps://itunes.apple.com/app/idIPHONE_APP_ID" }, app.Read(() => UIApplication.SharedApplication.OpenedUrls.Select(u => u.AbsoluteString).ToArray()));
 			}
 		}
 
@@ -489,13 +524,19 @@ namespace Grocery.Tests
 		{
 			app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 			app.SignIn();
+			PutInBasket(app, productsAndQuantities);
+		}
+
+		/// <summary>Puts the products (id, quantity, ...) in the basket as a list's "add all" does.</summary>
+		static void PutInBasket(App app, params object[] productsAndQuantities)
+		{
 			var products = new List<ProductEntity>();
 			for (int i = 0; i < productsAndQuantities.Length; i += 2)
 			{
 				products.Add(new ProductEntity { ProductId = (string)productsAndQuantities[i], Quantity = (int)productsAndQuantities[i + 1], IsAvailable = true, AddEnabled = "Y" });
 			}
 			IBasketController basket = GroceryIOC.Resolve<IBasketController>();
-			// as a user would, after the basket the sign-in asked for has come
+			// as a user would, after the basket the sign-in (or checkout) asked for has come
 			app.WaitFor(() => !((BasketManager)basket).BasketItemsRefreshInProgress(), "the basket after the sign-in");
 			app.Do(() => basket.ChangeBasketWithMultiAdd(products));
 			app.WaitFor(() => basket.BasketItems().Count() == products.Count, "the basket's lines");
@@ -612,10 +653,10 @@ namespace Grocery.Tests
 		{
 			return app.WaitFor(() => App.Tree(view).OfType<BottomBannerView>().SelectMany(b => App.Tree(b)).OfType<UIButton>().FirstOrDefault(b => b.Title(UIControlState.Normal) == (title ?? GroceryResources.CHECKOUT) && b.Enabled), "the banner's button");
 		}
-		/// <summary>Signs in with apples in the basket, books a home delivery slot from it, then Checkout: the checkout page.</summary>
+		/// <summary>Puts apples in the basket, books a home delivery slot from it, then Checkout: the checkout page.</summary>
 		static CheckoutViewController OpenCheckoutPage(App app, out string time)
 		{
-			SignInWith(app, Apples, 2);
+			PutInBasket(app, Apples, 2);
 			BasketViewController basket = OpenBasket(app);
 			app.Tap(app.Read(() => App.Outlet<UIButton>(App.Tree(basket.View).OfType<ChosenSlotSummaryView>().First(), "slotButton")));
 			time = BookHomeDelivery(app, basket.NavigationController);
@@ -629,6 +670,38 @@ namespace Grocery.Tests
 		{
 			UIWebView page = app.Read(() => App.Tree(checkout.View).OfType<UIWebView>().First());
 			app.Do(() => page.LoadRequest(new NSUrlRequest(new NSUrl(url))));
+		}
+
+		/// <summary>The checkout site reaches its confirmation, then the banner's OK: the home screen.</summary>
+		static DashboardiPhoneContainerViewController ConfirmCheckout(App app, CheckoutViewController checkout)
+		{
+			LoadCheckoutPage(app, checkout, "https://checkout-proxy.example/mt/secure.shop.example/groceries/checkout/confirmation/default.aspx?order=1");
+			app.Tap(CheckoutButton(app, checkout.View, GroceryResources.OK));
+			return app.WaitFor(() => AppDelegate.Instance().IsBasketShown() ? null : app.Top as DashboardiPhoneContainerViewController, "the home screen");
+		}
+
+		/// <summary>A whole checkout of apples, signed in: the alert the home screen then shows, if any.</summary>
+		static UIAlertView CheckOut(App app)
+		{
+			string time;
+			ConfirmCheckout(app, OpenCheckoutPage(app, out time));
+			return app.Alert;
+		}
+
+		/// <summary>A launch whose Leanplum serves AllowAppRating on, with the number of checkouts before the app asks.</summary>
+		static App LaunchWithAppRating(int checkouts)
+		{
+			Environment.SetEnvironmentVariable("GROCERY_Leanplum_AllowAppRating", "true");
+			Environment.SetEnvironmentVariable("GROCERY_Leanplum_CheckoutsForAppRating", checkouts.ToString());
+			try
+			{
+				return App.LaunchAgain();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GROCERY_Leanplum_AllowAppRating", null);
+				Environment.SetEnvironmentVariable("GROCERY_Leanplum_CheckoutsForAppRating", null);
+			}
 		}
 
 		/// <summary>My orders, signed in: Jane's pending order and the one just placed.</summary>

@@ -1,4 +1,5 @@
-// Stand-in for the Leanplum SDK binding: no remote service, so each variable keeps the default the app defines.
+// Stand-in for the Leanplum SDK binding: no remote service; a variable takes the value the environment serves as
+// GROCERY_Leanplum_<Name> (as the service would set it from outside the app), else keeps the default the app defines.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -62,26 +63,26 @@ namespace Leanplum.iOS
 	{
 		readonly object value;
 
-		Var(object defaultValue)
+		Var(string name, object defaultValue)
 		{
-			value = defaultValue;
+			value = Environment.GetEnvironmentVariable(String.Format("GROCERY_Leanplum_{0}", name)) ?? defaultValue;
 		}
 
 		#region Static Members
 
 		public static Var DefineWithBool(string name, bool defaultValue)
 		{
-			return new Var(defaultValue);
+			return new Var(name, defaultValue);
 		}
 
 		public static Var DefineWithInt(string name, int defaultValue)
 		{
-			return new Var(defaultValue);
+			return new Var(name, defaultValue);
 		}
 
 		public static Var DefineWithString(string name, string defaultValue)
 		{
-			return new Var(defaultValue);
+			return new Var(name, defaultValue);
 		}
 
 		#endregion
