@@ -81,9 +81,22 @@ namespace Grocery.Tests
 			}
 		}
 
+		/// <summary>The texts a user sees: of labels neither hidden nor transparent, nor lying in a view that is.</summary>
 		public static IEnumerable<string> Texts(UIView root)
 		{
-			return Tree(root).OfType<UILabel>().Where(l => !l.Hidden && !String.IsNullOrEmpty(l.Text)).Select(l => l.Text);
+			return Tree(root).OfType<UILabel>().Where(l => Shown(l) && !String.IsNullOrEmpty(l.Text)).Select(l => l.Text);
+		}
+
+		public static bool Shown(UIView view)
+		{
+			for (; view != null; view = view.Superview)
+			{
+				if (view.Hidden || view.Alpha <= 0)
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		/// <summary>The view a screen's [Outlet] of that name holds, as its nib connected it.</summary>
