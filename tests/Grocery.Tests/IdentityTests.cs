@@ -295,6 +295,8 @@ namespace Grocery.Tests
 				var home = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 				app.WaitFor(() => home.ChildViewControllers.OfType<DashboardGuestWelcomeController>().Any(), "the guest welcome card");
 				Assert.DoesNotContain("Hello Sam", app.Read(() => App.Texts(home.View).ToList()));
+				menu = OpenMenu(app);
+				Assert.DoesNotContain("Hello Sam", app.Read(() => App.Texts(menu).ToList()));
 			}
 		}
 
