@@ -183,6 +183,8 @@ namespace Grocery.Tests
 
 				TapRow(app, history, "Cola");
 				app.WaitFor(() => ProductNames(search).Count == 2, "the colas again");
+				Assert.DoesNotContain(GroceryResources.AVOCADO_SEARCH_HISTORY_HEADER, app.Read(() => App.Texts(search.View).ToList()));
+				Assert.False(app.Read(() => App.Shown(App.Outlet<UIButton>(search, "clearHistoryButton"))));
 
 				ClearSearchField(app, search);
 				app.Tap(app.Read(() => App.Outlet<UIButton>(search, "clearHistoryButton")));
