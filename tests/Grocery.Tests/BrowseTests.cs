@@ -425,11 +425,11 @@ namespace Grocery.Tests
 			return shelf;
 		}
 
-		/// <summary>The dashboard's search field, tapped.</summary>
+		/// <summary>The dashboard's search box, tapped on its "Search".</summary>
 		static SearchViewController OpenSearch(App app)
 		{
 			var dashboard = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
-			Tap(app, app.Read(() => App.Outlet<UIView>(dashboard, "searchFieldContainerView")));
+			Tap(app, app.Read(() => App.Outlet<UILabel>(dashboard, "searchFieldLabel")));
 			return app.WaitFor(() => app.Top as SearchViewController, "the search screen");
 		}
 
@@ -470,12 +470,18 @@ namespace Grocery.Tests
 			return app.WaitFor(() => app.Top as ProductDetailsViewController, "the product's details");
 		}
 
-		/// <summary>Taps a view as a finger does: its tap gesture recognizers recognise the tap.</summary>
+		/// <summary>Taps a view as a finger does: the tap gesture recognizers of the view, or else of the nearest view it
+		/// lies in that has any, recognise the tap.</summary>
 		static void Tap(App app, UIView view)
 		{
 			app.Do(() =>
 			{
-				foreach (UITapGestureRecognizer recognizer in view.GestureRecognizers.OfType<UITapGestureRecognizer>())
+				UIView target = view;
+				while (target.Superview != null && !target.GestureRecognizers.OfType<UITapGestureRecognizer>().Any())
+				{
+					target = target.Superview;
+				}
+				foreach (UITapGestureRecognizer recognizer in target.GestureRecognizers.OfType<UITapGestureRecognizer>())
 				{
 					recognizer.State = UIGestureRecognizerState.Recognized;
 				}
