@@ -68,6 +68,8 @@ namespace Grocery.Tests
 			{
 				SignInWith(app, BakedBeans, 2);
 				BasketViewController basket = OpenBasket(app);
+				string surcharge = app.WaitFor(() => App.Tree(basket.BasketListView()).OfType<SurchargeViewCell>().Select(c => App.Outlet<UILabel>(c, "surchargeMessage").Text).FirstOrDefault(), "the surcharge message");
+				Assert.Single(app.Read(() => App.Texts(basket.View).Where(t => t == surcharge).ToList()));
 
 				app.Tap(Button(app, basket.View, GroceryResources.Avocado_Empty_basket));
 				app.WaitFor(() => app.Alert != null && app.Alert.Message == GroceryResources.Avocado_EmptyBasket_Message, "the question");
@@ -75,6 +77,7 @@ namespace Grocery.Tests
 
 				app.WaitFor(() => App.Texts(basket.View).Contains(GroceryResources.Avocado_Your_Basket_Is_Empty), "the empty basket");
 				app.WaitFor(() => Summary(app, basket) == "0 items £0.00 £0.00 saved", "the empty totals");
+				Assert.DoesNotContain(surcharge, app.Read(() => App.Texts(basket.View).ToList()));
 			}
 		}
 
