@@ -230,13 +230,16 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
-		public void ACollectionSlotBookedFromTheMenuShowsOnTheDashboard() { Isolated.Run(ACollectionSlotBookedFromTheMenuShowsOnTheDashboardScenario); }
+		public void ACollectionSlotBookedOverADeliverySlotWarnsThenShowsOnTheDashboard() { Isolated.Run(ACollectionSlotBookedOverADeliverySlotWarnsThenShowsOnTheDashboardScenario); }
 
-		static void ACollectionSlotBookedFromTheMenuShowsOnTheDashboardScenario()
+		static void ACollectionSlotBookedOverADeliverySlotWarnsThenShowsOnTheDashboardScenario()
 		{
 			using (var app = App.LaunchAgain())
 			{
 				SignInWith(app);
+				app.TapMenuRow(0, 5);
+				BookHomeDelivery(app, app.Navigation);
+				app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 				app.TapMenuRow(0, 5);
 				var deliveryType = app.WaitFor(() => app.Top as ChoseDeliveryTypeViewController, "the delivery types");
 				Settled(app, deliveryType);
@@ -249,7 +252,7 @@ namespace Grocery.Tests
 				app.TapRow(list, NSIndexPath.FromRowSection(0, 0));
 
 				var slots = app.WaitFor(() => app.Top as ChooseDeliverySlotViewController, "the collection slots");
-				string time = BookAndContinue(app, app.Navigation, slots);
+				string time = BookAndContinue(app, app.Navigation, slots, "Changing to Click+Collect will release your reserved delivery slot. Do you want to continue?");
 
 				var dashboard = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 				var card = app.Read(() => dashboard.ChildViewControllers.OfType<DashboardContextCardViewController>().First());
@@ -474,10 +477,19 @@ namespace Grocery.Tests
 			return BookAndContinue(app, navigation, slots);
 		}
 
-		/// <summary>From the slot page: the first slot with a price, Book, then the confirmation's Continue.</summary>
-		static string BookAndContinue(App app, UINavigationController navigation, ChooseDeliverySlotViewController slots)
+		/// <summary>
+		/// From the slot page: the first slot with a price, Book, Yes to the warning expected (if any), then the
+		/// confirmation's Continue.
+		/// </summary>
+		static string BookAndContinue(App app, UINavigationController navigation, ChooseDeliverySlotViewController slots, string warning = null)
 		{
 			string time = BookFirstAvailableSlot(app, slots);
+			if (warning != null)
+			{
+				app.WaitFor(() => app.Alert != null, "the warning");
+				Assert.Equal(warning, app.Alert.Message);
+				app.Answer(GroceryResources.YES);
+			}
 
 			var confirmation = app.WaitFor(() => navigation.TopViewController as SlotBookConfirmationViewController, "the slot's confirmation");
 			app.WaitFor(() => App.Texts(confirmation.View).Any(t => t.Contains(time)), "the booked time");
