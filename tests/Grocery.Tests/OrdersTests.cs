@@ -329,6 +329,28 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
+		public void TheDashboardsOfferButtonsListTheirOwnOffers() { Isolated.Run(TheDashboardsOfferButtonsListTheirOwnOffersScenario); }
+
+		static void TheDashboardsOfferButtonsListTheirOwnOffersScenario()
+		{
+			using (var app = SignedIn())
+			{
+				var dashboard = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
+				var offers = app.WaitFor(() => dashboard.ChildViewControllers.OfType<DashboardiPhoneSpecialOffersViewController>().FirstOrDefault(), "the offer buttons");
+				string[,] buttonAndProduct = { { "offer1Button", "Example Mature Cheddar 400G" }, { "offer2Button", "Example Cola 2L" }, { "offer3Button", "Example Smooth Orange Juice 1L" } };
+				for (int i = 0; i < buttonAndProduct.GetLength(0); i++)
+				{
+					app.Tap(app.Read(() => App.Outlet<UIButton>(offers, buttonAndProduct[i, 0])));
+					var screen = app.WaitFor(() => app.Top as ProductsForOfferViewController, "the offer's products");
+					UITableView products = WaitForProducts(app, screen);
+					app.WaitFor(() => App.Texts(products).Contains(buttonAndProduct[i, 1]), buttonAndProduct[i, 1]);
+					app.Do(() => app.Navigation.PopViewController(false));
+					app.WaitFor(() => app.Top == dashboard, "the dashboard again");
+				}
+			}
+		}
+
+		[Fact]
 		public void TappingAProductsOfferShowsWhatElseIsInIt() { Isolated.Run(TappingAProductsOfferShowsWhatElseIsInItScenario); }
 
 		static void TappingAProductsOfferShowsWhatElseIsInItScenario()
