@@ -68,6 +68,8 @@ namespace Grocery.Tests
 			{
 				SignInWith(app, BakedBeans, 2);
 				BasketViewController basket = OpenBasket(app);
+				string surcharge = app.WaitFor(() => App.Tree(basket.BasketListView()).OfType<SurchargeViewCell>().Select(c => App.Outlet<UILabel>(c, "surchargeMessage").Text).FirstOrDefault(), "the surcharge message");
+				Assert.Single(app.Read(() => App.Texts(basket.View).Where(t => t == surcharge).ToList()));
 
 				app.Tap(Button(app, basket.View, GroceryResources.Avocado_Empty_basket));
 				app.WaitFor(() => app.Alert != null && app.Alert.Message == GroceryResources.Avocado_EmptyBasket_Message, "the question");
@@ -75,6 +77,7 @@ namespace Grocery.Tests
 
 				app.WaitFor(() => App.Texts(basket.View).Contains(GroceryResources.Avocado_Your_Basket_Is_Empty), "the empty basket");
 				app.WaitFor(() => Summary(app, basket) == "0 items £0.00 £0.00 saved", "the empty totals");
+				Assert.DoesNotContain(surcharge, app.Read(() => App.Texts(basket.View).ToList()));
 			}
 		}
 
@@ -253,13 +256,16 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
-		public void ACollectionSlotBookedFromTheMenuShowsOnTheDashboard() { Isolated.Run(ACollectionSlotBookedFromTheMenuShowsOnTheDashboardScenario); }
+		public void ACollectionSlotBookedOverADeliverySlotWarnsThenShowsOnTheDashboard() { Isolated.Run(ACollectionSlotBookedOverADeliverySlotWarnsThenShowsOnTheDashboardScenario); }
 
-		static void ACollectionSlotBookedFromTheMenuShowsOnTheDashboardScenario()
+		static void ACollectionSlotBookedOverADeliverySlotWarnsThenShowsOnTheDashboardScenario()
 		{
 			using (var app = App.LaunchAgain())
 			{
 				SignInWith(app);
+				app.TapMenuRow(0, 5);
+				BookHomeDelivery(app, app.Navigation);
+				app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 				app.TapMenuRow(0, 5);
 				var deliveryType = app.WaitFor(() => app.Top as ChoseDeliveryTypeViewController, "the delivery types");
 				Settled(app, deliveryType);
@@ -272,7 +278,7 @@ namespace Grocery.Tests
 				app.TapRow(list, NSIndexPath.FromRowSection(0, 0));
 
 				var slots = app.WaitFor(() => app.Top as ChooseDeliverySlotViewController, "the collection slots");
-				string time = BookAndContinue(app, app.Navigation, slots);
+				string time = BookAndContinue(app, app.Navigation, slots, "Changing to Click+Collect will release your reserved delivery slot. Do you want to continue?");
 
 				var dashboard = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
 				var card = app.Read(() => dashboard.ChildViewControllers.OfType<DashboardContextCardViewController>().First());
@@ -555,10 +561,19 @@ namespace Grocery.Tests
 			return BookAndContinue(app, navigation, slots);
 		}
 
-		/// <summary>From the slot page: the first slot with a price, Book, then the confirmation's Continue.</summary>
-		static string BookAndContinue(App app, UINavigationController navigation, ChooseDeliverySlotViewController slots)
+		/// <summary>
+		/// From the slot page: the first slot with a price, Book, Yes to the warning expected (if any), then the
+		/// confirmation's Continue.
+		/// </summary>
+		static string BookAndContinue(App app, UINavigationController navigation, ChooseDeliverySlotViewController slots, string warning = null)
 		{
 			string time = BookFirstAvailableSlot(app, slots);
+			if (warning != null)
+			{
+				app.WaitFor(() => app.Alert != null, "the warning");
+				Assert.Equal(warning, app.Alert.Message);
+				app.Answer(GroceryResources.YES);
+			}
 
 			var confirmation = app.WaitFor(() => navigation.TopViewController as SlotBookConfirmationViewController, "the slot's confirmation");
 			app.WaitFor(() => App.Texts(confirmation.View).Any(t => t.Contains(time)), "the booked time");
@@ -672,12 +687,12 @@ namespace Grocery.Tests
 			app.Do(() => page.LoadRequest(new NSUrlRequest(new NSUrl(url))));
 		}
 
-		/// <summary>The checkout site reaches its confirmation, then the banner's OK: the home screen.</summary>
+		/// <summary>The checkout site reaches its confirmation, then the banner's OK: the home screen, once the basket has slid away.</summary>
 		static DashboardiPhoneContainerViewController ConfirmCheckout(App app, CheckoutViewController checkout)
 		{
 			LoadCheckoutPage(app, checkout, "https://checkout-proxy.example/mt/secure.shop.example/groceries/checkout/confirmation/default.aspx?order=1");
 			app.Tap(CheckoutButton(app, checkout.View, GroceryResources.OK));
-			return app.WaitFor(() => AppDelegate.Instance().IsBasketShown() ? null : app.Top as DashboardiPhoneContainerViewController, "the home screen");
+			return app.WaitFor(() => AppDelegate.Instance().IsBasketShown() || checkout.NavigationController != null ? null : app.Top as DashboardiPhoneContainerViewController, "the home screen");
 		}
 
 		/// <summary>A whole checkout of apples, signed in: the alert the home screen then shows, if any.</summary>
