@@ -431,7 +431,7 @@ namespace Grocery.Tests
 				app.WaitFor(() => app.Alert != null, "the checkout's end");
 				Assert.Equal(GroceryResources.AVOCADO_CHECKOUT_DONE_OR_SLOT_EXIRED, app.Alert.Message);
 				app.Answer(GroceryResources.OK);
-				app.WaitFor(() => AppDelegate.Instance().IsBasketShown() ? null : app.Top as DashboardiPhoneContainerViewController, "the home screen");
+				HomeAfterCheckout(app, checkout);
 				AssertTwoPendingOrders(app);
 			}
 		}
@@ -687,11 +687,17 @@ namespace Grocery.Tests
 			app.Do(() => page.LoadRequest(new NSUrlRequest(new NSUrl(url))));
 		}
 
-		/// <summary>The checkout site reaches its confirmation, then the banner's OK: the home screen, once the basket has slid away.</summary>
+		/// <summary>The checkout site reaches its confirmation, then the banner's OK: the home screen.</summary>
 		static DashboardiPhoneContainerViewController ConfirmCheckout(App app, CheckoutViewController checkout)
 		{
 			LoadCheckoutPage(app, checkout, "https://checkout-proxy.example/mt/secure.shop.example/groceries/checkout/confirmation/default.aspx?order=1");
 			app.Tap(CheckoutButton(app, checkout.View, GroceryResources.OK));
+			return HomeAfterCheckout(app, checkout);
+		}
+
+		/// <summary>The home screen the ended checkout returns to, once the basket has slid away and its page is gone.</summary>
+		static DashboardiPhoneContainerViewController HomeAfterCheckout(App app, CheckoutViewController checkout)
+		{
 			return app.WaitFor(() => AppDelegate.Instance().IsBasketShown() || checkout.NavigationController != null ? null : app.Top as DashboardiPhoneContainerViewController, "the home screen");
 		}
 
