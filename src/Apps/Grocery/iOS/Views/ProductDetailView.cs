@@ -69,6 +69,8 @@ namespace Grocery.iOS
 
         public int selectedProductIndex;
         private float defaultCatchWeight = 0.0f;
+        private nfloat appliedMessageHeight = 0.0f;
+        private nfloat appliedOfferYOffset = 0.0f;
 
         private bool eventHandlersAdded = false;
 
@@ -478,7 +480,8 @@ namespace Grocery.iOS
             }
             CGRect informationViewFrame = productInformationTitle.Frame;
 
-            productInformationTitle.Frame = new CGRect(informationViewFrame.X, informationViewFrame.Y + messageHeight, informationViewFrame.Width, informationViewFrame.Height);
+            productInformationTitle.Frame = new CGRect(informationViewFrame.X, informationViewFrame.Y + messageHeight - appliedMessageHeight, informationViewFrame.Width, informationViewFrame.Height);
+            appliedMessageHeight = messageHeight;
 
             UpdateWebViewFrame ();
 
@@ -553,8 +556,8 @@ namespace Grocery.iOS
         //if change quantity or weight, enter in here for add and remove button
         public void HandleBasketItemUpdated(String productId)
         {
-            var addQuantity = GroceryIOC.Resolve<IBasketController>().IndexOfBasketItemWithProductId(productId);
             var currentProduct = this.productViewInterface.SelectedProduct();
+            var addQuantity = GroceryIOC.Resolve<IBasketController>().IndexOfBasketItemWithProductId(currentProduct.ProductId);
 
             if (addQuantity == -1)
             {
@@ -562,7 +565,7 @@ namespace Grocery.iOS
             }
             else
             {
-                float productCatchWeight = GroceryIOC.Resolve<IBasketController>().CatchWeightForProductWithId(productId);
+                float productCatchWeight = GroceryIOC.Resolve<IBasketController>().CatchWeightForProductWithId(currentProduct.ProductId);
 
                 if(productCatchWeight != 0.0)
                 {
@@ -716,25 +719,28 @@ namespace Grocery.iOS
                     this.offerLabel.LineBreakMode = UILineBreakMode.WordWrap;
                     this.offerLabel.Lines = 0;
 
+                    nfloat offerYShift = DoubleLineOfferYOffset - appliedOfferYOffset;
+                    appliedOfferYOffset = DoubleLineOfferYOffset;
+
                     CGRect priceViewFrame = this.priceLabel.Frame;
-                    priceViewFrame.Y += DoubleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.priceLabel.Frame = priceViewFrame;
 
                     priceViewFrame = this.addedButton.Frame;
-                    priceViewFrame.Y += DoubleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.addedButton.Frame = priceViewFrame;
                     possibltyDoubleLineOffset = 10.0f;
 
                     priceViewFrame = this.catchweightLabel.Frame;
-                    priceViewFrame.Y += DoubleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.catchweightLabel.Frame = priceViewFrame;
 
                     priceViewFrame = this.catchWeightTableView.Frame;
-                    priceViewFrame.Y += DoubleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.catchWeightTableView.Frame = priceViewFrame;
 
                     priceViewFrame = this.checkByWeightButton.Frame;
-                    priceViewFrame.Y += DoubleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.checkByWeightButton.Frame = priceViewFrame;
 
                 }
@@ -746,24 +752,27 @@ namespace Grocery.iOS
                     this.offerLabel.Frame = new CGRect(this.offerLabel.Frame.X, this.offerLabel.Frame.Y, size1.Width + 20, this.offerLabel.Frame.Height);
                     this.offerIndicationImageView.Frame = offerIndicationImageFrame;
 
+                    nfloat offerYShift = SingleLineOfferYOffset - appliedOfferYOffset;
+                    appliedOfferYOffset = SingleLineOfferYOffset;
+
                     CGRect priceViewFrame = this.priceLabel.Frame;
-                    priceViewFrame.Y += SingleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.priceLabel.Frame = priceViewFrame;
 
                     priceViewFrame = this.addedButton.Frame;
-                    priceViewFrame.Y += SingleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.addedButton.Frame = priceViewFrame;
 
                     priceViewFrame = this.catchweightLabel.Frame;
-                    priceViewFrame.Y += SingleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.catchweightLabel.Frame = priceViewFrame;
 
                     priceViewFrame = this.catchWeightTableView.Frame;
-                    priceViewFrame.Y += SingleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.catchWeightTableView.Frame = priceViewFrame;
 
                     priceViewFrame = this.checkByWeightButton.Frame;
-                    priceViewFrame.Y += SingleLineOfferYOffset;
+                    priceViewFrame.Y += offerYShift;
                     this.checkByWeightButton.Frame = priceViewFrame;
                 }
 
@@ -774,7 +783,7 @@ namespace Grocery.iOS
                     this.offerIndicationImageView.Frame.Size.Height / 2 - this.offerImage.Frame.Size.Height / 2, offerArrowImage.Size.Width, offerArrowImage.Size.Height);
          
                 string offerValidity = selectedProduct.OfferValidity; 
-                offerValidity = offerValidity.Trim();
+                offerValidity = (offerValidity ?? string.Empty).Trim();
 
                 if (!string.IsNullOrEmpty(offerValidity))
                 {
