@@ -146,6 +146,7 @@ namespace Grocery.iOS
 
 				if (cCview != null)
 				{
+					cCview.RemoveFromSuperview ();
 					cCview.Dispose ();
 					cCview = null;
 				}
