@@ -173,6 +173,14 @@ namespace Grocery.iOS
             analyticsController.TrackPageName("Book a slot");
 		}
 
+		public override void ViewDidDisappear (bool animated)
+		{
+			base.ViewDidDisappear(animated);
+
+			AddGetChosenSlotInfoEventHandlers(false);
+			AddGetDeliveryAddressEventHandlers(false);
+		}
+
 		void HandleProgressView()
 		{
 			if(getDefaultDeliveryAddressReceived && ChosetSlotResponseReceived)
@@ -212,6 +220,7 @@ namespace Grocery.iOS
 		{
 			getDefaultDeliveryAddressReceived = true;
 			HandleProgressView ();
+			HandleState ();
 		}
 
 		void HandleClickAndCollectButtonPressed (object sender, EventArgs e)
@@ -653,6 +662,25 @@ namespace Grocery.iOS
 			IAddressController deliveryAddressController = GroceryIOC.Resolve<IAddressController>();
 			if(deliveryAddressController.AddressProvider().State() == ProviderState.Error || dt.ChosenSlotInfoState()== SlotState.Error)
 				HandleAlertViewErrorState ();
+			else
+				RestoreFieldsFromErrorState ();
+		}
+
+		private void RestoreFieldsFromErrorState()
+		{
+			homeDeliveryButton.Enabled = true;
+			defaultHomedeliveryImageBackgroundView.Image = UIImage.FromBundle("Images/BookASlot/blue_panel.png").CreateResizableImage(new UIEdgeInsets(10,10,10,10));
+			homeDeliveryLabel.TextColor = UIColorExtensions.GaltatiaTextBlue();
+			homeDeliveryhelperLabel.TextColor = UIColorExtensions.GaltatiaDarkGrey();
+			deliveryTruckImageView.Image = BookAslotImage(HomeDeliveryImagePath);
+			hDPricePing.Image = UIImage.FromBundle("Images/BookASlot/price_ping.png");
+
+			clickCollectButton.Enabled = true;
+			defaultCCImageBackgroundView.Image = UIImage.FromBundle("Images/BookASlot/blue_panel.png").CreateResizableImage(new UIEdgeInsets(10,10,10,10));
+			cChelperLabel.TextColor = UIColorExtensions.GaltatiaDarkGrey();
+			clickCollectLabel.TextColor = UIColorExtensions.GaltatiaTextBlue();
+			cCImageView.Image = BookAslotImage(ClickAndCollectImagePath);
+			cCPricePing.Image = UIImage.FromBundle("Images/BookASlot/price_ping.png");
 		}
 
 		private void SetUpFieldsForErrorState()
