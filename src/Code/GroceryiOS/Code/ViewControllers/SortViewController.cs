@@ -38,6 +38,7 @@ namespace Grocery.iOS
         {
             this.viewControllerDelegate = viewControllerDelegate;
             this.initialSortOrder = sortOrder;
+            this.lastSortOrder = sortOrder;
             this.currentSortOrder = sortOrder;
         }        
 
