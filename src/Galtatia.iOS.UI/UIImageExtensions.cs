@@ -18,6 +18,8 @@ namespace Galtatia.iOS.UI
 
 			UIGraphics.BeginImageContext(image.Size);
 			CGContext context = UIGraphics.GetCurrentContext();
+			context.TranslateCTM(0, image.Size.Height);
+			context.ScaleCTM(1, -1);
 			context.SetBlendMode(CGBlendMode.Luminosity);
 			context.DrawImage(imageRect, image.CGImage);
 			UIImage greyscaleImage = UIGraphics.GetImageFromCurrentImageContext();

@@ -35,6 +35,10 @@ namespace CoreGraphics
 		{
 		}
 
+		public void ScaleCTM(nfloat sx, nfloat sy)
+		{
+		}
+
 		public void DrawImage(CGRect rect, CGImage image)
 		{
 		}
