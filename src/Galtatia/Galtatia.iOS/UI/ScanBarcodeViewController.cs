@@ -86,7 +86,7 @@ namespace Galtatia.iOS.UI
             readerView.AutoresizingMask = UIViewAutoresizing.FlexibleDimensions;
 
             AVCaptureDevice cameraDevice = AVCaptureDevice.DefaultDeviceWithMediaType(AVMediaType.Video);
-            if ((cameraDevice.HasTorch) && !hideCameraButton) 
+            if (cameraDevice != null && (cameraDevice.HasTorch) && !hideCameraButton) 
             {
                 cameraLightButton = GaltatiaButtonExtensions.GaltatiaGreyButtonWithImage (UIImage.FromBundle ("Galtatia.UI/BarcodeScanning/cam_light.png"), new CGSize (50, 30));
                 cameraLightButton.TouchUpInside += LightButtonPressed;
