@@ -26,6 +26,7 @@ namespace Galtatia.Common.Managers
 			catch (Exception e)
 			{
 				Console.WriteLine(e.Message + e.InnerException);
+				_facilityMap = new StoreFacilityMap { Items = new List<StoreFacilityItem>() };
 			}
 		}
 
