@@ -254,10 +254,10 @@ namespace Grocery.iOS
 
 					signInViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, signInViewController.View.Frame.Width, signInViewController.View.Frame.Height);
 					signInViewController.DidMoveToParentViewController (this);
-
-					usedHeight += signInViewController.View.Frame.Height;
-					usedWidth = signInViewController.View.Frame.Bottom;
 				}
+
+				usedHeight += signInViewController.View.Frame.Height;
+				usedWidth = signInViewController.View.Frame.Bottom;
 
 				if (isShowingFavourite)
 				{
@@ -274,13 +274,17 @@ namespace Grocery.iOS
 
 				if (storeFinderViewController == null && !GroceryIOC.Resolve<IAppOptions> ().GetApplicationOption (ApplicationOption.HideStoreLocator))
 				{
-					usedHeight -= 5;
 					storeFinderViewController = new DashboardStoreFinderViewController (this);
 					dashboardScrollView.AddSubview (storeFinderViewController.View);
 					AddChildViewController (storeFinderViewController);
 
-					storeFinderViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, storeFinderViewController.View.Frame.Width, storeFinderViewController.View.Frame.Height);
 					storeFinderViewController.DidMoveToParentViewController (this);
+				}
+
+				if (storeFinderViewController != null)
+				{
+					usedHeight -= 5;
+					storeFinderViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, storeFinderViewController.View.Frame.Width, storeFinderViewController.View.Frame.Height);
 
 					usedHeight += storeFinderViewController.View.Frame.Height;
 					usedWidth = storeFinderViewController.View.Frame.Bottom;
@@ -313,6 +317,13 @@ namespace Grocery.iOS
 				usedWidth = ContextViewController.View.Frame.Bottom;
 			}
 
+			if (signInViewController != null && signInViewController.View != null)
+			{
+				signInViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, signInViewController.View.Frame.Width, signInViewController.View.Frame.Height);
+				usedHeight += signInViewController.View.Frame.Height;
+				usedWidth = signInViewController.View.Frame.Bottom;
+			}
+
 			if (favouriteViewController != null && favouriteViewController.View != null)
 			{
 				favouriteViewController.View.Frame = new CoreGraphics.CGRect(-1, usedHeight, favouriteViewController.View.Frame.Width, favouriteViewController.View.Frame.Height);
@@ -325,6 +336,23 @@ namespace Grocery.iOS
 				specialOffersListViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, specialOffersListViewController.View.Frame.Width, specialOffersListViewController.View.Frame.Height);
 				usedHeight += specialOffersListViewController.View.Frame.Height;
 				usedWidth = specialOffersListViewController.View.Frame.Bottom;
+			}
+
+			if (specialOfferCarouselViewController != null && specialOfferCarouselViewController.View != null)
+			{
+				if (userDetailViewController == null)
+					usedHeight += 5;
+				specialOfferCarouselViewController.View.Frame = new CoreGraphics.CGRect(-1, usedHeight, specialOfferCarouselViewController.View.Frame.Width, specialOfferCarouselViewController.View.Frame.Height);
+				usedHeight += specialOfferCarouselViewController.View.Frame.Height;
+				usedWidth = specialOfferCarouselViewController.View.Frame.Bottom;
+			}
+
+			if (storeFinderViewController != null && storeFinderViewController.View != null)
+			{
+				usedHeight -= 5;
+				storeFinderViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, storeFinderViewController.View.Frame.Width, storeFinderViewController.View.Frame.Height);
+				usedHeight += storeFinderViewController.View.Frame.Height;
+				usedWidth = storeFinderViewController.View.Frame.Bottom;
 			}
 
 			if (seasonalBuyListController  !=  null && seasonalBuyListController.View != null)
@@ -661,8 +689,8 @@ namespace Grocery.iOS
 			var savedDate = NSUserDefaults.StandardUserDefaults.StringForKey ("dateToShowAlert");
 
 			if (!string.IsNullOrEmpty (savedDate)) {
-				DateTime dateToShowAlert = DateTime.Parse (savedDate);
-				if (DateTime.Compare (currentDate, dateToShowAlert) > 0) {
+				DateTime dateToShowAlert;
+				if (DateTime.TryParse (savedDate, out dateToShowAlert) && DateTime.Compare (currentDate, dateToShowAlert) > 0) {
 					alertShownAWeekBefore = true;
 				}
 			}
