@@ -166,7 +166,7 @@ namespace Grocery.iOS
 		{
 			ShowProgress(false);
 
-			CoreContextManager.Logger.LogMessage(LogTypes.Error, LogLevels.Error, String.Format("{0} failed on {1}: {2}", apiErrorContext, applicationContext, response != null ? response.ResponseVO.StatusCode : 0));
+			CoreContextManager.Logger.LogMessage(LogTypes.Error, LogLevels.Error, String.Format("{0} failed on {1}: {2}", apiErrorContext, applicationContext, response != null && response.ResponseVO != null ? response.ResponseVO.StatusCode : 0));
 
 			var alert = new UIAlertView(GroceryResources.SORRY, ErrorMessage(response), null, cancelButtonTitle, otherButtonTitles ?? new string[0]);
 			if (handler != null)
