@@ -331,6 +331,8 @@ namespace Grocery.iOS
 						this.offersButton.Hidden = false;
 						this.rightArrowImage.Hidden = false;
 						var index = item.Message.IndexOf (".");
+						if (index < 0)
+							index = item.Message.Length - 1;
 
 						var buyBag = new NSMutableAttributedString (String.Empty);
 						var regularGreyFont = new UIStringAttributes { ForegroundColor = UIColorExtensions.GaltatiaDarkGrey (), Font = UIFontExtensions.HelveticaNeueRegularFont (13) };
@@ -395,6 +397,8 @@ namespace Grocery.iOS
 				priceString = priceString.Replace (")", String.Empty);
 				priceString = priceString.Replace (" ", String.Empty);
 				productPricePerQuantity.Text = priceString;
+			} else {
+				productPricePerQuantity.Text = String.Empty;
 			}
 
 			groceryActivity.Alpha = 0;
