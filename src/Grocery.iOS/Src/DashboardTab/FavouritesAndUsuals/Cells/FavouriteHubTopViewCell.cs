@@ -334,6 +334,7 @@ namespace Grocery.iOS
 		/// <param name="response">Response.</param>
 		public void UpdateFavoritesError(ActionResponse response)
 		{
+			this.favouritesEmptyLbl.Hidden = false;
 			if( response.ResponseVO.StatusCode == 2230) // No order has been placed previously
 			{
 				this.favouritesErrorImageView.Hidden = true;
@@ -350,6 +351,9 @@ namespace Grocery.iOS
 				this.favouritesEmptyLbl.Text = GroceryResources.AVOCADO_FAVOURITES_FAIL_MESSAGE;
 				this.favouritesImageView.Image = null;
 			}
+
+			this.favouriteImageActivityIndicator.StopAnimating();
+			this.favouriteImageActivityIndicator.Alpha = 0; //hide the indicator
 		}
 
 		/// <summary>
@@ -453,6 +457,7 @@ namespace Grocery.iOS
 		/// <param name="response">Response.</param>
 		public void UpdateUsualsError(ActionResponse response)
 		{	
+			this.usualsEmptyLbl.Hidden = false;
 			if(response.ResponseVO.StatusCode == 2230) // No order has been placed previously
 			{
 				this.usualsErrorImageView.Hidden = true;
