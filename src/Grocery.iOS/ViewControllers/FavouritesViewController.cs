@@ -191,6 +191,7 @@ namespace Grocery.iOS
 
                 if (deleteFavouritesBaseProductIdsList != null){
                     DestroyDeleteFavouritesProvider();
+                    numberOfRequestInProgress = 0;
                         deleteFavouritesProvider = 
                             new DeleteFavouriteProvider(string.Empty);
                         
@@ -530,7 +531,7 @@ namespace Grocery.iOS
         public void ScrollToSpecifiedPosition()
         {
             NSIndexPath path = null;
-            if (indexpathForVisibleRows != null) {
+            if (indexpathForVisibleRows != null && indexpathForVisibleRows.Length > 0) {
                 path = indexpathForVisibleRows[0];
             }
 
