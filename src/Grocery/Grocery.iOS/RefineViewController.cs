@@ -46,6 +46,7 @@ namespace Grocery.iOS
 
             initialSortOrder = sortOrder;
             currentSortOrder = sortOrder;
+            lastSortOrder = sortOrder;
             this.filterOption = filterOption as FilterOption;
             currentSelectedState = new FilterSelectedState();
             currentSelectedState.Initialise(this.filterOption.CurrentSelectedState);
