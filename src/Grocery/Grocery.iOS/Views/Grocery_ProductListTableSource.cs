@@ -25,6 +25,16 @@ namespace Grocery.iOS
 
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                GroceryIOC.Resolve<IBasketController>().BasketItemsUpdated -= new BasketUpdateHandler(HandleBasketItemsUpdated);
+                GroceryIOC.Resolve<IBasketController>().BasketItemUpdated -= new BasketItemUpdatedHandler(HandleBasketItemUpdated);
+            }
+            base.Dispose(disposing);
+        }
+
         public override UITableViewCell GetCell(UITableView tableView, NSIndexPath indexPath) {
 
             if (productListTableSourceInterface.GetTableDataCount() == 0)
