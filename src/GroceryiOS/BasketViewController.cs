@@ -361,6 +361,7 @@ namespace Grocery.iOS
                 && !subsAccessFlag
                 && !notesAccessFlag
                 && basketAccess >= 3
+                && GroceryIOC.Resolve<IBasketController>().Basket() != null
                 && GroceryIOC.Resolve<IBasketController>().Basket().BasketGuidePrice != 0
                 && (int)basketToggleBarButton.Tag == 1 && productForContext != null && productForContext.IsAvailable)
             {
@@ -948,11 +949,11 @@ namespace Grocery.iOS
 
             var basket = GroceryIOC.Resolve<IBasketController>().Basket();
 
-            if (basket.BasketGuidePrice == 0)
+            if (basket == null || basket.BasketGuidePrice == 0)
             {
                 bottomBannerView.EnableButton(false);
 
-                if (basket.TotalItemsCount <= 0)
+                if (basket == null || basket.TotalItemsCount <= 0)
                 {
                     emptyBasketButton.Enabled = false;
                     substituteAllButton.Enabled = false;
