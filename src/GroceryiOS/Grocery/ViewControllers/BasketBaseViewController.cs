@@ -261,7 +261,7 @@ namespace Grocery.iOS
         }
 
         private void HandleSurchargeMessageUpdated() {
-            if (surchargeController.IsSurchargeApplied() && GroceryIOC.Resolve<IBasketController>().BasketItems().Count() > 0) {
+            if (surchargeController.IsSurchargeApplied() && GroceryIOC.Resolve<IBasketController>().BasketItems() != null && GroceryIOC.Resolve<IBasketController>().BasketItems().Count() > 0) {
                 ShowSurchageMessageView();
             }  else {
                 HideSurchageMessageView(true);
