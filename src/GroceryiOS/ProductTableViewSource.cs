@@ -546,7 +546,7 @@ namespace Grocery.iOS
                     {
                         if (!string.IsNullOrEmpty(productMessage))
                         {
-                            if (isWNTWithUnavailableOnTop)
+                            if (product.IsWhyNotTry && !products.ElementAt(displayMappingForRow.ElementAt(newValue - 1)).IsAvailable)
                                 return 173;
                             else
                             {
