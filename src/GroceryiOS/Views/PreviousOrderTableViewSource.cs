@@ -220,7 +220,7 @@ namespace Grocery.iOS
 			{
 				if(shoppingListsDelegate.NumberOfShoppingLists() != 0)
 				{
-					if(indexPath.Row == 2 && !shoppingListsDelegate.IsViewMoreTapped())
+					if(indexPath.Row == 2 && shoppingListsDelegate.ShouldShowViewMore() && !shoppingListsDelegate.IsViewMoreTapped())
 					{
 						shoppingListsDelegate.ViewMoreTapped();
 					}
