@@ -123,8 +123,9 @@ namespace Grocery.iOS
                 int index = offerPromotions.IndexOf (":");
                 string replaceWith = offerPromotions.Replace (":", ".");
                 var attString = new NSMutableAttributedString (replaceWith, descAttr);
-                attString.AddAttributes (descAttr, new NSRange (0, index));
-                attString.AddAttributes (offerAttr, new NSRange (index + 1, offerPromotions.Length - (index + 1)));
+                attString.AddAttributes (descAttr, new NSRange (0, index < 0 ? offerPromotions.Length : index));
+                if (index >= 0)
+                    attString.AddAttributes (offerAttr, new NSRange (index + 1, offerPromotions.Length - (index + 1)));
 
                 var string2 = new NSMutableAttributedString (" To qualify please add another product to your basket.", descAttr);
                 fullstring.Append (attString);
