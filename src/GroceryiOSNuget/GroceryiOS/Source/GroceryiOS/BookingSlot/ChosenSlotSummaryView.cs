@@ -225,7 +225,7 @@ namespace Grocery.iOS
 
 
 			groceryActivityView = new GaltatiaActivityView(GaltatiaActivityView.GaltatiaActivitySize.small);
-			groceryActivityView.Center = this.Center;
+			groceryActivityView.Center = new CGPoint(this.Bounds.GetMidX(), this.Bounds.GetMidY());
 			AddSubview(groceryActivityView);
 			groceryActivityView.Hidden = true;
                        
