@@ -164,7 +164,7 @@ namespace Grocery.iOS
             {
                 filterSegmentControl = new GrocerySegmentedControl(SegmentControlColor.Blue, 98.333336f);
                 filterSegmentControl.InsertSegment(Grocery.Resources.GroceryResources.Favourites_Title, 0, false);
-                filterSegmentControl.InsertSegment(Grocery.Resources.GroceryResources.Last_Order_Title, 1, false);
+                filterSegmentControl.InsertSegment(string.IsNullOrEmpty(XmasShoppinglistID) ? Grocery.Resources.GroceryResources.Last_Order_Title : Grocery.Resources.GroceryResources.DashboardXmasTitleForiPhone, 1, false);
                 filterSegmentControl.InsertSegment(Grocery.Resources.GroceryResources.Avocado_My_usuals_Title, 2, false);
             }
             else
@@ -382,7 +382,8 @@ namespace Grocery.iOS
                 }
                 else
                 {
-                    FetchSpecialOfferList();
+                    if (!hasCheckedForFavourites)
+                        FetchSpecialOfferList();
                 }
             }
         }
@@ -393,7 +394,6 @@ namespace Grocery.iOS
 
             if (disposing)
             {
-                ReleaseDesignerOutlets();
                 AddEventHandlers(false);
 
                 if (ShoppingListController != null)
@@ -440,6 +440,7 @@ namespace Grocery.iOS
                     emptyStateImageview.Dispose();
                     emptyStateImageview = null;
                 }
+                ReleaseDesignerOutlets();
             }
         }
 
@@ -1023,7 +1024,7 @@ namespace Grocery.iOS
         public void HandleShoppingListUpdated(ActionResponse response)
         {
             XmasShoppinglistID = ShoppingListController.PreviousXmasListID();
-            if (!string.IsNullOrEmpty(XmasShoppinglistID))
+            if (!string.IsNullOrEmpty(XmasShoppinglistID) && filterSegmentControl != null)
             {
                 filterSegmentControl.SetTitle(Grocery.Resources.GroceryResources.DashboardXmasTitleForiPhone, 1);
             }
