@@ -286,7 +286,8 @@ namespace UIKit
 	{
 		None,
 		Blue,
-		Gray
+		Gray,
+		Default
 	}
 
 	public enum UITableViewCellSeparatorStyle : long

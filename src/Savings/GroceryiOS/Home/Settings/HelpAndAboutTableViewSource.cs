@@ -12,6 +12,7 @@ namespace Grocery.iOS
     {
         private const string CellIdentifier = "HomeAndAboutCell";
         private const string KChevronImagePath = "Galtatia.UI/General/blue_chevron.png";
+        private const int VersionLabelTag = 9001;
         private HelpAboutTableViewSourceInterface helpAboutTableViewSourceInterface;
 
         public HelpAndAboutTableViewSource(HelpAboutTableViewSourceInterface helpAboutTableViewSourceInterface)
@@ -62,6 +63,11 @@ namespace Grocery.iOS
                 cell.AccessoryView.BackgroundColor = UIColor.White;
             }			  
             cell.TextLabel.Frame = new CGRect(10,15,300,25);
+            cell.SelectionStyle = UITableViewCellSelectionStyle.Default;
+            cell.AccessoryView.Hidden = false;
+            UIView oldVersionLabel = cell.ViewWithTag(VersionLabelTag);
+            if (oldVersionLabel != null)
+                oldVersionLabel.RemoveFromSuperview();
 
             #region Help and About Cell For Row At Index Path
             switch ((HelpAndAbout)indexPath.Section)
@@ -102,6 +108,7 @@ namespace Grocery.iOS
                     cell.TextLabel.Text = GroceryResources.HELP_AND_ABOUT_VERSION;
 
                     UILabel deviceVersion = new UILabel(new CGRect(217,15,95,16));
+                    deviceVersion.Tag = VersionLabelTag;
                     deviceVersion.Font = UIFontExtensions.HelveticaNeueFont(16);
                     deviceVersion.TextColor = UIColorExtensions.GaltatiaTextBlue();
                     deviceVersion.TextAlignment = UITextAlignment.Right;
