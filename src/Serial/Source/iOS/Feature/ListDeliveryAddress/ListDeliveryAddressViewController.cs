@@ -472,7 +472,10 @@ namespace Grocery.iOS
 				this.SetPreferedPopoverSize(new CGSize(iPadWidth,newHeight));
 
 			}
-			listDeliveryAddressTableView.ScrollToRow(NSIndexPath.FromRowSection( selectedNickNameRows, 0), UITableViewScrollPosition.None, true);
+			if (!this.isClickAndCollectChangeAddress || DeliveryAddressList().Count > 0)
+			{
+				listDeliveryAddressTableView.ScrollToRow(NSIndexPath.FromRowSection( selectedNickNameRows, 0), UITableViewScrollPosition.None, true);
+			}
 		}
 	}
 }
