@@ -49,13 +49,16 @@ namespace Grocery.Dashboard
             if(carousel.GetItemViewAt(selectedIndex) != null)
             {
                 ((FavouritesCarouselItemView)carousel.GetItemViewAt(selectedIndex)).ResetSize(false);
-                selectedIndex = carousel.CurrentItemIndex;
-
-                ((FavouritesCarouselItemView)carousel.GetItemViewAt(selectedIndex)).ResetSize(true);
-                favouritesCarouselSelectionDelegate.UpdateSelectedIndex ((int)selectedIndex);
-
-                favouritesCarouselSelectionDelegate.DisplayCurrentProductDetails();
             }
+            selectedIndex = carousel.CurrentItemIndex;
+
+            if(carousel.GetItemViewAt(selectedIndex) != null)
+            {
+                ((FavouritesCarouselItemView)carousel.GetItemViewAt(selectedIndex)).ResetSize(true);
+            }
+            favouritesCarouselSelectionDelegate.UpdateSelectedIndex ((int)selectedIndex);
+
+            favouritesCarouselSelectionDelegate.DisplayCurrentProductDetails();
            
 
         }
