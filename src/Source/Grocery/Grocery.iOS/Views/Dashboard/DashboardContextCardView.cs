@@ -560,6 +560,7 @@ namespace Grocery.iOS
 
 				if (this.timer != null) 
 				{
+					this.timer.Invalidate ();
 					this.timer.Dispose();
 					this.timer = null;
 				}
