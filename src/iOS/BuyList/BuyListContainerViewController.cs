@@ -153,6 +153,11 @@ namespace Grocery.iOS
 
         protected virtual void ShowEmptyState(bool show)
         {
+            if (this.emptyStateView != null) {
+                this.emptyStateView.RemoveFromSuperview();
+                this.emptyStateView = null;
+            }
+
             if (show) {
 
                 CGRect frame = new CGRect (0, (View.Frame.Height / 2) - 85, 320, 170);
@@ -178,6 +183,7 @@ namespace Grocery.iOS
                 if (!this.initialised)
                 {
                     ShowProgress(false, false);
+                    ShowEmptyState(false);
 
                     if (this.buyListController.ProductCount() > 0) 
                         {
