@@ -84,7 +84,7 @@ namespace Grocery.iOS
                 if (i == onIndex - 1) {
                     galtatiaTime += splitPendingTime [i];
                     galtatiaTime += ", ";
-                    i = betweenIndex;
+                    i = Math.Max (i, betweenIndex);
                 } else {
                     galtatiaTime += splitPendingTime [i];
                     galtatiaTime += " ";
