@@ -63,10 +63,15 @@ namespace Grocery.iOS
 
             if (providerState == ProviderState.Updating) {
                 this.orderActivityIndicator.Alpha = 1;
+                this.orderErrorImageView.Hidden = true;
+                this.orderErrorLbl.Hidden = true;
+                this.orderErrorMessageLbl.Hidden = true;
                 this.orderActivityIndicator.StartAnimating ();
             } else if (noPreviousOrders) {
                 this.orderActivityIndicator.Alpha = 0;
                 this.orderActivityIndicator.StopAnimating ();
+                this.orderErrorImageView.Hidden = true;
+                this.orderErrorLbl.Hidden = true;
                 this.orderErrorMessageLbl.Hidden = false;
             } else {
                 this.orderActivityIndicator.Alpha = 0;
