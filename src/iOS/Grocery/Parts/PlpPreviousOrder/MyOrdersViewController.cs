@@ -135,6 +135,7 @@ namespace Grocery.iOS
             if (pendingOrderEntityList.Count == 0 && previousOrderEntityList.Count == 0)
             {
                 CGRect emptyViewFrame = new CGRect(0,View.Frame.Height/2 - 85 , 320, 170);
+                emptyStateView?.RemoveFromSuperview();
                 emptyStateView = UIViewExtensions.LoadViewFromNib("EmptyStateView", View) as EmptyStateView;
                 emptyStateView.Initialise(UIImage.FromBundle(MyordersEmptyImagePath), GroceryResources.Avocado_MyOrders_Empty_Message, null,true,emptyViewFrame);
                 View.AddSubview(emptyStateView);
