@@ -313,6 +313,10 @@ namespace Grocery.iOS
 				addAndRemoveComponentView.SetRemoveButtonState(itemFromBasket.IsDeleteEnabled);
 
 
+			} else {
+				addAndRemoveComponentView.UpdateQuantity(basketQuantity, 99, false, true);
+				addAndRemoveComponentView.SetAddButtonState(true);
+				addAndRemoveComponentView.SetRemoveButtonState(basketQuantity > 0);
 			}
 			if (item.Message.Contains ("missed a promotion: Any")|| item.Message.Contains ("missed a promotion")) {
 				var index = item.Message.IndexOf (":");
@@ -343,8 +347,10 @@ namespace Grocery.iOS
 				var titleString = item.Message;
 				titleString = titleString.Replace (":", ".");
 				var missedDetailTitleString = new NSMutableAttributedString (titleString, healineAttributes);
-				missedDetailTitleString.AddAttributes (healineAttributes, new NSRange (0, index));
-				missedDetailTitleString.AddAttributes (missedDetailTitleAttributes, new NSRange (index + 1, item.Message.Length - (index + 1)));
+				if (index >= 0) {
+					missedDetailTitleString.AddAttributes (healineAttributes, new NSRange (0, index));
+					missedDetailTitleString.AddAttributes (missedDetailTitleAttributes, new NSRange (index + 1, item.Message.Length - (index + 1)));
+				}
 				var attemptedPromoTitleString = new NSMutableAttributedString (" To qualify increase the quantity.", healineAttributes);
 				var headLineString = new NSMutableAttributedString ("\nOr add another product to your basket.", attemptedPromoTitleAttributes);
 				missedPromcode.Append (missedDetailTitleString);
