@@ -419,7 +419,7 @@ namespace Grocery.iOS
 				case FFClothing:
 				case EWinebythecase:
 				case EDirect:
-					CreateAlertView (indexPath.Row);
+					CreateAlertView (indexPath.Row + rowDisplay [indexPath.Section, indexPath.Row]);
 					AppDelegate.Instance().ToggleSideMenu();
 					break;
 				}
