@@ -346,6 +346,33 @@ namespace Grocery.Tests
 			}
 		}
 
+		[Fact]
+		public void WithTheBackEndGoneSamsOffersCarouselStaysAboveTheSeasonalList() { Isolated.Run(WithTheBackEndGoneSamsOffersCarouselStaysAboveTheSeasonalListScenario); }
+
+		static void WithTheBackEndGoneSamsOffersCarouselStaysAboveTheSeasonalListScenario()
+		{
+			using (var app = App.LaunchAgain())
+			{
+				WaitForSplashToEnd(app);
+				app.SignIn("sam.green@example.com", "Groceries2");
+				app.WaitFor(() => App.Texts(app.Top.View).Contains("Hello Sam"), "Sam's greeting");
+				app.StopBackEnd();
+
+				app.TapRow(OpenMenu(app), 0, 0);
+				var home = app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the home screen");
+				var card = app.Read(() => home.ChildViewControllers.OfType<DashboardContextCardViewController>().Single());
+				app.WaitFor(() => App.Texts(card.View).Contains("Sorry, something went wrong. Please try again."), "the card's error");
+
+				var user = app.Read(() => home.ChildViewControllers.OfType<DashboardiPhoneUserDetailViewController>().Single().View.Frame);
+				var carousel = app.Read(() => home.ChildViewControllers.OfType<DashboardiPhoneFavouriteViewController>().Single().View.Frame);
+				var seasonal = app.Read(() => home.ChildViewControllers.OfType<DashboardiPhoneSeasonalBuylistViewController>().Single().View.Frame);
+				var contentHeight = app.Read(() => App.Outlet<UIScrollView>(home, "dashboardScrollView").ContentSize.Height);
+				Assert.True(carousel.Top >= user.Bottom, String.Format("The offers carousel {0} overlaps Sam's card {1}", carousel, user));
+				Assert.True(seasonal.Top >= carousel.Bottom, String.Format("The seasonal list {0} overlaps the offers carousel {1}", seasonal, carousel));
+				Assert.True(contentHeight >= seasonal.Bottom && contentHeight >= carousel.Bottom, String.Format("The content height {0} stops short of the carousel {1} or the seasonal list {2}", contentHeight, carousel, seasonal));
+			}
+		}
+
 		#endregion
 
 		#region Helpers
