@@ -232,6 +232,35 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
+		public void DeleteTappedTwiceBeforeTheReplyStillTakesTheFavouriteOffAndEndsTheProgress() { Isolated.Run(DeleteTappedTwiceBeforeTheReplyStillTakesTheFavouriteOffAndEndsTheProgressScenario); }
+
+		static void DeleteTappedTwiceBeforeTheReplyStillTakesTheFavouriteOffAndEndsTheProgressScenario()
+		{
+			using (var app = SignedIn())
+			{
+				UITableView hub = OpenFavouritesHub(app);
+				app.Tap(HubButton(app, hub, "favouritesButton"));
+				var screen = app.WaitFor(() => app.Top as FavouritesViewController, "my favourites");
+				UITableView products = WaitForProducts(app, screen);
+				app.WaitFor(() => App.Texts(products).Contains("Example Pink Lady Apples 4 Pack"), "the apples");
+
+				app.Tap(app.Read(() => screen.GetEditButton()));
+				app.TapRow(products, NSIndexPath.FromRowSection(0, 0));
+				UIButton delete = app.Read(() => NavButton(screen, "Delete"));
+				// Two quick taps: the second comes before the first one's reply.
+				app.Do(() =>
+				{
+					delete.SendActionForControlEvents(UIControlEvent.TouchUpInside);
+					delete.SendActionForControlEvents(UIControlEvent.TouchUpInside);
+				});
+
+				app.WaitFor(() => !App.Texts(products).Contains("Example Pink Lady Apples 4 Pack"), "the apples to go");
+				app.WaitFor(() => !App.Tree(screen.View).OfType<GroceryProgressView>().Any(App.Shown), "the progress to end");
+				Assert.Contains("Example British Semi Skimmed Milk 4 Pints", app.Read(() => App.Texts(products).ToList()));
+			}
+		}
+
+		[Fact]
 		public void MyUsualsFromTheHubListsWhatIsBoughtOften() { Isolated.Run(MyUsualsFromTheHubListsWhatIsBoughtOftenScenario); }
 
 		static void MyUsualsFromTheHubListsWhatIsBoughtOftenScenario()
