@@ -82,6 +82,31 @@ namespace Grocery.Tests
 		}
 
 		[Fact]
+		public void OnAFirstLaunchTheBasketOpenedAThirdTimeAfterSigningOutShowsItEmpty() { Isolated.Run(OnAFirstLaunchTheBasketOpenedAThirdTimeAfterSigningOutShowsItEmptyScenario); }
+
+		static void OnAFirstLaunchTheBasketOpenedAThirdTimeAfterSigningOutShowsItEmptyScenario()
+		{
+			// a first launch: the home screen, signed in, leaves the substitution guide to show on the third opening
+			using (var app = App.Launch())
+			{
+				app.WaitFor(() => app.Top as DashboardiPhoneContainerViewController, "the dashboard");
+				app.SignIn("sam.green@example.com", "Groceries2");
+				app.WaitFor(() => GroceryIOC.Resolve<IBasketController>().BasketItems().Count() == 2, "Sam's basket");
+				for (int i = 0; i < 2; i++)
+				{
+					OpenBasket(app);
+					app.Do(() => AppDelegate.Instance().ShowBasket(false));
+				}
+				SignOut(app);
+
+				app.Do(() => AppDelegate.Instance().ShowBasket(true));
+				BasketViewController basket = app.WaitFor(() => ShownBasket(app), "the basket");
+				app.WaitFor(() => App.Texts(basket.View).Contains(GroceryResources.Avocado_Your_Basket_Is_Empty), "the empty basket");
+				Assert.Equal(1, app.Read(() => (double)basket.NavigationController.View.Alpha));
+			}
+		}
+
+		[Fact]
 		public void TheGridShowsTheSameLines() { Isolated.Run(TheGridShowsTheSameLinesScenario); }
 
 		static void TheGridShowsTheSameLinesScenario()
@@ -546,6 +571,20 @@ namespace Grocery.Tests
 			app.WaitFor(() => !((BasketManager)basket).BasketItemsRefreshInProgress(), "the basket after the sign-in");
 			app.Do(() => basket.ChangeBasketWithMultiAdd(products));
 			app.WaitFor(() => basket.BasketItems().Count() == products.Count, "the basket's lines");
+		}
+
+		/// <summary>The menu's Sign out, then Sign out on the question: signed out, the basket emptied.</summary>
+		static void SignOut(App app)
+		{
+			UIViewController top = app.Top;
+			app.Tap(app.Read(() => top.NavigationItem.LeftBarButtonItems.Select(i => i.CustomView).OfType<UIButton>().First()));
+			UserCell menu = app.Read(() => App.Tree(AppDelegate.Instance().GroceryContainerViewController.View).OfType<UserCell>().First());
+			app.WaitFor(() => menu.Superview.Alpha == 1, "the side menu");
+			app.Tap(app.Read(() => App.Tree(App.Outlet<UIView>(menu, "loggedInView")).OfType<UIButton>().First(b => !b.Hidden && b.Title(UIControlState.Normal) == "Sign out")));
+			app.WaitFor(() => UIAlertView.VisibleAlert, "the sign-out question");
+			app.Answer("Sign out");
+			app.WaitFor(() => !GroceryIOC.Resolve<IGroceryController>().SignedIn(), "the sign-out");
+			app.WaitFor(() => GroceryIOC.Resolve<IBasketController>().Basket() == null, "the basket to empty");
 		}
 
 		/// <summary>
