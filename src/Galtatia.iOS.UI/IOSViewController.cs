@@ -76,7 +76,7 @@ namespace Galtatia.iOS.UI
 		/// <summary>
 		/// The view of the left of the navigation bar that the grocery navigation bar gives the screen (its menu or back button).
 		/// </summary>
-		public UIView ry { get; set; }
+		public UIView navBarLeftButton { get; set; }
 
 		/// <summary>
 		/// The basket bar the grocery navigation bar shows for the screen.

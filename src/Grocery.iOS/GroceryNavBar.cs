@@ -417,7 +417,7 @@ namespace Grocery.iOS
 			IOSViewController viewController = groceryViewControllerDelegate as IOSViewController;
 			if (viewController != null)
 			{
-				viewController.ry = menuButton;
+				viewController.navBarLeftButton = menuButton;
 			}
 			groceryViewControllerDelegate.LeftButtonView(leftView);
 		}

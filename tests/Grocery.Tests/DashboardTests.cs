@@ -416,7 +416,7 @@ namespace Grocery.Tests
 		/// <summary>The button on the left of the top screen's navigation bar: the menu button, or back on a pushed screen.</summary>
 		static UIButton LeftButton(App app)
 		{
-			return app.Read(() => (UIButton)(((IOSViewController)app.Top).ry ?? app.Top.NavigationItem.LeftBarButtonItems.Last().CustomView));
+			return app.Read(() => (UIButton)(((IOSViewController)app.Top).navBarLeftButton ?? app.Top.NavigationItem.LeftBarButtonItems.Last().CustomView));
 		}
 
 		/// <summary>Taps the top screen's menu button and gives the menu's table.</summary>

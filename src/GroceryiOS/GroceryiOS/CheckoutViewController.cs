@@ -249,10 +249,10 @@ namespace Grocery.iOS
 
 				});
 
-				if (ry != null)
+				if (navBarLeftButton != null)
 				{
-					ry.RemoveFromSuperview();
-					ry = null;
+					navBarLeftButton.RemoveFromSuperview();
+					navBarLeftButton = null;
 				}
 
                 if (NavigationItem != null)

@@ -87,12 +87,12 @@ namespace Grocery.iOS
 			this.slotType = slotType;
 			this.initialWeekNumber = initialWeekNumber;
 			
-			dt = GroceryIOC.Resolve<ISlotController>();
+			deliverySlotController = GroceryIOC.Resolve<ISlotController>();
 		}
 		
 		public ChooseDeliverySlotViewController (NorleVio.Grocery.SlotType slotType, string virtualStoreId, string postcode, int pageNumber, int initialWeekNumber = 0) : this (slotType, initialWeekNumber)
 		{
-			dt = GroceryIOC.Resolve<ISlotController>();
+			deliverySlotController = GroceryIOC.Resolve<ISlotController>();
 			
 			if (!string.IsNullOrEmpty(virtualStoreId))
 			{
@@ -148,7 +148,7 @@ namespace Grocery.iOS
 
 			if (slotType == NorleVio.Grocery.SlotType.Delivery && ! GroceryIOC.Resolve<IAppOptions> ().GetApplicationOption (ApplicationOption.SlotTypesUnsupported)) {
 				AddSlotTypeEventHandlers (true);
-				dt.GetActiveSlotTypes ();
+				deliverySlotController.GetActiveSlotTypes ();
 			}
 		}
 		
@@ -170,7 +170,7 @@ namespace Grocery.iOS
 
 			for (int i = 0; i < slotHourTypeList.Count (); i++) {
 				hoursSegmentControl.InsertSegment (slotHourTypeList [i].SlotTypeDescription, i, false);
-				if (dt.ChosenSlotDetails ().SlotTypeID!=null && dt.ChosenSlotDetails ().SlotTypeID.Equals (slotHourTypeList [i].SlotTypeId)) {
+				if (deliverySlotController.ChosenSlotDetails ().SlotTypeID!=null && deliverySlotController.ChosenSlotDetails ().SlotTypeID.Equals (slotHourTypeList [i].SlotTypeId)) {
 					chosenSlotHourSegment = i;
 				}
 			}
@@ -230,13 +230,13 @@ namespace Grocery.iOS
 				
 				if (groceryController.IsInAmendOrderMode())
 				{
-					if (! dt.IsSlotBooked())
+					if (! deliverySlotController.IsSlotBooked())
 					{
 						AddChosenSlotEventHandlers (true);
 					
-						if (dt.ChosenSlotInfoState() != SlotState.Updating)
+						if (deliverySlotController.ChosenSlotInfoState() != SlotState.Updating)
 						{
-							dt.RefreshChosenSlot();
+							deliverySlotController.RefreshChosenSlot();
 						}
 						
 						UpdateState (ChooseSlotState.WaitingChosenSlotInfo);
@@ -245,14 +245,14 @@ namespace Grocery.iOS
 					}
 					else
 					{
-						slotType = dt.ChosenSlotDetails().SlotType;
-						initialWeekNumber = dt.ChosenSlotDetails().WeekNumber;
+						slotType = deliverySlotController.ChosenSlotDetails().SlotType;
+						initialWeekNumber = deliverySlotController.ChosenSlotDetails().WeekNumber;
 						SetupTitle ();
 
 						if (slotType == NorleVio.Grocery.SlotType.CollectionPoint)
 						{
-							virtualStoreId = dt.ChosenSlotDetails().VirtualStoreID;
-							postcode = dt.ChosenSlotDetails().Postcode;
+							virtualStoreId = deliverySlotController.ChosenSlotDetails().VirtualStoreID;
+							postcode = deliverySlotController.ChosenSlotDetails().Postcode;
 						}
 					}
 				}
@@ -293,13 +293,13 @@ namespace Grocery.iOS
 			{
 				if (addEventHandlers)
 				{
-					dt.SlotsUpdated += HandleSlotsUpdated;
-					dt.SlotsUpdating += HandleSlotsUpdating;
+					deliverySlotController.SlotsUpdated += HandleSlotsUpdated;
+					deliverySlotController.SlotsUpdating += HandleSlotsUpdating;
 				}
 				else
 				{
-					dt.SlotsUpdated -= HandleSlotsUpdated;
-					dt.SlotsUpdating -= HandleSlotsUpdating;
+					deliverySlotController.SlotsUpdated -= HandleSlotsUpdated;
+					deliverySlotController.SlotsUpdating -= HandleSlotsUpdating;
 				}
 				
 				this.eventHandlersAdded = addEventHandlers;
@@ -309,15 +309,15 @@ namespace Grocery.iOS
 		private void AddSlotTypeEventHandlers (bool addEventHandlers) {
 			if (addEventHandlers)
 			{
-				dt.SlotTypesUpdatedHandler += HandleSlotTypesUpdated;
-				dt.SlotTypesUpdating += HandleSlotTypesUpdating;
-				dt.SlotTypesErrorHandler += HandleSlotTypesError;
+				deliverySlotController.SlotTypesUpdatedHandler += HandleSlotTypesUpdated;
+				deliverySlotController.SlotTypesUpdating += HandleSlotTypesUpdating;
+				deliverySlotController.SlotTypesErrorHandler += HandleSlotTypesError;
 			}
 			else
 			{
-				dt.SlotTypesUpdatedHandler -= HandleSlotTypesUpdated;
-				dt.SlotTypesUpdating -= HandleSlotTypesUpdating;
-				dt.SlotTypesErrorHandler -= HandleSlotTypesError;
+				deliverySlotController.SlotTypesUpdatedHandler -= HandleSlotTypesUpdated;
+				deliverySlotController.SlotTypesUpdating -= HandleSlotTypesUpdating;
+				deliverySlotController.SlotTypesErrorHandler -= HandleSlotTypesError;
 			}
 
 		}
@@ -351,14 +351,14 @@ namespace Grocery.iOS
 			if (e.ButtonIndex == 0) {
 				NavigationController.PopViewController (true);
 			} else {
-				dt.GetActiveSlotTypes ();
+				deliverySlotController.GetActiveSlotTypes ();
 			}
 		}
 
 		protected override void HandleNetworkAvailabilityUpdated (bool available)
 		{
 			base.HandleNetworkAvailabilityUpdated (available);
-			dt.GetActiveSlotTypes ();
+			deliverySlotController.GetActiveSlotTypes ();
 		}
 		
 		private void HandleErrorAlertButtonTapped (object sender, UIKit.UIButtonEventArgs e)
@@ -369,7 +369,7 @@ namespace Grocery.iOS
 		void HandleSlotTypesUpdated(NorleVio.Core.ActionVOs.ActionResponse response)
 		{
 			ShowProgress (false, false);
-			slotHourTypeList = dt.GetSlotTypeList ();
+			slotHourTypeList = deliverySlotController.GetSlotTypeList ();
 			
 			if(slotType == NorleVio.Grocery.SlotType.Delivery){
 				if (slotHourTypeList.Count > 1) {
@@ -488,13 +488,13 @@ namespace Grocery.iOS
 			{
 				if (addEventHandlers)
 				{
-				 	dt.ChosenSlotUpdated += HandleChosenSlotUpdated;
-					dt.ChosenSlotUpdateError += HandleChosenSlotUpdateError;
+				 	deliverySlotController.ChosenSlotUpdated += HandleChosenSlotUpdated;
+					deliverySlotController.ChosenSlotUpdateError += HandleChosenSlotUpdateError;
 				}
 				else
 				{
-					dt.ChosenSlotUpdated -= HandleChosenSlotUpdated;
-					dt.ChosenSlotUpdateError -= HandleChosenSlotUpdateError;
+					deliverySlotController.ChosenSlotUpdated -= HandleChosenSlotUpdated;
+					deliverySlotController.ChosenSlotUpdateError -= HandleChosenSlotUpdateError;
 				}
 			
 				this.chosenSlotEventHandlersAdded = addEventHandlers;
@@ -548,7 +548,7 @@ namespace Grocery.iOS
 		{
 			if (currentSelectedDayIndex != 0)
 			{
-				initialWeekNumber = dt.DaySlots().ElementAt(currentSelectedDayIndex).WeekNumber;
+				initialWeekNumber = deliverySlotController.DaySlots().ElementAt(currentSelectedDayIndex).WeekNumber;
 			}
 			else if(currentSelectedDayIndex == 0) 
 			{
@@ -557,8 +557,8 @@ namespace Grocery.iOS
 			
 			if (IsChoosingForExistingBooking() && chosenSlotHourSegment==currentSelectedSegmentIndex && highlightBookedSlot)
 			{
-				initialWeekNumber = dt.ChosenSlotDetails().WeekNumber;
-				displayName = string.Format ("{0}, {1}", dt.ChosenSlotDetails ().Nickname, dt.ChosenSlotDetails ().Postcode);
+				initialWeekNumber = deliverySlotController.ChosenSlotDetails().WeekNumber;
+				displayName = string.Format ("{0}, {1}", deliverySlotController.ChosenSlotDetails ().Nickname, deliverySlotController.ChosenSlotDetails ().Postcode);
 			}
 			else
 			{
@@ -574,7 +574,7 @@ namespace Grocery.iOS
 		    	else
 		    	{
 					if (groceryController.IsInAmendOrderMode ()) {
-						displayName = string.Format ("{0}, {1}", dt.ChosenSlotDetails ().Nickname, dt.ChosenSlotDetails ().Postcode);
+						displayName = string.Format ("{0}, {1}", deliverySlotController.ChosenSlotDetails ().Nickname, deliverySlotController.ChosenSlotDetails ().Postcode);
 					} else {
 						displayName =  string.Format("{0}, {1}", GroceryIOC.Resolve<IAddressController>().DefaultDeliveryAddress().Nickname, GroceryIOC.Resolve<IAddressController>().DefaultDeliveryAddress().Postcode);
 					}
@@ -622,21 +622,21 @@ namespace Grocery.iOS
 
 		private void HandleLeftSwipe (UISwipeGestureRecognizer gesture)
 		{
-			if (currentSelectedDayIndex < dt.DaySlots().Count () - 1)
+			if (currentSelectedDayIndex < deliverySlotController.DaySlots().Count () - 1)
 			{
 				SendAnalyticsInfo ("Swipe");
 				
 				int newIndex = currentSelectedDayIndex + 1;
 					
 				
-				if (dt.SlotsLoadedForDayIndex (newIndex))
+				if (deliverySlotController.SlotsLoadedForDayIndex (newIndex))
 				{
 					this.HandleLeftAnimation (newIndex);
 				}
 				else
 				{
 					updatingSelectedDayIndex = newIndex;
-					dt.LoadSlotsForDayIndex (newIndex);
+					deliverySlotController.LoadSlotsForDayIndex (newIndex);
 					UpdateState(ChooseSlotState.LoadingSlots);
 				}
 			}
@@ -650,14 +650,14 @@ namespace Grocery.iOS
 				
 				int newIndex = currentSelectedDayIndex - 1;
 				
-				if (dt.SlotsLoadedForDayIndex (newIndex))
+				if (deliverySlotController.SlotsLoadedForDayIndex (newIndex))
 				{
 					this.HandleRightAnimation (newIndex);
 				}
 				else
 				{
 					updatingSelectedDayIndex = newIndex;
-					dt.LoadSlotsForDayIndex (newIndex);
+					deliverySlotController.LoadSlotsForDayIndex (newIndex);
 					UpdateState(ChooseSlotState.LoadingSlots);
 				}
 			}
@@ -737,9 +737,9 @@ namespace Grocery.iOS
 		
 		private bool IsChoosingForExistingBooking ()
 		{
-			if (dt.IsSlotBooked ()) {
-				if (dt.ChosenSlotDetails().SlotType == slotType) {
-					if ((slotType == NorleVio.Grocery.SlotType.Delivery) || virtualStoreId == dt.ChosenSlotDetails().VirtualStoreID && postcode == dt.ChosenSlotDetails().Postcode)
+			if (deliverySlotController.IsSlotBooked ()) {
+				if (deliverySlotController.ChosenSlotDetails().SlotType == slotType) {
+					if ((slotType == NorleVio.Grocery.SlotType.Delivery) || virtualStoreId == deliverySlotController.ChosenSlotDetails().VirtualStoreID && postcode == deliverySlotController.ChosenSlotDetails().Postcode)
 					{
 						return true;
 					}
@@ -824,8 +824,8 @@ namespace Grocery.iOS
 			highlightBookedSlot = true;
 			AnimateBottomBannerViewOnSlotSelection ();
 			AddChosenSlotEventHandlers (true);
-			dt.ResetChosenSlot();
-			dt.RefreshChosenSlot();
+			deliverySlotController.ResetChosenSlot();
+			deliverySlotController.RefreshChosenSlot();
 			UpdateState (ChooseSlotState.WaitingChosenSlotInfo);
 			AppDelegate.Instance ().AddressChanged ();
 		}
@@ -837,7 +837,7 @@ namespace Grocery.iOS
 		
 		private void SlotsUpdated ()
 		{
-			if (dt.SlotsUpdateState() == SlotState.Idle)
+			if (deliverySlotController.SlotsUpdateState() == SlotState.Idle)
 			{
 				if (this.state == ChooseSlotState.Initialising)
 				{
@@ -853,7 +853,7 @@ namespace Grocery.iOS
 				}
 				else
 				{
-					if (dt.SlotsLoadedForDayIndex (updatingSelectedDayIndex))
+					if (deliverySlotController.SlotsLoadedForDayIndex (updatingSelectedDayIndex))
 					{
 						if (updatingSelectedDayIndex > currentSelectedDayIndex)
 						{
@@ -877,7 +877,7 @@ namespace Grocery.iOS
 			}
 			else
 			{
-				ActionResponse response = dt.SlotsUpdateResponse();
+				ActionResponse response = deliverySlotController.SlotsUpdateResponse();
 				
 				if (this.state == ChooseSlotState.Initialising)
 				{
@@ -948,12 +948,12 @@ namespace Grocery.iOS
 		{
 			if (slotType == NorleVio.Grocery.SlotType.Delivery) {
 				if (slotHourTypeList != null && slotHourTypeList.Count > 0) {
-					dt.LoadDeliverySlots (weekNumber, slotHourTypeList [currentSelectedSegmentIndex].SlotTypeId);
+					deliverySlotController.LoadDeliverySlots (weekNumber, slotHourTypeList [currentSelectedSegmentIndex].SlotTypeId);
 				} else {
-					dt.LoadDeliverySlots (weekNumber, "0");
+					deliverySlotController.LoadDeliverySlots (weekNumber, "0");
 				}
 			} else {
-				dt.LoadCollectionSlots (weekNumber, postcode, virtualStoreId);
+				deliverySlotController.LoadCollectionSlots (weekNumber, postcode, virtualStoreId);
 			}
 		}
 		
@@ -966,7 +966,7 @@ namespace Grocery.iOS
 			{
 				int daySection = -1;
 				
-				bookedSlotDayIndex = dt.DayIndexForBookedSlot(out daySection, out bookedSlotIndex);
+				bookedSlotDayIndex = deliverySlotController.DayIndexForBookedSlot(out daySection, out bookedSlotIndex);
 				bookedSlotDaySection = (DaySection)daySection;
 				
 				if (bookedSlotDayIndex != -1 && chosenSlotHourSegment==currentSelectedSegmentIndex && highlightBookedSlot)
@@ -998,7 +998,7 @@ namespace Grocery.iOS
 			}
 			
 			daysScrollView = new DaysScrollView(this, DaysScrollViewLocation);
-			daysScrollView.Initialise(dt.DaySlots(), currentSelectedDayIndex);
+			daysScrollView.Initialise(deliverySlotController.DaySlots(), currentSelectedDayIndex);
 			calendarView.AddSubview (daysScrollView);
 			
 			CreateBottomBannerView ();
@@ -1038,7 +1038,7 @@ namespace Grocery.iOS
 			    {
 					DateTime dtm = DateTime.Now;
 					
-					if (! dt.SlotsAvailableForDayIndex (currentSelectedDayIndex) || dtm.Hour >= 12)
+					if (! deliverySlotController.SlotsAvailableForDayIndex (currentSelectedDayIndex) || dtm.Hour >= 12)
 					{
 						this.HandleLeftAnimation (currentSelectedDayIndex + 1);
 					}
@@ -1134,7 +1134,7 @@ namespace Grocery.iOS
 		{
 			var multiDayTableView = new UITableView (new CGRect(0, daysScrollView.Frame.Bottom, calendarView.Frame.Width, calendarView.Frame.Height - daysScrollView.Frame.Bottom));
 			
-			var allSlots = dt.DaySlots ().ToList ();
+			var allSlots = deliverySlotController.DaySlots ().ToList ();
 			if (allSlots != null) {
 				var slotsForDay = allSlots [dayIndex].Slots;
 				if (slotsForDay != null) {
@@ -1199,7 +1199,7 @@ namespace Grocery.iOS
 			if (calendarScrollView == null)
 			{
 				calendarScrollView = new UIScrollView (new CGRect(0, daysScrollView.Frame.Bottom, calendarView.Frame.Width, calendarView.Frame.Height - daysScrollView.Frame.Bottom));
-				calendarScrollView.ContentSize = new CGSize (calendarScrollView.Frame.Width * dt.DaySlots ().Count (), calendarScrollView.Frame.Height);
+				calendarScrollView.ContentSize = new CGSize (calendarScrollView.Frame.Width * deliverySlotController.DaySlots ().Count (), calendarScrollView.Frame.Height);
 				calendarScrollView.PagingEnabled = true;
 				calendarScrollView.BackgroundColor = UIColor.Clear;
 			}
@@ -1216,10 +1216,10 @@ namespace Grocery.iOS
 		
 		private void BookSlotButtonPressed (object sender, EventArgs e)
 		{
-			if (dt.IsSlotBooked() && dt.ChosenSlotDetails().SlotType != slotType)
+			if (deliverySlotController.IsSlotBooked() && deliverySlotController.ChosenSlotDetails().SlotType != slotType)
 			{
 				string warningMessage;
-				if (dt.ChosenSlotDetails().SlotType != NorleVio.Grocery.SlotType.Delivery) {
+				if (deliverySlotController.ChosenSlotDetails().SlotType != NorleVio.Grocery.SlotType.Delivery) {
 					warningMessage = GroceryResources.Avocado_Change_Slot_Collection_Warning_Message;
 				} else { 
 					warningMessage = GroceryResources.Avocado_Change_Slot_Delivery_Warning_Message;
@@ -1250,11 +1250,11 @@ namespace Grocery.iOS
 			
 			if (selectedSlotDaySection == DaySection.Morning)
 			{
-				slot = dt.MorningSlotsForDayIndex(selectedSlotDayIndex).ElementAt(selectedSlotIndex);
+				slot = deliverySlotController.MorningSlotsForDayIndex(selectedSlotDayIndex).ElementAt(selectedSlotIndex);
 			}
 			else if (selectedSlotDaySection == DaySection.Afternoon)
 			{
-				slot = dt.AfternoonSlotsForDayIndex(selectedSlotDayIndex).ElementAt(selectedSlotIndex);
+				slot = deliverySlotController.AfternoonSlotsForDayIndex(selectedSlotDayIndex).ElementAt(selectedSlotIndex);
 			}
 		
 			if (slot != null)
@@ -1374,19 +1374,19 @@ namespace Grocery.iOS
 			
 			if (groceryController.IsInAmendOrderMode())
 			{
-				slotType = dt.ChosenSlotDetails().SlotType;
-				initialWeekNumber = dt.ChosenSlotDetails().WeekNumber;
+				slotType = deliverySlotController.ChosenSlotDetails().SlotType;
+				initialWeekNumber = deliverySlotController.ChosenSlotDetails().WeekNumber;
 				SetupTitle ();
 
 				if (slotType == NorleVio.Grocery.SlotType.CollectionPoint)
 				{
-					virtualStoreId = dt.ChosenSlotDetails().VirtualStoreID;
-					postcode = dt.ChosenSlotDetails().Postcode;
+					virtualStoreId = deliverySlotController.ChosenSlotDetails().VirtualStoreID;
+					postcode = deliverySlotController.ChosenSlotDetails().Postcode;
 				}
 			}
 			
 			if (slotType == NorleVio.Grocery.SlotType.Delivery && ! GroceryIOC.Resolve<IAppOptions>().GetApplicationOption (ApplicationOption.SlotTypesUnsupported)) {
-				dt.GetActiveSlotTypes();
+				deliverySlotController.GetActiveSlotTypes();
 			}
 			else {
 				ReloadUIState();
@@ -1568,24 +1568,24 @@ namespace Grocery.iOS
 		
 		public bool SlotsAvailableForIndex (int dayIndex)
 		{
-			return dt.SlotsLoadedForDayIndex (dayIndex);
+			return deliverySlotController.SlotsLoadedForDayIndex (dayIndex);
 		}
 		
 		public IEnumerable<Slot> MorningSlotsForIndex (int dayIndex)
 		{
-			return dt.MorningSlotsForDayIndex (dayIndex);
+			return deliverySlotController.MorningSlotsForDayIndex (dayIndex);
 		}
 		
 	    public IEnumerable<Slot> AfternoonSlotsForIndex (int dayIndex)
 		{
-			return dt.AfternoonSlotsForDayIndex (dayIndex);
+			return deliverySlotController.AfternoonSlotsForDayIndex (dayIndex);
 		}
 		
 		public void DaySelectedWithIndex (int dayIndex)
 		{
 			SendAnalyticsInfo ("Tap");
 			
-			if (dt.SlotsLoadedForDayIndex (dayIndex))
+			if (deliverySlotController.SlotsLoadedForDayIndex (dayIndex))
 			{
 				if (dayIndex > currentSelectedDayIndex)
 				{
@@ -1599,14 +1599,14 @@ namespace Grocery.iOS
 			else
 			{
 				updatingSelectedDayIndex = dayIndex;
-				dt.LoadSlotsForDayIndex (dayIndex);
+				deliverySlotController.LoadSlotsForDayIndex (dayIndex);
 				UpdateState(ChooseSlotState.LoadingSlots);
 			}
 		}
 		
 		public void UpdateMonthLabel (List<int> list)
 		{
-			monthLabel.Text = dt.MonthNameFromVisibleDates(list);
+			monthLabel.Text = deliverySlotController.MonthNameFromVisibleDates(list);
 		}
 		
 		#endregion
@@ -1675,7 +1675,7 @@ namespace Grocery.iOS
 		{
 			if (e.ButtonIndex == 1)
 			{
-				dt.RefreshChosenSlot ();
+				deliverySlotController.RefreshChosenSlot ();
 			}
 			else
 			{

@@ -25,7 +25,7 @@ namespace Grocery.iOS
         protected GroceryProgressView progressView;
         protected IGroceryNavBarView groceryNavBarView;
         protected ContextualErrorView errorView;
-        protected Grocery.Common.ISlotController dt;
+        protected Grocery.Common.ISlotController deliverySlotController;
 
         protected bool showSearch = false;
         protected bool showBasket = false;
@@ -83,7 +83,7 @@ namespace Grocery.iOS
         void SetupGroceryController()
         {
             groceryController = GroceryIOC.Resolve<IGroceryController>();
-            dt = Grocery.Common.GroceryIOC.Resolve<ISlotController>();
+            deliverySlotController = Grocery.Common.GroceryIOC.Resolve<ISlotController>();
         }
 
         public virtual bool SearchRequired()
@@ -199,7 +199,7 @@ namespace Grocery.iOS
             DestroyProgress();
             DestroyNavigationBarViews();
             groceryController = null;
-            dt = null;
+            deliverySlotController = null;
         }
 
         protected virtual void DestroyNavigationBarViews()
@@ -628,9 +628,9 @@ namespace Grocery.iOS
 
         public void LeftButtonView(UIView view)
         {
-            ry.Frame = new CGRect(0, (view.Frame.Height - ry.Frame.Height) / 2, ry.Frame.Width, ry.Frame.Height);
+            navBarLeftButton.Frame = new CGRect(0, (view.Frame.Height - navBarLeftButton.Frame.Height) / 2, navBarLeftButton.Frame.Width, navBarLeftButton.Frame.Height);
             
-            view.AddSubview(ry);
+            view.AddSubview(navBarLeftButton);
             SetLeftButton(view);
         }
 

@@ -124,7 +124,7 @@ namespace Grocery.iOS
 		private void RefreshSlots()
 		{
 			ChosetSlotResponseReceived = false;			
-			dt.RefreshChosenSlot();
+			deliverySlotController.RefreshChosenSlot();
 		}
 
 		private void GetDefaultDeliveryAddress()
@@ -227,7 +227,7 @@ namespace Grocery.iOS
 		{
 			if (isClickAndCollectResved)
 			{
-				ChooseDeliverySlotViewController slotChooseView = new ChooseDeliverySlotViewController (SlotType.ClickAndCollect, dt.ChosenSlotDetails().VirtualStoreID, dt.ChosenSlotDetails().Postcode, 0);
+				ChooseDeliverySlotViewController slotChooseView = new ChooseDeliverySlotViewController (SlotType.ClickAndCollect, deliverySlotController.ChosenSlotDetails().VirtualStoreID, deliverySlotController.ChosenSlotDetails().Postcode, 0);
 				NavigationController.PushViewController(slotChooseView, true);
 			}
 			else
@@ -451,10 +451,10 @@ namespace Grocery.iOS
 			CGRect defaultHomeDeliveryViewFrame = defaultHomeDeliveryView.Frame;
 			CGRect defaultclickAndCollectViewFrame = defaultclickAndCollectView.Frame;
 
-			if(dt.IsSlotBooked())
+			if(deliverySlotController.IsSlotBooked())
 			{
-				SetUpDataReservedSlotFields(dt.ChosenSlotDetails ());
-				if(dt.ChosenSlotDetails().SlotType == SlotType.Delivery)
+				SetUpDataReservedSlotFields(deliverySlotController.ChosenSlotDetails ());
+				if(deliverySlotController.ChosenSlotDetails().SlotType == SlotType.Delivery)
 				{
 					reservedSlotImageVIew.Image = UIImage.FromBundle("Images/BookASlot/home_delivery_image.png"); 
 					reservedSlotImageVIew.Frame = new CGRect(0,0,151,74);
@@ -579,13 +579,13 @@ namespace Grocery.iOS
 			{
 				if (addEventHandlers) 
 				{
-					dt.ChosenSlotUpdated += HandleChosenSlotUpdated;
-					dt.ChosenSlotUpdateError += HandleChosenSlotUpdateError;
+					deliverySlotController.ChosenSlotUpdated += HandleChosenSlotUpdated;
+					deliverySlotController.ChosenSlotUpdateError += HandleChosenSlotUpdateError;
 				}
 				else
 				{
-					dt.ChosenSlotUpdated -= HandleChosenSlotUpdated;
-					dt.ChosenSlotUpdateError -= HandleChosenSlotUpdateError;
+					deliverySlotController.ChosenSlotUpdated -= HandleChosenSlotUpdated;
+					deliverySlotController.ChosenSlotUpdateError -= HandleChosenSlotUpdateError;
 				}
 
 				getChosenSlotInfoEventHandlers = addEventHandlers;
@@ -660,7 +660,7 @@ namespace Grocery.iOS
 		private void HandleState()
 		{
 			IAddressController deliveryAddressController = GroceryIOC.Resolve<IAddressController>();
-			if(deliveryAddressController.AddressProvider().State() == ProviderState.Error || dt.ChosenSlotInfoState()== SlotState.Error)
+			if(deliveryAddressController.AddressProvider().State() == ProviderState.Error || deliverySlotController.ChosenSlotInfoState()== SlotState.Error)
 				HandleAlertViewErrorState ();
 			else
 				RestoreFieldsFromErrorState ();

@@ -68,7 +68,7 @@ namespace Grocery.iOS
             responseInfoView.AddSubview(continueButton);
 			secondMessage.Hidden = true;
 			AddGetChosenSlotHandlers (true);
-			dt.RefreshChosenSlot ();
+			deliverySlotController.RefreshChosenSlot ();
             AddAccessibilityIDs();
 		}
 
@@ -98,7 +98,7 @@ namespace Grocery.iOS
 	    
         void ReSendAgain ()
 		{
-			dt.RefreshChosenSlot ();
+			deliverySlotController.RefreshChosenSlot ();
 		}
 
         void ContinueButtonPressed(object sender, EventArgs e)
@@ -132,18 +132,18 @@ namespace Grocery.iOS
 				
 				responseInfoView.Hidden = false;
 
-				if (dt.ChosenSlotDetails ().IsDeliverySlotAvailable) {
-                    if (dt.ChosenSlotDetails().SlotTypeID != null) {
-                        GroceryIOC.Resolve<IAnalyticsController>().TrackSlotbooked(dt.ChosenSlotDetails().SlotTypeID);
+				if (deliverySlotController.ChosenSlotDetails ().IsDeliverySlotAvailable) {
+                    if (deliverySlotController.ChosenSlotDetails().SlotTypeID != null) {
+                        GroceryIOC.Resolve<IAnalyticsController>().TrackSlotbooked(deliverySlotController.ChosenSlotDetails().SlotTypeID);
                     }
                     else {
                         GroceryIOC.Resolve<IAnalyticsController>().TrackSlotbooked("HomeDelivery");
                     }
                     
 					secondMessage.Hidden = false;
-					SetUpDataReservedSlotFields (dt.ChosenSlotDetails ());
+					SetUpDataReservedSlotFields (deliverySlotController.ChosenSlotDetails ());
 
-					if (dt.ChosenSlotDetails ().SlotType == SlotType.HomeDelivery) {
+					if (deliverySlotController.ChosenSlotDetails ().SlotType == SlotType.HomeDelivery) {
 						deliveryTypeLabel.Text = GroceryResources.Avocado_Home_delivery;
 					} else {
 						deliveryTypeLabel.Text = GroceryResources.Avocado_Click_and_Collect;
@@ -224,13 +224,13 @@ namespace Grocery.iOS
 			if (this.chosenSlotEventHandlersAdded != addChosenSlotEventHandlers) 
 			{
 				if (addChosenSlotEventHandlers) {
-					dt.ChosenSlotUpdating += HandleChosenSlotUpdating;	
-					dt.ChosenSlotUpdated += HandleChosenSlotUpdated;
-					dt.ChosenSlotUpdateError += HandleChosenSlotUpdateError;
+					deliverySlotController.ChosenSlotUpdating += HandleChosenSlotUpdating;	
+					deliverySlotController.ChosenSlotUpdated += HandleChosenSlotUpdated;
+					deliverySlotController.ChosenSlotUpdateError += HandleChosenSlotUpdateError;
 				} else {
-					dt.ChosenSlotUpdating -= HandleChosenSlotUpdating;
-					dt.ChosenSlotUpdated -= HandleChosenSlotUpdated;
-					dt.ChosenSlotUpdateError -= HandleChosenSlotUpdateError;
+					deliverySlotController.ChosenSlotUpdating -= HandleChosenSlotUpdating;
+					deliverySlotController.ChosenSlotUpdated -= HandleChosenSlotUpdated;
+					deliverySlotController.ChosenSlotUpdateError -= HandleChosenSlotUpdateError;
 				}
 				chosenSlotEventHandlersAdded = addChosenSlotEventHandlers;
 			}
