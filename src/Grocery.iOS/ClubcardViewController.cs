@@ -267,10 +267,10 @@ namespace Grocery.iOS
 
 				string str1 = Grocery.Resources.GroceryResources.AVOCADO_CLUBCARD_CHANGE_PRIVILEGE_MESSAGE;
 				string str2 = Grocery.Resources.GroceryResources.AVOCADO_CLUBCARD_CHANGE_PRIVILEGE_MESSAGE_NO;
-				int startIndalf = str1.IndexOf (str2, 0);
-				string str1a = str1.Substring (0, startIndalf);
+				int startIndex = str1.IndexOf (str2, 0);
+				string str1a = str1.Substring (0, startIndex);
 
-				int startIndex1 = startIndalf + str2.Length;
+				int startIndex1 = startIndex + str2.Length;
 				int length1 = str1.Length - startIndex1;
 				string str1c = str1.Substring (startIndex1, length1);
 

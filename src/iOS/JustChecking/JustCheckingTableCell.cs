@@ -286,7 +286,6 @@ namespace Grocery.iOS
 		public void UpdateCell(JustCheckingProductEntity item,NSIndexPath indexPath, bool inUnavailable)
 		{
 
-			bool fra = true;
 			missedOfferMessageButton.Hidden = true;
 
 			currentItem = item;
@@ -322,28 +321,23 @@ namespace Grocery.iOS
 				var index = item.Message.IndexOf (":");
 				var missedPromcode = new NSMutableAttributedString (string.Empty);
 
-				UIStringAttributes squadAttributes = new UIStringAttributes {
+				UIStringAttributes healineAttributes = new UIStringAttributes {
 					ForegroundColor = UIColorExtensions.GaltatiaDarkGrey(),
 					Font = UIFontExtensions.HelveticaNeueRegularFont(13.0f)
 				};
-				var healineAttributes = squadAttributes;
-				UIStringAttributes squadAttributes2 = new UIStringAttributes {
+				UIStringAttributes missedDetailTitleAttributes = new UIStringAttributes {
 					ForegroundColor = UIColorExtensions.GaltatiaRed(),
 					Font = UIFontExtensions.HelveticaNeueMediumFont(13.0f)
 				};
-				var missedDetailTitleAttributes = squadAttributes2;
-				UIStringAttributes squadAttributes3 = new UIStringAttributes{
+				UIStringAttributes attemptedPromoTitleAttributes = new UIStringAttributes{
 					ForegroundColor =   UIColorExtensions.CreateColor (0f, 83f, 159f),
 					Font = UIFontExtensions.HelveticaNeueRegularFont(13.0f)
 				};
-				var attemptedPromoTitleAttributes = squadAttributes3;
-				UIStringAttributes squadAttributes4 = new UIStringAttributes {
+				UIStringAttributes headLineParaStyle = new UIStringAttributes {
 				};
-				var headLineParaStyle =  squadAttributes4;
 				var paragraphStyle = new NSMutableParagraphStyle();
 				paragraphStyle.LineSpacing = 1f;
 				headLineParaStyle.ParagraphStyle = paragraphStyle;
-				var headLine = headLineParaStyle;
 				var titleString = item.Message;
 				titleString = titleString.Replace (":", ".");
 				var missedDetailTitleString = new NSMutableAttributedString (titleString, healineAttributes);
@@ -356,7 +350,7 @@ namespace Grocery.iOS
 				missedPromcode.Append (missedDetailTitleString);
 				missedPromcode.Append (attemptedPromoTitleString);
 				missedPromcode.Append (headLineString);
-				missedPromcode.AddAttributes (headLine, new NSRange (0, missedPromcode.Length));
+				missedPromcode.AddAttributes (headLineParaStyle, new NSRange (0, missedPromcode.Length));
 				productMessage.AttributedText = missedPromcode;
 				missedOfferMessageButton.Hidden = false;
 				rightArrowImage.Hidden=false;
@@ -383,7 +377,7 @@ namespace Grocery.iOS
 			if (!inUnavailable) {
 				HideAddRemoveView (false);
 				productPrice.Hidden = false;
-			} else if (inUnavailable == fra) {
+			} else if (inUnavailable) {
 				HideAddRemoveView (true);
 				productPrice.Hidden = true;
 			}
