@@ -98,7 +98,7 @@ namespace Grocery.iOS
                 if (!jcCell.initialised)
                 {
                     jcCell.initialised = true;
-                    jcCell.InitialiseCellWithDelegate((IJustCheckingTableViewSourceInterface)this.justCheckingTableViewSourceInterface);
+                    jcCell.InitialiseCellWithDelegate(this.justCheckingTableViewSourceInterface);
                     jcCell.SetUpFields();
                 }
 

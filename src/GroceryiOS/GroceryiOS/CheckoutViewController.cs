@@ -215,7 +215,7 @@ namespace Grocery.iOS
             {
                 bottomBannerView = this.View.LoadViewFromNib("BottomBannerView") as BottomBannerView;
                 bottomBannerView.Initialise(GResources.OK, CheckoutCompletePressed, false);
-                bottomBannerView.Frame = new CoreGraphics.CGRect(0, ((UIView)CheckoutWebView).Frame.Bottom, bottomBannerView.Frame.Width, bottomBannerView.Frame.Height);
+                bottomBannerView.Frame = new CoreGraphics.CGRect(0, CheckoutWebView.Frame.Bottom, bottomBannerView.Frame.Width, bottomBannerView.Frame.Height);
 
             }
         }
@@ -240,11 +240,11 @@ namespace Grocery.iOS
 
 				this.View.AddSubview(bottomBannerView);
 
-				nfloat position = ((UIView)CheckoutWebView).Frame.Height - bottomBannerView.Frame.Height;
+				nfloat position = CheckoutWebView.Frame.Height - bottomBannerView.Frame.Height;
 
 				UIView.Animate(0.3, delegate
 				{
-					((UIView)CheckoutWebView).Frame = new CoreGraphics.CGRect(0, 0, View.Frame.Width, position);
+					CheckoutWebView.Frame = new CoreGraphics.CGRect(0, 0, View.Frame.Width, position);
 					bottomBannerView.Frame = new CoreGraphics.CGRect(0, position, bottomBannerView.Frame.Width, bottomBannerView.Frame.Height);
 
 				});

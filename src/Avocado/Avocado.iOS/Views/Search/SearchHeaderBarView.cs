@@ -66,12 +66,12 @@ namespace Grocery.iOS
 
 		public void ResizeSubView(nfloat reducedWidth)
 		{
-			searchHeaderBarBG.Frame = new CoreGraphics.CGRect(searchHeaderBarBG.Frame.X, searchHeaderBarBG.Frame.Y, 160 - (nfloat)reducedWidth, searchHeaderBarBG.Frame.Height);
-			searchButton.Frame = new CoreGraphics.CGRect(searchButton.Frame.X, searchButton.Frame.Y, 160 - (nfloat)reducedWidth, searchButton.Frame.Height);
-			searchLabel.Frame = new CoreGraphics.CGRect(searchLabel.Frame.X, searchLabel.Frame.Y, 160 - (nfloat)reducedWidth, searchLabel.Frame.Height);
+			searchHeaderBarBG.Frame = new CoreGraphics.CGRect(searchHeaderBarBG.Frame.X, searchHeaderBarBG.Frame.Y, 160 - reducedWidth, searchHeaderBarBG.Frame.Height);
+			searchButton.Frame = new CoreGraphics.CGRect(searchButton.Frame.X, searchButton.Frame.Y, 160 - reducedWidth, searchButton.Frame.Height);
+			searchLabel.Frame = new CoreGraphics.CGRect(searchLabel.Frame.X, searchLabel.Frame.Y, 160 - reducedWidth, searchLabel.Frame.Height);
 
-			separatorBar.Frame = new CoreGraphics.CGRect(121 - (nfloat)reducedWidth, separatorBar.Frame.Y, separatorBar.Frame.Width, separatorBar.Frame.Height);
-			scanButton.Frame = new CoreGraphics.CGRect((126) - (nfloat)reducedWidth, scanButton.Frame.Y, scanButton.Frame.Width, scanButton.Frame.Height);
+			separatorBar.Frame = new CoreGraphics.CGRect(121 - reducedWidth, separatorBar.Frame.Y, separatorBar.Frame.Width, separatorBar.Frame.Height);
+			scanButton.Frame = new CoreGraphics.CGRect((126) - reducedWidth, scanButton.Frame.Y, scanButton.Frame.Width, scanButton.Frame.Height);
 		}
 
         void AddAccessibilityIDs()
