@@ -143,7 +143,7 @@ namespace Grocery.iOS
 		{
 			AddAmendOrderEventHandlers (showSignedIn);
 			nfloat usedHeight = 0f;
-			nfloat usedWidth = 0f;
+			nfloat contentHeight = 0f;
 
 			if (showSignedIn)
 			{		
@@ -163,7 +163,7 @@ namespace Grocery.iOS
 				}
 
 				usedHeight += userDetailViewController.View.Frame.Height;
-				usedWidth = userDetailViewController.View.Frame.Bottom;
+				contentHeight = userDetailViewController.View.Frame.Bottom;
 
 				if (ContextViewController == null) 
 				{
@@ -179,7 +179,7 @@ namespace Grocery.iOS
 				ContextViewController.UpdateState (DashboardController.DashboardContextState ());
 
 				usedHeight += ContextViewController.View.Frame.Height;
-				usedWidth = ContextViewController.View.Frame.Bottom;
+				contentHeight = ContextViewController.View.Frame.Bottom;
 
 				if (DashboardController.UserHasFavouritesAvailable ())
 				{	
@@ -199,7 +199,7 @@ namespace Grocery.iOS
 					isShowingFavourite = true;
 					favouriteViewController.View.Frame = new CoreGraphics.CGRect(-1, usedHeight, favouriteViewController.View.Frame.Width, favouriteViewController.View.Frame.Height);
 					usedHeight += favouriteViewController.View.Frame.Height;
-					usedWidth = favouriteViewController.View.Frame.Bottom;
+					contentHeight = favouriteViewController.View.Frame.Bottom;
 
 					if (specialOffersListViewController == null)
 					{
@@ -216,7 +216,7 @@ namespace Grocery.iOS
 
 					specialOffersListViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, specialOffersListViewController.View.Frame.Width, specialOffersListViewController.View.Frame.Height);
 					usedHeight += specialOffersListViewController.View.Frame.Height;
-					usedWidth = specialOffersListViewController.View.Frame.Bottom;
+					contentHeight = specialOffersListViewController.View.Frame.Bottom;
 				}
 				else
 				{
@@ -230,14 +230,14 @@ namespace Grocery.iOS
 					CreateSpecialOfferCarouselController ();
 					specialOfferCarouselViewController.View.Frame = new CoreGraphics.CGRect(-1, usedHeight, specialOfferCarouselViewController.View.Frame.Width, specialOfferCarouselViewController.View.Frame.Height);
 					usedHeight += specialOfferCarouselViewController.View.Frame.Height;
-					usedWidth = specialOfferCarouselViewController.View.Frame.Bottom;
+					contentHeight = specialOfferCarouselViewController.View.Frame.Bottom;
 				}
 
 				DestroySeasonalBuyListController ();
 				CreateSeasonalBuyListViewController ();
 				seasonalBuyListController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, seasonalBuyListController.View.Frame.Width, 90);
 				usedHeight += seasonalBuyListController.View.Frame.Height;
-				usedWidth = seasonalBuyListController.View.Frame.Bottom;
+				contentHeight = seasonalBuyListController.View.Frame.Bottom;
 
 				CheckSignedInDashboardOrder ();
 			}
@@ -257,7 +257,7 @@ namespace Grocery.iOS
 				}
 
 				usedHeight += signInViewController.View.Frame.Height;
-				usedWidth = signInViewController.View.Frame.Bottom;
+				contentHeight = signInViewController.View.Frame.Bottom;
 
 				if (isShowingFavourite)
 				{
@@ -270,7 +270,7 @@ namespace Grocery.iOS
 				usedHeight += 5;
 				specialOfferCarouselViewController.View.Frame = new CoreGraphics.CGRect(-1, usedHeight, specialOfferCarouselViewController.View.Frame.Width, specialOfferCarouselViewController.View.Frame.Height);
 				usedHeight += specialOfferCarouselViewController.View.Frame.Height;
-				usedWidth = specialOfferCarouselViewController.View.Frame.Bottom;
+				contentHeight = specialOfferCarouselViewController.View.Frame.Bottom;
 
 				if (storeFinderViewController == null && !GroceryIOC.Resolve<IAppOptions> ().GetApplicationOption (ApplicationOption.HideStoreLocator))
 				{
@@ -287,55 +287,55 @@ namespace Grocery.iOS
 					storeFinderViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, storeFinderViewController.View.Frame.Width, storeFinderViewController.View.Frame.Height);
 
 					usedHeight += storeFinderViewController.View.Frame.Height;
-					usedWidth = storeFinderViewController.View.Frame.Bottom;
+					contentHeight = storeFinderViewController.View.Frame.Bottom;
 				}
 
 				DestroySeasonalBuyListController ();
 				CreateSeasonalBuyListViewController ();
 				seasonalBuyListController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, seasonalBuyListController.View.Frame.Width, 90);
 				usedHeight += seasonalBuyListController.View.Frame.Height;
-				usedWidth = seasonalBuyListController.View.Frame.Bottom;
+				contentHeight = seasonalBuyListController.View.Frame.Bottom;
 			}
 
-			dashboardScrollView.ContentSize = new CGSize (dashboardScrollView.Frame.Width, usedWidth);
+			dashboardScrollView.ContentSize = new CGSize (dashboardScrollView.Frame.Width, contentHeight);
 		}
 
 		protected override void UpdateContainerSubViewFrames ()
 		{
 			nfloat usedHeight = 0f;
-			nfloat usedWidth = 0f;
+			nfloat contentHeight = 0f;
 
 			if (userDetailViewController != null  && userDetailViewController.View != null)
 			{
 				usedHeight += userDetailViewController.View.Frame.Height;
-				usedWidth = userDetailViewController.View.Frame.Bottom;
+				contentHeight = userDetailViewController.View.Frame.Bottom;
 			}
 
 			if (ContextViewController != null  && ContextViewController.View != null)
 			{
 				usedHeight += ContextViewController.View.Frame.Height;
-				usedWidth = ContextViewController.View.Frame.Bottom;
+				contentHeight = ContextViewController.View.Frame.Bottom;
 			}
 
 			if (signInViewController != null && signInViewController.View != null)
 			{
 				signInViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, signInViewController.View.Frame.Width, signInViewController.View.Frame.Height);
 				usedHeight += signInViewController.View.Frame.Height;
-				usedWidth = signInViewController.View.Frame.Bottom;
+				contentHeight = signInViewController.View.Frame.Bottom;
 			}
 
 			if (favouriteViewController != null && favouriteViewController.View != null)
 			{
 				favouriteViewController.View.Frame = new CoreGraphics.CGRect(-1, usedHeight, favouriteViewController.View.Frame.Width, favouriteViewController.View.Frame.Height);
 				usedHeight += favouriteViewController.View.Frame.Height;
-				usedWidth = favouriteViewController.View.Frame.Bottom;
+				contentHeight = favouriteViewController.View.Frame.Bottom;
 			}
 
 			if (specialOffersListViewController != null && specialOffersListViewController.View !=null)
 			{
 				specialOffersListViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, specialOffersListViewController.View.Frame.Width, specialOffersListViewController.View.Frame.Height);
 				usedHeight += specialOffersListViewController.View.Frame.Height;
-				usedWidth = specialOffersListViewController.View.Frame.Bottom;
+				contentHeight = specialOffersListViewController.View.Frame.Bottom;
 			}
 
 			if (specialOfferCarouselViewController != null && specialOfferCarouselViewController.View != null)
@@ -344,7 +344,7 @@ namespace Grocery.iOS
 					usedHeight += 5;
 				specialOfferCarouselViewController.View.Frame = new CoreGraphics.CGRect(-1, usedHeight, specialOfferCarouselViewController.View.Frame.Width, specialOfferCarouselViewController.View.Frame.Height);
 				usedHeight += specialOfferCarouselViewController.View.Frame.Height;
-				usedWidth = specialOfferCarouselViewController.View.Frame.Bottom;
+				contentHeight = specialOfferCarouselViewController.View.Frame.Bottom;
 			}
 
 			if (storeFinderViewController != null && storeFinderViewController.View != null)
@@ -352,7 +352,7 @@ namespace Grocery.iOS
 				usedHeight -= 5;
 				storeFinderViewController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, storeFinderViewController.View.Frame.Width, storeFinderViewController.View.Frame.Height);
 				usedHeight += storeFinderViewController.View.Frame.Height;
-				usedWidth = storeFinderViewController.View.Frame.Bottom;
+				contentHeight = storeFinderViewController.View.Frame.Bottom;
 			}
 
 			if (seasonalBuyListController  !=  null && seasonalBuyListController.View != null)
@@ -360,10 +360,10 @@ namespace Grocery.iOS
 				seasonalBuyListController.View.Frame = new CoreGraphics.CGRect(0, usedHeight, seasonalBuyListController.View.Frame.Width, 90);
 			
 				usedHeight += seasonalBuyListController.View.Frame.Height;
-				usedWidth = seasonalBuyListController.View.Frame.Bottom;
+				contentHeight = seasonalBuyListController.View.Frame.Bottom;
 			}
 
-			dashboardScrollView.ContentSize = new CGSize (dashboardScrollView.Frame.Width, usedWidth);
+			dashboardScrollView.ContentSize = new CGSize (dashboardScrollView.Frame.Width, contentHeight);
 		}
 
 		protected override void CheckSignedInDashboardOrder()
