@@ -11,7 +11,7 @@ using Xunit;
 namespace Grocery.Tests
 {
 	/// <summary>
-	/// The start screens (language, quick guide, onboarding), the side menu and the home dashboard (Step 11; J1, J2, J23-J26).
+	/// The start screens (language, quick guide, onboarding), the side menu and the home dashboard.
 	/// </summary>
 	public class DashboardTests
 	{

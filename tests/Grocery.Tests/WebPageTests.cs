@@ -56,7 +56,7 @@ namespace Grocery.Tests
 
 		#endregion
 
-		#region Store finder (J21)
+		#region Store finder
 
 		[Fact]
 		public void TheMenusStoreFinderShowsTheStoreLocatorPage() { Isolated.Run(TheMenusStoreFinderShowsTheStoreLocatorPageScenario); }
@@ -95,7 +95,7 @@ namespace Grocery.Tests
 
 		#endregion
 
-		#region Help and about (J22)
+		#region Help and about
 
 		[Fact]
 		public void HelpAndAboutOpensEachOfItsPages() { Isolated.Run(HelpAndAboutOpensEachOfItsPagesScenario); }
@@ -174,7 +174,7 @@ namespace Grocery.Tests
 
 		#endregion
 
-		#region The generic web page (J27)
+		#region The generic web page
 
 		/// <summary>A web page that keeps outside links out, as GroceryWebViewController does with its restrictions on.</summary>
 		static GroceryWebViewController ShowRestrictedPage(App app, string url)
