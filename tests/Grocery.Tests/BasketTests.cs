@@ -576,11 +576,8 @@ namespace Grocery.Tests
 		/// <summary>The menu's Sign out, then Sign out on the question: signed out, the basket emptied.</summary>
 		static void SignOut(App app)
 		{
-			UIViewController top = app.Top;
-			app.Tap(app.Read(() => top.NavigationItem.LeftBarButtonItems.Select(i => i.CustomView).OfType<UIButton>().First()));
-			UserCell menu = app.Read(() => App.Tree(AppDelegate.Instance().GroceryContainerViewController.View).OfType<UserCell>().First());
-			app.WaitFor(() => menu.Superview.Alpha == 1, "the side menu");
-			app.Tap(app.Read(() => App.Tree(App.Outlet<UIView>(menu, "loggedInView")).OfType<UIButton>().First(b => !b.Hidden && b.Title(UIControlState.Normal) == "Sign out")));
+			UserCell menu = IdentityTests.OpenMenu(app);
+			app.Tap(app.Read(() => IdentityTests.Button(App.Outlet<UIView>(menu, "loggedInView"), "Sign out")));
 			app.WaitFor(() => UIAlertView.VisibleAlert, "the sign-out question");
 			app.Answer("Sign out");
 			app.WaitFor(() => !GroceryIOC.Resolve<IGroceryController>().SignedIn(), "the sign-out");

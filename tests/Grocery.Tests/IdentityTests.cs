@@ -337,7 +337,7 @@ namespace Grocery.Tests
 		}
 
 		/// <summary>Opens the side menu with the navigation bar's menu button and gives its user cell.</summary>
-		static UserCell OpenMenu(App app)
+		internal static UserCell OpenMenu(App app)
 		{
 			var top = app.Top;
 			app.Tap(app.Read(() => top.NavigationItem.LeftBarButtonItems.Select(i => i.CustomView).OfType<UIButton>().First()));
@@ -352,7 +352,7 @@ namespace Grocery.Tests
 		}
 
 		/// <summary>The visible button of that title.</summary>
-		static UIButton Button(UIView root, string title)
+		internal static UIButton Button(UIView root, string title)
 		{
 			return App.Tree(root).OfType<UIButton>().FirstOrDefault(b => !b.Hidden && b.Title(UIControlState.Normal) == title);
 		}
