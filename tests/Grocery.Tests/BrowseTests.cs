@@ -61,6 +61,7 @@ namespace Grocery.Tests
 				const string beans = "Example Baked Beans In Tomato Sauce 420G";
 
 				app.Tap(app.Read(() => CellButton(shelf, beans, GroceryResources.AVOCADO_ACCESSIBILITY_ADD_ITEM)));
+				Assert.True(app.Read(() => CellButton(shelf, beans, GroceryResources.AVOCADO_ACCESSIBILITY_REMOVE_ITEM).Enabled));
 				app.Tap(app.Read(() => CellButton(shelf, beans, GroceryResources.AVOCADO_ACCESSIBILITY_ADD_ITEM)));
 				app.WaitFor(() => BasketBarTexts(shelf).Contains("£1.70"), "the basket total of two tins");
 				app.WaitFor(() => CellQuantity(shelf, beans) == "2", "the quantity in the cell");
@@ -385,6 +386,9 @@ namespace Grocery.Tests
 				app.WaitFor(() => BasketBarTexts(shelf).Contains("£6.00"), "six colas in the basket");
 				app.WaitFor(() => CellQuantity(shelf, cola) == "6", "the quantity");
 				Assert.False(app.Read(() => CellButton(shelf, cola, GroceryResources.AVOCADO_ACCESSIBILITY_ADD_ITEM).Enabled));
+
+				app.Tap(app.Read(() => CellButton(shelf, cola, GroceryResources.AVOCADO_ACCESSIBILITY_REMOVE_ITEM)));
+				Assert.True(app.Read(() => CellButton(shelf, cola, GroceryResources.AVOCADO_ACCESSIBILITY_ADD_ITEM).Enabled));
 			}
 		}
 

@@ -159,14 +159,14 @@ namespace AddRemoveReuseableComponent
 		{		
             if (removeButtonState)
             {              
-				if(quantity == max)
-				{
-					SetAddButtonState(true);
-				}
-				
 				if ((quantity = (quantity - 1)) <= 0)
 				{
 					SetRemoveButtonState(false);
+				}
+				
+				if(quantity == max - 1)
+				{
+					SetAddButtonState(true);
 				}
 					
                 quantityField.Text = quantity.ToString();
@@ -182,14 +182,14 @@ namespace AddRemoveReuseableComponent
             {
                 if (addButtonState)
                 {
-                    if (quantity == 0)
-                    {
-                        SetRemoveButtonState(true);
-                    }
-
                     if ((quantity = (quantity + 1)) == max)
                     {
                         SetAddButtonState(false);
+                    }
+
+                    if (quantity == 1)
+                    {
+                        SetRemoveButtonState(true);
                     }
 
                     quantityField.TextColor = UIColorExtensions.GaltatiaMediumGrey();
