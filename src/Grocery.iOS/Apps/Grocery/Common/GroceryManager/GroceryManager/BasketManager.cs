@@ -698,12 +698,12 @@ namespace Grocery.Common {
 				var internalResponse = response.ResponseVO as ListBasketCmdResponse;
                 basketEntity = internalResponse.BasketEntity;
                 surchargeController.UpdateSurchargeManager(basketEntity.BasketSurchargeMsg, basketEntity.BasketSurchargeHelpMsg);
+				ParseInternalItemsRefresh(internalResponse.BasketLineItems);
 				basketItems = new List<NorleVio.Grocery.Entity.Tactical.BasketLineItemEntity>(internalResponse.BasketLineItems);
 				multiBuySavings = internalResponse.BasketGuideMultiBuySavings;
                 totalClubcardPoints = internalResponse.BasketTotalClubcardPoints;
 
 				OnBasketUpdated(response);
-				ParseInternalItemsRefresh(internalResponse.BasketLineItems);
 			}
 		}
 
