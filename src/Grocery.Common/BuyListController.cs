@@ -81,7 +81,7 @@ namespace Grocery.Common
 				BuyListName = responseVO.BuyListName;
 				BuyListDescription = responseVO.BuyListDescription;
 				buyListImagePath = responseVO.BuyListImagePath ?? String.Empty;
-				BuyListCacheManager.StoreBuyListCache(new BuyListImageCache(buyListId, BuyListName));
+				BuyListCacheManager.StoreBuyListCache(new BuyListImageCache(buyListId, BuyListDescription));
 				SelectCategory(selectedCategory);
 
 				OnBuyListEvent(BuyListDetailsUpdated);

@@ -424,6 +424,11 @@ namespace Grocery.Tests
 
 				UITableView categories = WaitForBuyListCategories(app);
 				Assert.Equal(new[] { "All", "Meat & Fish", "Salad", "Drinks" }, app.Read(() => App.Texts(categories).ToArray()));
+
+				// the menu's row is then named by the buy list's description
+				app.Do(() => AppDelegate.Instance().ToggleSideMenu());
+				UITableView menu = app.Read(() => App.Tree(AppDelegate.Instance().Window).OfType<UITableView>().First(t => t.Source == AppDelegate.Instance().SideMenuSource()));
+				Assert.Contains("Everything for a barbecue in the garden", app.Read(() => App.Tree(menu.CellAt(NSIndexPath.FromRowSection(3, 0))).OfType<UILabel>().Select(l => l.Text).ToList()));
 			}
 		}
 
