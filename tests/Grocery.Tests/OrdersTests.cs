@@ -427,7 +427,7 @@ namespace Grocery.Tests
 
 				// the menu's row is then named by the buy list's description
 				app.Do(() => AppDelegate.Instance().ToggleSideMenu());
-				UITableView menu = app.Read(() => App.Tree(AppDelegate.Instance().Window).OfType<UITableView>().First(t => t.Source == AppDelegate.Instance().SideMenuSource()));
+				UITableView menu = app.SideMenu();
 				Assert.Contains("Everything for a barbecue in the garden", app.Read(() => App.Tree(menu.CellAt(NSIndexPath.FromRowSection(3, 0))).OfType<UILabel>().Select(l => l.Text).ToList()));
 			}
 		}

@@ -162,7 +162,13 @@ namespace Grocery.Tests
 		/// <summary>Taps a row of the side menu.</summary>
 		public void TapMenuRow(int section, int row)
 		{
-			TapRow(Read(() => Tree(AppDelegate.Instance().Window).OfType<UITableView>().First(t => t.Source == AppDelegate.Instance().SideMenuSource())), section, row);
+			TapRow(SideMenu(), section, row);
+		}
+
+		/// <summary>The side menu's table.</summary>
+		public UITableView SideMenu()
+		{
+			return Read(() => Tree(AppDelegate.Instance().Window).OfType<UITableView>().First(t => t.Source == AppDelegate.Instance().SideMenuSource()));
 		}
 
 		/// <summary>Taps a control as a finger would.</summary>
